@@ -1,0 +1,30 @@
+using System.Windows.Forms;
+
+namespace K12SmartLessonForPad.Forms.Manager
+{
+    public class BasePageManager
+    {
+        protected Control _mainContext;
+
+        /// <summary>
+        /// Prefers the open MainForm as the UI context and falls back to the first open form.
+        /// Indexing OpenForms throws if no form is open.
+        /// </summary>
+        protected BasePageManager()
+        {
+            for (int i = 0; i < Application.OpenForms.Count; i++)
+            {
+                var form = Application.OpenForms[i];
+                if (form is MainForm)
+                {
+                    _mainContext = form;
+                    break;
+                }
+            }
+            if (_mainContext == null)
+            {
+                _mainContext = System.Windows.Forms.Application.OpenForms[0];
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using K12SmartLessonForPad.EventBus;
+
+namespace K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel
+{
+    /// <summary>
+    /// No explicit values are set, so PPT is 0 and IMAGE is 1.
+    /// </summary>
+    public enum PageType
+    {
+        PPT,
+        IMAGE
+    }
+}

@@ -1,0 +1,45 @@
+using SuperSocket.SocketBase.Command;
+using System;
+using System.Text;
+using K12SmartLessonForPad.Forms.Manager;
+using K12SmartLessonForPad.Forms.Models;
+using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
+using K12SmartLessonForPad.Forms.SuperSocket.Filters;
+using K12SmartLessonForPad.Forms.Utility;
+
+namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
+{
+    /// <summary>
+    /// flash盘命令
+    /// </summary>
+    [LogTimeCommandFilter]
+    public class FlashDiskCammand : CommandBase<K12SocketSession, K12RequestInfo>
+    {
+        readonly object _syncObject = new object();
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public override string Name
+        {
+            get
+            {
+                return "53";
+            }
+        }
+
+        public override void ExecuteCommand(K12SocketSession session, K12RequestInfo requestInfo)
+        {
+            try
+            {
+                lock (_syncObject)
+                {var json = Encoding.UTF8.GetString(requestInfo.Body);
+                    new FlashDiskCammandHandler(Name).Execute(json);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerManager.LogInstance.Error("Command:" + Name + ".Exception", ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Text;
+using SuperSocket.SocketBase.Command;
+using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
+using K12SmartLessonForPad.Forms.SuperSocket.Filters;
+using K12SmartLessonForPad.Forms.Manager;
+namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
+{
+    /// <summary>
+    /// 登录命令
+    /// </summary>
+    [LogTimeCommandFilter]
+    public class LoginCommand : CommandBase<K12SocketSession, K12RequestInfo>
+    {
+        readonly object _syncObject = new object();
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public override string Name
+        {
+            get
+            {
+                return "01";
+            }
+        }
+
+        public override void ExecuteCommand(K12SocketSession session, K12RequestInfo requestInfo)
+        {
+            try
+            {
+                lock (_syncObject)
+                {
+                    var json = Encoding.UTF8.GetString(requestInfo.Body);
+                    new LoginCommandHandler(session, Name).Execute(json);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerManager.LogInstance.Error("Command:" + Name + ".Exception", ex);
+            }
+        }
+    }
+}

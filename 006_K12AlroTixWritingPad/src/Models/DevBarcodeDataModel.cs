@@ -1,0 +1,19 @@
+using K12AlroTixWritingPad.Interops;
+
+namespace K12AlroTixWritingPad.Models
+{
+    /// <summary>
+    /// 條碼 裝置資訊Model
+    /// </summary>
+    public class DevBarcodeDataModel : BasicDevDataModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="type"></param>
+        /// <param name="uid"></param>
+        /// <param name="name"></param>
+        /// <param name="barcode"></param>
+        public DevBarcodeDataModel(enumClientInfoType type, string uid, string name, string barcode) : base(type, uid, name, barcode) { }
+    }
+}
