@@ -33,13 +33,11 @@ namespace K12SmartLessonForPad.Monitor
                 {
                     if (!IsProcessExist(item))
                     {
-                        // Relative to the current working directory, not the executable's folder,
-                        // so launching this watchdog from another directory makes every restart
-                        // fail silently.
+                        // Beside this watchdog's own executable, wherever it was started from.
                         Process.Start(new ProcessStartInfo
                         {
                             FileName = Path.Combine(
-                                Environment.CurrentDirectory, $"{item}.exe")
+                                AppDomain.CurrentDomain.BaseDirectory, $"{item}.exe")
                         });
                     }
                 }

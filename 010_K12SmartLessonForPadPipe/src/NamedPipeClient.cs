@@ -15,7 +15,7 @@ namespace K12SmartLessonForPad.Pipe
             try
             {
                 pipeClient = new NamedPipeClientStream(
-                    "localhost", pipeName, PipeDirection.InOut, PipeOptions.Asynchronous, TokenImpersonationLevel.None);
+                    ".", pipeName, PipeDirection.InOut, PipeOptions.Asynchronous, TokenImpersonationLevel.None);
                 // Waits at most 3000 ms for the server; a timeout throws and Start returns false.
                 pipeClient.Connect(3000);
                 writer = new StreamWriter(pipeClient);

@@ -77,9 +77,6 @@ namespace K12SmartLessonForPad.Pipe
                             OnReceiveMessageEvent != null)
                         {
                             OnReceiveMessageEvent.Invoke(reqData);
-                            // Only the first non-heartbeat message of each read is raised; any
-                            // later ones in the same read are dropped.
-                            break;
                         }
                     }
 
