@@ -706,12 +706,12 @@ namespace K12SmartLessonForPad.Forms
             EventBusManager.Instance.Subscribe((IEventHandler<SingleListEnabledChanged>)_questionInfoEventHandler);
             EventBusManager.Instance.Subscribe((IEventHandler<SingleListContentChanged>)_frmPageManagerHandler);
             EventBusManager.Instance.Subscribe((IEventHandler<SingleListContentChanged>)_questionInfoEventHandler);
-            K12AdapterLibrary.EventBus.EventBusManager.Instance.Subscribe((K12AdapterLibrary.EventBus.IEventHandler<AdapterStatusChangedEventData>)_AdapterDeviceManager);
-            K12AdapterLibrary.EventBus.EventBusManager.Instance.Subscribe((K12AdapterLibrary.EventBus.IEventHandler<DeviceChangedEventData>)_AdapterDeviceManager);
-            K12AdapterLibrary.EventBus.EventBusManager.Instance.Subscribe((K12AdapterLibrary.EventBus.IEventHandler<DistrubteQuestionResultEventData>)_AdapterDeviceManager);
-            K12AdapterLibrary.EventBus.EventBusManager.Instance.Subscribe((K12AdapterLibrary.EventBus.IEventHandler<LogEventData>)_AdapterDeviceManager);
-            K12AdapterLibrary.EventBus.EventBusManager.Instance.Subscribe((K12AdapterLibrary.EventBus.IEventHandler<ReceiveAnswerEventData>)_AdapterDeviceManager);
-            K12AdapterLibrary.EventBus.EventBusManager.Instance.Subscribe((K12AdapterLibrary.EventBus.IEventHandler<WakeupEventData>)_toolsPagesManager);
+            K12SmartLessonForPad.EventBus.EventBusManager.Instance.Subscribe((K12SmartLessonForPad.EventBus.IEventHandler<AdapterStatusChangedEventData>)_AdapterDeviceManager);
+            K12SmartLessonForPad.EventBus.EventBusManager.Instance.Subscribe((K12SmartLessonForPad.EventBus.IEventHandler<DeviceChangedEventData>)_AdapterDeviceManager);
+            K12SmartLessonForPad.EventBus.EventBusManager.Instance.Subscribe((K12SmartLessonForPad.EventBus.IEventHandler<DistrubteQuestionResultEventData>)_AdapterDeviceManager);
+            K12SmartLessonForPad.EventBus.EventBusManager.Instance.Subscribe((K12SmartLessonForPad.EventBus.IEventHandler<LogEventData>)_AdapterDeviceManager);
+            K12SmartLessonForPad.EventBus.EventBusManager.Instance.Subscribe((K12SmartLessonForPad.EventBus.IEventHandler<ReceiveAnswerEventData>)_AdapterDeviceManager);
+            K12SmartLessonForPad.EventBus.EventBusManager.Instance.Subscribe((K12SmartLessonForPad.EventBus.IEventHandler<WakeupEventData>)_toolsPagesManager);
             EventBusManager.Instance.Subscribe((IEventHandler<PlatformActivateRequestModel>)_ActivateManager);
             EventBusManager.Instance.Subscribe((IEventHandler<PadActivateModel>)_ActivateManager);
             EventBusManager.Instance.Subscribe((IEventHandler<ClearExpiredFile>)_coursewarePagesManagerHandler);
@@ -781,7 +781,7 @@ namespace K12SmartLessonForPad.Forms
 
         private void DeviceManager_OnDeviceChanged(BaseStatus status)
         {
-            if (status == BaseStatus.Disconnect)
+            if (status == BaseStatus.BASE_STATUS_REMOVED)
             {
                 this.Invoke(new Action(() =>
                 {

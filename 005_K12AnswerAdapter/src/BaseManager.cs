@@ -133,13 +133,12 @@ namespace K12AnswerAdapter
 
             #region 读GBK字库
 
-            String fileLubPath = Environment.CurrentDirectory + "/" + "gbk.dzk";
+            String fileLubPath = AppDomain.CurrentDomain.BaseDirectory + "/" + "gbk.dzk";
 
             FileStream fs = null;
             try
             {
-                // The font file is read from the current working directory, not from the
-                // application folder.
+                // The font file is read from the application folder.
                 fs = new FileStream(fileLubPath, FileMode.Open, FileAccess.Read);
                 FontLib = new byte[fs.Length];
                 fs.Read(FontLib, 0, FontLib.Length);

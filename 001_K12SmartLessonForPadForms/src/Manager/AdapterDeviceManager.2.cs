@@ -23,11 +23,11 @@ namespace K12SmartLessonForPad.Forms.Manager
     /// except the log handler catch and log their own exceptions, so a failure does not reach the
     /// publisher.
     /// </summary>
-    public class AdapterDeviceManager : K12AdapterLibrary.EventBus.IEventHandler<AdapterStatusChangedEventData>
-                                      , K12AdapterLibrary.EventBus.IEventHandler<DeviceChangedEventData>
-                                      , K12AdapterLibrary.EventBus.IEventHandler<DistrubteQuestionResultEventData>
-                                      , K12AdapterLibrary.EventBus.IEventHandler<LogEventData>
-                                      , K12AdapterLibrary.EventBus.IEventHandler<ReceiveAnswerEventData>
+    public class AdapterDeviceManager : K12SmartLessonForPad.EventBus.IEventHandler<AdapterStatusChangedEventData>
+                                      , K12SmartLessonForPad.EventBus.IEventHandler<DeviceChangedEventData>
+                                      , K12SmartLessonForPad.EventBus.IEventHandler<DistrubteQuestionResultEventData>
+                                      , K12SmartLessonForPad.EventBus.IEventHandler<LogEventData>
+                                      , K12SmartLessonForPad.EventBus.IEventHandler<ReceiveAnswerEventData>
     {
         K12AnswerSender sender = new K12AnswerSender();
 

@@ -25,11 +25,11 @@ namespace K12SmartLessonForPad.Forms.Manager
     /// catch and log their own exceptions.
     /// </summary>
     public class AdapterDeviceManager :
-        K12AdapterLibrary.EventBus.IEventHandler<AdapterStatusChangedEventData>,
-        K12AdapterLibrary.EventBus.IEventHandler<DeviceChangedEventData>,
-        K12AdapterLibrary.EventBus.IEventHandler<DistrubteQuestionResultEventData>,
-        K12AdapterLibrary.EventBus.IEventHandler<LogEventData>,
-        K12AdapterLibrary.EventBus.IEventHandler<ReceiveAnswerEventData>
+        K12SmartLessonForPad.EventBus.IEventHandler<AdapterStatusChangedEventData>,
+        K12SmartLessonForPad.EventBus.IEventHandler<DeviceChangedEventData>,
+        K12SmartLessonForPad.EventBus.IEventHandler<DistrubteQuestionResultEventData>,
+        K12SmartLessonForPad.EventBus.IEventHandler<LogEventData>,
+        K12SmartLessonForPad.EventBus.IEventHandler<ReceiveAnswerEventData>
     {
         private K12AnswerSender sender = new K12AnswerSender();
 

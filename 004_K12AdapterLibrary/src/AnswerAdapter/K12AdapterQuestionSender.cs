@@ -1,8 +1,7 @@
 using K12AdapterLibrary.DataCache;
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models;
 using K12AdapterLibrary.Models.EventModel;
-using K12AdapterLibrary.Utils;
 using K12AnswerAdapter;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using K12AdapterLibrary.DataCache;
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
@@ -178,7 +178,7 @@ namespace K12AdapterLibrary.AnswerAdapter
             // PreSessions into sessions.
             lock (_loginLock) //避免乱序
             {
-                if (CacheDataFactory.CurrentUsageMode == CacheDataFactory.UsageMode.Multiple)
+                if (CacheDataFactory.CurrentUsageMode == CacheDataFactory.UsageMode.Network)
                 {
                     // Once a student list exists, only handsets that match an enrolled student get
                     // a session, and unknown ones are ignored. Before that, the handset is only
@@ -313,7 +313,7 @@ namespace K12AdapterLibrary.AnswerAdapter
         /// </summary>
         public static void TeacherLogin()
         {
-            if (CacheDataFactory.CurrentUsageMode == CacheDataFactory.UsageMode.Multiple)//局域网模式
+            if (CacheDataFactory.CurrentUsageMode == CacheDataFactory.UsageMode.Network)//局域网模式
             {
                 if (CacheDataFactory.StudentList.Count <= 0)
                 {

@@ -1,5 +1,5 @@
 using K12AdapterLibrary.DataCache;
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
@@ -101,15 +101,15 @@ namespace K12AdapterLibrary.AnswerAdapter
         private string StatusMapStr(BulidCmdStatus status)
         {
             string remark = string.Empty;
-            if (status == BulidCmdStatus.ConnectError)
+            if (status == BulidCmdStatus.CMD_BASE_DISCONNECTED)
             {
                 remark = "基站没有连接";
             }
-            else if (status == BulidCmdStatus.MacError)
+            else if (status == BulidCmdStatus.CMD_ERROR_ADDRESS)
             {
                 remark = "发送地址错误";
             }
-            else if (status == BulidCmdStatus.DataError)
+            else if (status == BulidCmdStatus.CMD_ERROR_DATA)
             {
                 remark = "发送数据格式错误";
             }
@@ -158,7 +158,7 @@ namespace K12AdapterLibrary.AnswerAdapter
                 BulidCmdStatus status;
                 byte[] data = BulidCommond.Bulid_CMD_RSCM(out status, ConstantManager.Baddress, COMMAND);
                 // If building fails, nothing is sent and nothing is reported.
-                if (status == BulidCmdStatus.None)
+                if (status == BulidCmdStatus.CMD_OK)
                 {
                     manager.GetCommandManager().RepeatSendCommand(data);
                 }
@@ -171,7 +171,7 @@ namespace K12AdapterLibrary.AnswerAdapter
         {
             // Status None always maps to no message, so the cached command is sent with repeat on.
             byte[] commond = _backCommond.Commond.Clone() as byte[];
-            Send(BulidCmdStatus.None, commond);
+            Send(BulidCmdStatus.CMD_OK, commond);
         }
     }
 }

@@ -1,5 +1,4 @@
 using K12AdapterLibrary.AnswerAdapter;
-using K12AdapterLibrary.Base;
 using K12AdapterLibrary.Models;
 using System;
 using System.Collections.Generic;

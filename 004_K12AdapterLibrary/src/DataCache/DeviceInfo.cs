@@ -1,6 +1,4 @@
 using K12AdapterLibrary.AnswerAdapter;
-using K12AdapterLibrary.AnswerAdapter.Packet;
-using K12AdapterLibrary.Command;
 using K12AdapterLibrary.Models;
 
 namespace K12AdapterLibrary.DataCache

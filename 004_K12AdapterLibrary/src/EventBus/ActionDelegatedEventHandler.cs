@@ -1,6 +1,6 @@
 using System;
 
-namespace K12AdapterLibrary.EventBus
+namespace K12SmartLessonForPad.EventBus
 {
     /// <summary>
     /// 默认委托类

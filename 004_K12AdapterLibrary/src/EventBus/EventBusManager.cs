@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 
-namespace K12AdapterLibrary.EventBus
+namespace K12SmartLessonForPad.EventBus
 {
     /// <summary>
     /// 事件总线
@@ -103,7 +103,7 @@ namespace K12AdapterLibrary.EventBus
         /// rest, and the callback then gets the event with false and that exception. With no
         /// handlers the callback gets false and a null exception.
         /// </summary>
-        public void Publish<TEventData>(TEventData tEvent, Action<TEventData, bool, Exception> callback) where TEventData : IEventData
+        public void Publish<TEventData>(TEventData tEvent, Action<TEventData, bool, Exception> callback = null) where TEventData : IEventData
         {
             var type = typeof(TEventData);
             // Publishing reads the list without taking _syncObject, so a subscribe or unsubscribe
@@ -146,8 +146,8 @@ namespace K12AdapterLibrary.EventBus
                     var lstEventHandler = _dicEventHandler[type];
                     if (lstEventHandler != null)
                     {
-                        // Handlers match by runtime type only, so this removes the first handler
-                        // of the same class, which may not be the instance passed in.
+                        // Handlers match by Equals: the same instance, or a wrapper of the same
+                        // delegate.
                         if (lstEventHandler.Exists(deh => eventHandlerEquals(deh, eventHandler)))
                         {
                             var willRemove = lstEventHandler.First(deh => eventHandlerEquals(deh, eventHandler));
@@ -162,9 +162,7 @@ namespace K12AdapterLibrary.EventBus
 
         private readonly Func<object, object, bool> eventHandlerEquals = ((o1, o2) =>
         {
-            var firstType = o1.GetType();
-            var secondType = o2.GetType();
-            return firstType == secondType;
+            return o1.Equals(o2);
         });
 
         private static Dictionary<Type, List<object>> _dicEventHandler = new Dictionary<Type, List<object>>();

@@ -1,4 +1,4 @@
-namespace K12AdapterLibrary.EventBus
+namespace K12SmartLessonForPad.EventBus
 {
     /// <summary>
     /// Handles one event and returns event data of the same type.

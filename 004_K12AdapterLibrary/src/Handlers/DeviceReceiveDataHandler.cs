@@ -1,4 +1,4 @@
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
 using System;
@@ -36,16 +36,16 @@ namespace K12AdapterLibrary.Handlers
                     EventBusManager.Instance.Publish(new LogEventData(LogEventData.LogType.Info, "[DEV-行105]-" + model.ErrorMsg));
                     return;
                 }
-                if (status == ResponseStatus.Data)
+                if (status == ResponseStatus.RES_DATA)
                 {
                     this.mReceiveDataHandler.Entry(model);
                 }
-                else if (status == ResponseStatus.ACKO)
+                else if (status == ResponseStatus.RES_ACKO)
                 {
                     // A model that is not an ACKOModel reaches the handler as null.
                     this.mReceiveACKOHandler.Entry(model as ACKOModel);
                 }
-                else if (status == ResponseStatus.ACKE)
+                else if (status == ResponseStatus.RES_ACKE)
                 {
                     this.mReceiveACKEHandler.Entry(model);
                 }

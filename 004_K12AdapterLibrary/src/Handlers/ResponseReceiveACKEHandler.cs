@@ -1,5 +1,5 @@
 using K12AdapterLibrary.DataCache;
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
 

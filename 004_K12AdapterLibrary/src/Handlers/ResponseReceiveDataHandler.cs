@@ -5,7 +5,7 @@ using System.Text;
 using K12AnswerAdapter;
 using K12AdapterLibrary.AnswerAdapter;
 using K12AdapterLibrary.DataCache;
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models;
 using K12AdapterLibrary.Models.EventModel;
 

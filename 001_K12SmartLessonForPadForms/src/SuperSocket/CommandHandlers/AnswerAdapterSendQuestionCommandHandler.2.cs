@@ -60,7 +60,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
                 //返回空字符串，说明发送成功
                 if (!string.IsNullOrWhiteSpace(result))
                 {
-                    K12AdapterLibrary.EventBus.EventBusManager.Instance.Publish(new K12AdapterLibrary.Models.EventModel.DistrubteQuestionResultEventData(command.data.cmd, result));
+                    K12SmartLessonForPad.EventBus.EventBusManager.Instance.Publish(new K12AdapterLibrary.Models.EventModel.DistrubteQuestionResultEventData(command.data.cmd, result));
                 }
                 else
                 {

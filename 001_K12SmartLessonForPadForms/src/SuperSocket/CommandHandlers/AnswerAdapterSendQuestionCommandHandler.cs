@@ -86,7 +86,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
                 // published as the result and nothing goes to the base stations.
                 if (CacheCloudClassroom.IsMainClassroom && CacheCloudClassroom.IsAttendClass && !WebSocketManager.Instance.IsWebsocketConnect)
                 {
-                    K12AdapterLibrary.EventBus.EventBusManager.Instance.Publish(new DistrubteQuestionResultEventData(obj.data.cmd, "没有连上云平台"));
+                    K12SmartLessonForPad.EventBus.EventBusManager.Instance.Publish(new DistrubteQuestionResultEventData(obj.data.cmd, "没有连上云平台"));
                     return;
                 }
                 var result = sender.Send(obj.data);
@@ -94,7 +94,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
                 // are skipped.
                 if (!string.IsNullOrWhiteSpace(result))
                 {
-                    K12AdapterLibrary.EventBus.EventBusManager.Instance.Publish(new DistrubteQuestionResultEventData(obj.data.cmd, result));
+                    K12SmartLessonForPad.EventBus.EventBusManager.Instance.Publish(new DistrubteQuestionResultEventData(obj.data.cmd, result));
                     return;
                 }
 

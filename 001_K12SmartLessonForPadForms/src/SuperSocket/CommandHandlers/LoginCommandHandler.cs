@@ -88,11 +88,11 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
                         DataCache.CacheStatus.CurrentNetworkMode = loginInfo.Kid == "000000" ? DataCache.CacheStatus.NetworkMode.WAN : DataCache.CacheStatus.NetworkMode.LAN;
                         if(DataCache.CacheStatus.CurrentNetworkMode == DataCache.CacheStatus.NetworkMode.LAN)
                         {
-                            K12AdapterLibrary.DataCache.CacheDataFactory.CurrentUsageMode = K12AdapterLibrary.DataCache.CacheDataFactory.UsageMode.LAN;
+                            K12AdapterLibrary.DataCache.CacheDataFactory.CurrentUsageMode = K12AdapterLibrary.DataCache.CacheDataFactory.UsageMode.Network;
                         }
                         else
                         {
-                            K12AdapterLibrary.DataCache.CacheDataFactory.CurrentUsageMode = K12AdapterLibrary.DataCache.CacheDataFactory.UsageMode.WAN;
+                            K12AdapterLibrary.DataCache.CacheDataFactory.CurrentUsageMode = K12AdapterLibrary.DataCache.CacheDataFactory.UsageMode.Single;
                         }
 
                         //如果处于广域网连接状态，Type是PCUsageType.Single

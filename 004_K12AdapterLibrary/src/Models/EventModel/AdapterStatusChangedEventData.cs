@@ -1,5 +1,5 @@
 using K12AdapterLibrary.AnswerAdapter;
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 
 namespace K12AdapterLibrary.Models.EventModel
 {

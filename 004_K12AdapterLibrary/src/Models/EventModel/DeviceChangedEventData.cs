@@ -1,4 +1,4 @@
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 
 namespace K12AdapterLibrary.Models.EventModel
 {

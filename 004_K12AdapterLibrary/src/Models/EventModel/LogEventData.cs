@@ -1,4 +1,4 @@
-using K12AdapterLibrary.EventBus;
+using K12SmartLessonForPad.EventBus;
 using System;
 
 namespace K12AdapterLibrary.Models.EventModel
