@@ -53,7 +53,7 @@ namespace K12SmartLessonForPad.WPS
                     // Every wpp and wps process is killed before the new instance starts, so a
                     // presentation left open by an earlier request is closed without saving.
                     KillProcess();
-                    wpsObjApp = (Wpp.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                    wpsObjApp = new Wpp.Application();
                     Wpp.Presentations pptPresents = wpsObjApp.Presentations;
                     // Opens read-only and untitled, with a window, because the slide show needs a
                     // window to run in.
@@ -295,10 +295,13 @@ namespace K12SmartLessonForPad.WPS
         {
             bool isInUse = true;
             FileStream fs = null;
+            // A missing file is held by no program; opening it reports the error to the client.
+            if (!File.Exists(fileName))
+                return false;
             try
             {
                 // An exclusive read open fails while another process holds the file, and that
-                // failure is read as in use. A missing file is counted as in use too.
+                // failure is read as in use.
                 fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None);
                 isInUse = false;
             }

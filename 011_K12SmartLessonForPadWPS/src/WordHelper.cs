@@ -27,9 +27,9 @@ namespace K12SmartLessonForPad.WPS
 
                 string outputFileName = wordModel.PDFExportFileName;
 
-                // Creates the word processor through its COM class id, so the class has to be
-                // registered on the machine.
-                Word._Application wordApplication = (Word.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
+                // Creates the word processor through the coclass of Word.Application: its COM class
+                // where the interop types are embedded, the stand-in where there is no COM.
+                Word._Application wordApplication = new Word.Application();
                 // Marking the normal template as saved keeps Quit from stopping at a save prompt
                 // for it.
                 wordApplication.NormalTemplate.Saved = true;
@@ -82,8 +82,9 @@ namespace K12SmartLessonForPad.WPS
                 ((Word._Document)document).Close(ref missing, ref missing, ref missing);
 
                 // Releasing the document proxy lets the document be freed before the application
-                // quits.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(document);
+                // quits; a document that is no COM proxy (the stand-in) has none to release.
+                if (System.Runtime.InteropServices.Marshal.IsComObject(document))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(document);
                 
                 missing = System.Type.Missing;
                 object saveChange = System.Type.Missing;

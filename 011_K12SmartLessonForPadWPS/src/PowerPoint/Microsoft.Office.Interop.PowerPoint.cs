@@ -130,7 +130,6 @@ namespace PowerPoint {
     [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     [System.Runtime.InteropServices.ComImport()]
     [System.Runtime.InteropServices.GuidAttribute("91493469-5A91-11CF-8700-00AA0060263B")]
-    [System.Reflection.DefaultMemberAttribute("Item")]
     public interface Slides : Collection {
         
         /// <remarks/>
