@@ -7,13 +7,13 @@ namespace K12SmartLessonForPad.Forms.Utility
     /// <summary>
     /// 滚动条样式帮助类
     /// </summary>
-    public class ScrollBarStyles
+    public static class ScrollBarStyles
     {
         /// <summary>
         /// 设置ListBox滚动条样式
         /// </summary>
         /// <param name="dsk_Listbox"></param>
-        public static void SetListBoxScrollBarStyle(DSkinListBox dsk_Listbox)
+        public static void SetListBoxScrollBarStyle(this DSkinListBox dsk_Listbox)
         {
             // All three methods use pure black with only alpha varied, so each bar tints whatever
             // lies beneath it instead of painting a solid color.
