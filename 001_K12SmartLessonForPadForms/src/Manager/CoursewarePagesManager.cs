@@ -287,7 +287,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     DocumentImageControlAysnc(urlEncodeFileName);
                 }
 
-                DocumentType type = DocumentChecks.DocumentCheck(urlEncodeFileName);
+                DocumentType type = DocumentHelper.DocumentCheck(urlEncodeFileName);
 
                 // An SWF from the drive is opened at once. That closes any other open player
                 // through CloseAll.

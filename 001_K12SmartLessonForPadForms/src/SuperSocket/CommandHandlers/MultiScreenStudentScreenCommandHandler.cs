@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using K12SmartLessonForPad.EventBus;
+using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.EventModels.MultiScreenModel;
 using K12SmartLessonForPad.Utility.NetWork;
