@@ -154,6 +154,7 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
                         break;
                     }
                 case FileNames.GlobalFiles:
+                case FileNames.APK:
                     {
                         location = GlobalFileRelativeLocation();
                         break;
@@ -234,6 +235,22 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
         DocumentImagesFiles,
         CaptureRecordFiles,
         CloudFiles,
-        StorageFiles
+        StorageFiles,
+        // Link kinds named by the callers: installers (APK) lie in GlobalFiles, the others in
+        // the teacher's upload folder (the default branch of GetFileUrlAddress).
+        APK,
+        Upload,
+        UploadFile,
+        UploadFilePath,
+        UPLOADFILENAME,
+        CloudTeach,
+        PaintingFileName,
+        KingHandAnswerFileName,
+        STUFILES,
+        STUDENTEXTEN,
+        STUSHARESFLIES,
+        StudentCommonFiles,
+        WritePad_AnswerThumbs,
+        MultiScreenDistributeSubject
     }
 }

@@ -16,7 +16,19 @@ namespace K12SmartLessonForPad.Data.Dto.DataCache
             Boradcast = 1 << 0,
             StudentShared = 1 << 1,
             StudentShow = 1 << 2,
-            AssignStudentShow = 1 << 3
+            AssignStudentShow = 1 << 3,
+            StartShare = 1 << 4,
+            KidLivingStart = 1 << 5,
+            ExhibitionLivingStart = 1 << 6,
+            CloudLivingStart = 1 << 7,
+            PlatformControl = 1 << 8,
+            KidLivingControl = 1 << 9,
+            JointControlling = 1 << 10,
+            // Read when the teacher drops, to end what is still running: each is the bit that the
+            // command starting it sets ("46" sharing, "54" live watch, "52" platform live).
+            IsStartAnswer = StartShare,
+            IsStartExam = KidLivingStart,
+            IsExhibition = PlatformControl
         }
         public const string SCREENLOCKSTATUS = "L";
         public const string SCREENUNLOCKSTATUS = "O";
@@ -61,10 +73,20 @@ namespace K12SmartLessonForPad.Data.Dto.DataCache
         /// Teacher Kid used in single mode.
         /// </summary>
         public const string SINGLETEACHERKID = "000000";
+        /// <summary>
+        /// Network: the teacher signed in with a platform account (LAN); Single: the single-mode
+        /// teacher Kid (WAN). The other names are the ones callers test.
+        /// </summary>
         public enum NetworkMode
         {
             Network,
-            Single
+            Single,
+            LAN = Network,
+            Online = Network,
+            Internet = Network,
+            WAN = Single,
+            Offline = Single,
+            Local = Single
         }
         public static NetworkMode CurrentNetworkMode { get; set; } = NetworkMode.Network;
         public static bool PCDocumentToolPanelDisplayStatus { get; set; } = false;
