@@ -20,6 +20,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using System.IO;
 using System;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 
 namespace K12SmartLessonForPad.Forms.Manager
 {

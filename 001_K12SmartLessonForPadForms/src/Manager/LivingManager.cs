@@ -13,6 +13,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 
 namespace K12SmartLessonForPad.Forms.Manager
 {

@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using StudentList = K12SmartLessonForPad.Data.Dto.Models.StudentList;
 
 namespace K12SmartLessonForPad.Forms.Manager
 {

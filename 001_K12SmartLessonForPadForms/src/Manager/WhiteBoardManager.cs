@@ -10,6 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using SlideControlModel = K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
+using DocumentControlModel = K12SmartLessonForPad.Forms.Models.EventModels.DocumentControlModel;
 
 namespace K12SmartLessonForPad.Forms.Manager
 {

@@ -2,7 +2,7 @@ using DSkin.Controls;
 using DSkin.DirectUI;
 using DSkin.Forms;
 using K12SmartLessonForPad.Data.Dto.Constants;
-using K12SmartLessonForPad.Data.Dto.Models.OperationlogModels;
+using DocumentControlModel = K12SmartLessonForPad.Forms.Models.EventModels.DocumentControlModel;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.Manager;
@@ -15,6 +15,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ImageOperateModel = K12SmartLessonForPad.Forms.Models.EventModels.ImageOperateModel;
+using SlideControlModel = K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
 
 namespace K12SmartLessonForPad.Forms.UForms
 {

@@ -7,6 +7,7 @@ using K12SmartLessonForPad.Forms.SuperSocket;
 using K12SmartLesson.Common.Extensions;
 using K12SmartLesson.Common.Helpers;
 using Newtonsoft.Json;
+using DataCache = K12AdapterLibrary.DataCache;
 
 namespace K12SmartLessonForPad.Forms.Utility
 {

@@ -17,6 +17,7 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Forms.SuperSocket;
+using SlideControlModel = K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
 
 namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
 {

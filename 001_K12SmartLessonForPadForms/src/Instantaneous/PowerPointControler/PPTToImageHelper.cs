@@ -6,6 +6,7 @@ using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Forms.Utility;
+using SlideControlModel = K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
 
 namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
 {

@@ -3,6 +3,7 @@ using K12SmartLessonForPad.Forms.SuperSocket;
 using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using K12SmartLessonForPad.Data.Dto;
 using System;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {

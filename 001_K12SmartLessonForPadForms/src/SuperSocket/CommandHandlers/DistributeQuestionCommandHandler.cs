@@ -16,6 +16,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SuperSocket.SocketBase;
 using K12SmartLesson.Common.Helpers;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {

@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using SuperSocket.SocketBase;
 using System.Collections.Generic;
 using K12SmartLesson.Common.Helpers;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {
     public class ExhibitionLivingWatchCommandHandler : BaseHistoryRecordCommandHandler<JObject>

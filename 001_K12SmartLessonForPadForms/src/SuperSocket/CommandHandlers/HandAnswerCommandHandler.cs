@@ -14,6 +14,7 @@ using SuperSocket.SocketBase;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using System;
 using K12SmartLesson.Common.Defines;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {
     class HandAnswerCommandHandler : BaseCommandHandler

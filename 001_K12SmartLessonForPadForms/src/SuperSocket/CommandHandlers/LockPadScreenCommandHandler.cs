@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using SuperSocket.SocketBase;
 using System;
 using K12SmartLesson.Common.Helpers;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {
     public class LockPadScreenCommandHandler : BaseCommandHandler

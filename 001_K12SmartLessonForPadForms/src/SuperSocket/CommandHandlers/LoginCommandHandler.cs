@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using K12SmartLesson.Common.Helpers;
 using System.Threading;
+using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {
     public class LoginCommandHandler : BaseCommandHandler
