@@ -68,7 +68,10 @@ namespace K12SmartLessonForPad.Tests.WPS
             monitor.WaitForExit(5000);
             foreach (var helper in Process.GetProcessesByName("K12SmartLessonWPS"))
                 if (File.ReadAllText($"/proc/{helper.Id}/cmdline").Contains(Dir))
+                {
                     helper.Kill();
+                    helper.WaitForExit(5000);
+                }
             peer.Close();
             listener.Stop();
             Directory.Delete(Dir, true);
