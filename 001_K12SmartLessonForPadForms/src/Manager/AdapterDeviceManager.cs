@@ -93,7 +93,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                         CacheDataFactory.StudentList.Add(newStudentInfo);
                         // The new entry is also pushed to the adapter session, so both sides carry
                         // the same name and serial number.
-                        K12AnwerAdapterSessionFactory.UpdateSessionInfo(new List<K12AdapterLibrary.Models.StudentInfo>() {
+                        K12AnwerAdapterSessionFactory.UpdateSessionInfo(new List<StudentInfo>() {
                     StudentListMapping.StudentListToAdpaterStudentList(newStudentInfo)
                 });
                     }

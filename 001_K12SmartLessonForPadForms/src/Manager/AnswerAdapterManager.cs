@@ -59,7 +59,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 {
                     adapterStudentInfo.AddSN(evt.SN);
                 }
-                K12AdapterLibrary.DataCache.CacheDataFactory.UpdateStudentList(new List<K12AdapterLibrary.Models.StudentInfo> { adapterStudentInfo });
+                K12AdapterLibrary.DataCache.CacheDataFactory.UpdateStudentList(new List<StudentInfo> { adapterStudentInfo });
             }
             catch (Exception ex)
             {

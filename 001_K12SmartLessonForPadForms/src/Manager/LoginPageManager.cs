@@ -126,7 +126,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 // view instead of opening it.
                 if (evt.Type == "T")
                 {
-                    if (evt.Result == ResultType.失败)
+                    if (evt.Result == ResultType.Fail)
                     {
                         AttendClassHandler?.Invoke(ControlType.关闭);
                         return evt;

@@ -91,7 +91,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 return null;
             }
             // All COM and form work runs synchronously on the UI thread. Exceptions are logged
-            // there, so the caller always gets Sucess back.
+            // there, so the caller always gets Success back.
             _mainContext.Invoke(new Action(() =>
             {
                 try
@@ -196,7 +196,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 }
             }));
 
-            powerPointInfo.Result = ResultType.Sucess;
+            powerPointInfo.Result = ResultType.Success;
             return powerPointInfo;
         }
 

@@ -122,7 +122,7 @@ namespace K12SmartLessonForPad.Services.Immp
             }
             catch (Exception ex)
             {
-                evt.Result = ResultType.Failure;
+                evt.Result = ResultType.Fail;
                 _logService.WriteLog(typeof(StudentShareService), ex);
             }
             return evt;

@@ -1,5 +1,6 @@
 using K12AdapterLibrary.DataCache;
 using K12AdapterLibrary.Models;
+using K12SmartLessonForPad.Data.Dto.Models;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
 using System;

@@ -1,6 +1,7 @@
 using K12AdapterLibrary.DataCache;
 using K12SmartLessonForPad.EventBus;
 using K12AdapterLibrary.Models;
+using K12SmartLessonForPad.Data.Dto.Models;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
 using System;

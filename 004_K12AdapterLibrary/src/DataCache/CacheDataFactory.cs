@@ -1,5 +1,6 @@
 using K12AdapterLibrary.AnswerAdapter;
 using K12AdapterLibrary.Models;
+using K12SmartLessonForPad.Data.Dto.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

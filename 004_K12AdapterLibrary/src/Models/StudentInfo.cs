@@ -4,10 +4,11 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
 
-namespace K12AdapterLibrary.Models
+namespace K12SmartLessonForPad.Data.Dto.Models
 {
     /// <summary>
-    /// A student and the keypad identifiers matched to them.
+    /// A student and the keypad identifiers matched to them. One class for the roster the pads send
+    /// (command "03") and the clicker library, so it lives here where both can see it.
     /// </summary>
     public class StudentInfo
     {
@@ -24,6 +25,16 @@ namespace K12AdapterLibrary.Models
         public bool IsLogin { get; set; }
 
         public string SNumber { get; set; }
+
+        /// <summary>
+        /// Clicker serial number as the roster sends it; AddSN files it into SnList.
+        /// </summary>
+        public string SN { get; set; }
+
+        /// <summary>
+        /// Writing-pad id (AlroTix uid or TelmeNia mac) bound to the student.
+        /// </summary>
+        public string Wacom_SN { get; set; }
 
         public List<string> SnList { get; private set; } = new List<string>();
 

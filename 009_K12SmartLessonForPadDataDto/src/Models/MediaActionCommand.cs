@@ -2,6 +2,7 @@ namespace K12SmartLessonForPad.Data.Dto.Models
 {
     /// <summary>
     /// 音视频操作命令.
+    /// The pad's "Flag" of the media command; the handler's names are listed with each value.
     /// </summary>
     public enum MediaActionCommand
     {
@@ -9,11 +10,13 @@ namespace K12SmartLessonForPad.Data.Dto.Models
         /// 播放.
         /// </summary>
         Play = 1,
+        Open = Play,
 
         /// <summary>
         /// 停止.
         /// </summary>
         Stop = 2,
+        Close = Stop,
 
         /// <summary>
         /// 暂停.
@@ -29,15 +32,18 @@ namespace K12SmartLessonForPad.Data.Dto.Models
         /// 定位.
         /// </summary>
         Locate = 5,
+        SetLocate = Locate,
 
         /// <summary>
         /// 音量.
         /// </summary>
         Volume = 6,
+        SetVolume = Volume,
 
         /// <summary>
         /// 显示.
         /// </summary>
-        Display = 7
+        Display = 7,
+        SetDisplay = Display
     }
 }

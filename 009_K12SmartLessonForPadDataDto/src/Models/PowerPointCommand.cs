@@ -8,7 +8,7 @@ namespace K12SmartLessonForPad.Data.Dto.Models
         Open = 1,
         Close = 2,
         Next = 3,
-        Preview = 4,
-        Specify = 5
+        Previous = 4,
+        GoTo = 5
     }
 }

@@ -1,4 +1,4 @@
-using K12AdapterLibrary.Models;
+using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Forms.Models;
 
 namespace K12SmartLessonForPad.Forms.Models.Mapping

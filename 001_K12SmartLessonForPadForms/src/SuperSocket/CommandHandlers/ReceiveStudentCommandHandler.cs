@@ -51,7 +51,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
                 // The adapter library keeps its own list. It is rebuilt by mapping each entry of
                 // the refreshed local list.
                 K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Clear();
-                var studentList = new List<K12AdapterLibrary.Models.StudentInfo>();
+                var studentList = new List<StudentInfo>();
                 studentList.AddRange(CacheDataFactory.StudentList.Select(p => StudentListMapping.StudentListToAdpaterStudentList(p)));
                 K12AdapterLibrary.DataCache.CacheDataFactory.UpdateStudentList(studentList);
                 //记录返回
@@ -111,7 +111,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 
                 SingleStudentListManager.Instance.CheckStudentListDifferName(data.data.Students.ToList());
 
-                var students = new List<K12AdapterLibrary.Models.StudentInfo>();
+                var students = new List<StudentInfo>();
                 model.Students.ToList().ForEach(p =>
                 {
                     students.Add(StudentListMapping.StudentListToAdpaterStudentList(p));

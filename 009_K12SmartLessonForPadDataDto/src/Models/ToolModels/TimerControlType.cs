@@ -2,6 +2,8 @@ namespace K12SmartLessonForPad.Data.Dto.Models.ToolModels
 {
     /// <summary>
     /// 多彩计时器控制类型.
+    /// TimerControlInfo.Flag is a string holding the name (TimerControlType.ShutDown.ToString()),
+    /// so every value keeps a name of its own.
     /// </summary>
     public enum TimerControlType
     {
@@ -28,6 +30,11 @@ namespace K12SmartLessonForPad.Data.Dto.Models.ToolModels
         /// <summary>
         ///设置时间.
         /// </summary>
-        CH = 5
+        CH = 5,
+
+        /// <summary>
+        ///教师断开时关闭计时器.
+        /// </summary>
+        ShutDown = 6
     }
 }
