@@ -258,7 +258,7 @@ namespace K12AlroTixWritingPad
             return SetAnsnwerTypeByte(ansType, index, Encoding.Default.GetBytes(mac));
         }
 
-        public bool SetAnsnwerTypeByte(enumAnsType ansType, int index, byte[] mac)
+        public bool SetAnsnwerTypeByte(enumAnsType ansType, int index, byte[] mac = null)
         {
             // AT_NONE and any value above 4 are rejected before reaching native code.
             if (ansType == enumAnsType.AT_NONE || (int)ansType > 4)
@@ -296,7 +296,7 @@ namespace K12AlroTixWritingPad
         /// <summary>
         /// 多设备开始答题时题型公共状态（不保存单独的状态得用逗号隔开）
         /// </summary>
-        public bool SetMultiCommonAnswerStateByte(enumAnsStatus ansStatus, byte[] mac)
+        public bool SetMultiCommonAnswerStateByte(enumAnsStatus ansStatus, byte[] mac = null)
         {
             return WritePadInterop.ugWifiCommonAnswerState(ansStatus, mac) == 0;
         }
@@ -315,7 +315,7 @@ namespace K12AlroTixWritingPad
         /// <summary>
         /// 设置设备状态
         /// </summary>
-        public bool SetAnswerStatus(enumAnsStatus ansStatus, string mac)
+        public bool SetAnswerStatus(enumAnsStatus ansStatus, string mac = null)
         {
             // An empty or whitespace mac is sent as null. Here success is reported for a non-zero
             // native result.
@@ -345,7 +345,7 @@ namespace K12AlroTixWritingPad
             WritePadInterop.ugWifiSetDisplayInfos(infoData, infoData.Length, mac);
         }
 
-        public void SetDisplayInfoByte(string info, byte[] mac)
+        public void SetDisplayInfoByte(string info, byte[] mac = null)
         {
             var infoData = Encoding.Default.GetBytes(info);
             WritePadInterop.ugWifiSetDisplayInfos(infoData, infoData.Length, mac);

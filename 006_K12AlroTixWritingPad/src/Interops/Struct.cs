@@ -33,7 +33,14 @@ namespace K12AlroTixWritingPad.Interops
         TM_SUSPEND = 0,//暫停
         TM_WRITE = 1,//批改
         TM_KEY = 2,//答題
-        TM_COMB = 3//混合酬載
+        TM_COMB = 3,//混合酬載
+        // Names the teacher-side code uses, on the modes above: a pad starts (and goes back) in
+        // combined mode, answers questions and rushes with keys, and writes while shown.
+        Init = TM_COMB,
+        TABLET_MODE_NORMAL = TM_COMB,
+        Question = TM_KEY,
+        Rush = TM_KEY,
+        TABLET_MODE_GROUP_SHOW = TM_WRITE
     }
 
     /// <summary>
@@ -46,7 +53,9 @@ namespace K12AlroTixWritingPad.Interops
         /// </summary>
         AS_START = 0,//開始
         AS_STOP = 1,//暫停
-        AS_END = 2//結束
+        AS_END = 2,//結束
+        StopSerialResponse = AS_END,
+        ANS_DIS = AS_STOP
     }
 
     /// <summary>
@@ -67,6 +76,7 @@ namespace K12AlroTixWritingPad.Interops
         CIT_DEVUID = 7,//UID
         CIT_ANS_KEY = 8,//客戶端的數字按鍵信息
         CIT_ANS_SIGNAL = 9,//在作答狀態下，發送筆峰與面板遥控器數據上報信息
+        CLIENT_UPDATE_PROPERTY = CIT_PEN,//其他書寫板轉來的筆跡
     }
 
     /// <summary>
@@ -82,7 +92,9 @@ namespace K12AlroTixWritingPad.Interops
         AT_JUDGMENT = 1, //判斷題
         AT_SINGLE_OPT = 2,//單選題
         AT_MULTI_OPT = 3,//複選題
-        AT_RUSHED_ANS = 4//搶答
+        AT_RUSHED_ANS = 4,//搶答
+        Undefine = AT_NONE,
+        SingleChoice = AT_SINGLE_OPT
     }
 
     /// <summary>
