@@ -14,7 +14,6 @@ using K12SmartLessonForPad.Data.Dto.Models.PackageModels;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using K12SmartLessonForPad.Data.Dto.Models.ToolModels;
 using K12SmartLessonForPad.Data.Dto.Models.WritePadModels;
-using K12SmartLessonForPad.Delegates;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.AnswerAdapter.Models;
 using K12SmartLessonForPad.Forms.FrmPage;

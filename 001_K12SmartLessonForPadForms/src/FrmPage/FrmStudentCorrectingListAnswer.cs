@@ -1,5 +1,4 @@
 using K12SmartLessonForPad.Data.Dto.Models;
-using K12SmartLessonForPad.Delegates;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models.EventModels;

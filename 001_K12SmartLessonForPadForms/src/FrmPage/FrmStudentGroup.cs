@@ -1,11 +1,9 @@
 using K12SmartLessonForPad.Data.Dto;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.ConnectModels;
-using K12SmartLessonForPad.Data.Dto.Models.Student;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Forms.UserControls;
-using K12SmartLessonForPad.Services.Facade;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Forms.UserControls;
-using K12SmartLessonForPad.Services.Facade;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,14 +12,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using K12SmartLessonForPad.Forms.Models;
-using K12AnswerAdapter.Models;
 using System.Linq;
 using K12SmartLessonForPad.Utility;
 using K12SmartLessonForPad.Data.Dto;
 using DSkin.Forms;
-using K12SmartLessonForPad.WebServer.WebApiControlers;
-using K12AnswerAdapter.AnswerTypeHandler;
-using K12SmartLessonForPad.Forms.Controls;
 
 namespace K12SmartLessonForPad.Forms.FrmPage
 {

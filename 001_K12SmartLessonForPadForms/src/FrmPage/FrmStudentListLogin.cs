@@ -1,15 +1,9 @@
 using K12SmartLessonForPad.Data.Dto.DataCache;
-using K12SmartLessonForPad.Data.Dto.Extensions;
 using K12SmartLessonForPad.Data.Dto.Models;
-using K12SmartLessonForPad.Forms.Enums;
-using K12SmartLessonForPad.Forms.FrmTemplatePage;
 using K12SmartLessonForPad.Forms.Instantaneous;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.MessageManager;
 using K12SmartLessonForPad.Forms.Models.EventModels;
-using K12SmartLessonForPad.Forms.Tool;
 using K12SmartLessonForPad.Forms.UserControls;
-using K12SmartLessonForPad.Properties;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -10,7 +10,6 @@ using K12SmartLessonForPad.Forms.AnswerAdapter;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Forms.Models.Mapping;
 using K12SmartLessonForPad.Forms.SuperSocket;
-using K12SmartLessonForPad.Utility.Helpers;
 using K12SmartLesson.Common.Helpers;
 using Newtonsoft.Json;
 using System.Collections.Generic;

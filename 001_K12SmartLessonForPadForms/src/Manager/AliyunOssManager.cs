@@ -1,5 +1,4 @@
 using Aliyun.OSS;
-using Aliyun.OSS.Common;
 using System;
 using System.IO;
 

@@ -3,7 +3,6 @@ using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.SettingModel;
-using K12SmartLessonForPad.Log;
 using System;
 using System.IO;
 using System.Xml;

@@ -10,7 +10,6 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.Models.CloudClassroom;
 using K12SmartLessonForPad.Forms.Models.EventModels;
-using K12SmartLessonForPad.Forms.Models.ManagerArgs;
 using K12SmartLessonForPad.Forms.SuperSocket;
 using K12SmartLessonForPad.Forms.Utility;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.SuperSocket;
 using K12SmartLessonForPad.Forms.Utility;
-using K12SmartLessonForPad.Log;
 using K12SmartLessonForPad.Utility;
 using System;
 using System.Collections.Generic;

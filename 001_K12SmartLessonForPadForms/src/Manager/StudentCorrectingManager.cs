@@ -7,8 +7,6 @@ using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
-using K12SmartLessonForPad.Data.Dto.Models.Common;
-using K12SmartLessonForPad.Data.Dto.Models.LearnResoucesModels;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.FrmPage;

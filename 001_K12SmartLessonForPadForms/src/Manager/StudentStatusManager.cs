@@ -2,7 +2,6 @@ using K12AdapterLibrary.AnswerAdapter;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Forms.SuperSocket;
-using K12SmartLessonForPad.Log;
 using System;
 using System.Collections.Generic;
 

@@ -5,7 +5,6 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.EventModels;
-using K12SmartLessonForPad.Log;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
 using K12SmartLesson.Common.Helpers;
-using K12SmartLessonForPad.Forms.Classes;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.UForms.MyUserControls;
 using System.Windows.Forms;
 
 namespace K12SmartLessonForPad.Forms.UForms

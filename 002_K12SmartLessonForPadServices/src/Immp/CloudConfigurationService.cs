@@ -1,5 +1,3 @@
-using K12SmartLessonForPad.Data.Dto.Models.Teacher;
-using K12SmartLessonForPad.Data.Dto.Models.Pad;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Services.Interfaces;
 using System;

@@ -1,5 +1,4 @@
 using DSkin.Controls;
-using Welvera.AnswerCardTools.ClassManger;
 using K12AdapterLibrary.Models;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Properties;

@@ -7,7 +7,6 @@ using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.WritePadModels;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.SuperSocket;
-using K12SmartLessonForPad.Forms.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

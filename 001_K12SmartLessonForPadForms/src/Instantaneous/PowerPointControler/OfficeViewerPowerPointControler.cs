@@ -7,7 +7,6 @@ using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.Device.K12Model;
 using K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
-using K12SmartLessonForPad.Services.Server;
 using System;
 using System.IO;
 

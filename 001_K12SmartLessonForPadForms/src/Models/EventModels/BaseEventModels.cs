@@ -6,8 +6,6 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using Newtonsoft.Json.Linq;
 using K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
-using K12SmartLessonForPad.Data.Dto.Models.StudentGroupModels;
-using K12SmartLessonForPad.Utility.ToolManagement.ScreenShotTool;
 using static K12SmartLessonForPad.Forms.Constants;
 
 namespace K12SmartLessonForPad.Forms.Models.EventModels

@@ -1,5 +1,4 @@
 using K12SmartLessonForPad.EventBus;
-using K12SmartLessonForPad.Utility.CacheManagement;
 using System;
 
 namespace K12SmartLessonForPad.Forms.Models.MultiScreen

@@ -1,6 +1,5 @@
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
-using K12SmartLessonForPad.Forms.Utility.Websocket;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.Manager.QuestionManager;
 using K12SmartLessonForPad.Forms.Models.CloudClassroom;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Forms.Models.Websocket;
@@ -13,7 +12,6 @@ using Newtonsoft.Json;
 using SuperSocket.SocketBase;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using System;
-using K12SmartLesson.Common.Defines;
 using DataCache = K12SmartLessonForPad.Data.Dto.DataCache;
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
 {

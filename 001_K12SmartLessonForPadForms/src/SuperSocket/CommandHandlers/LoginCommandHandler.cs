@@ -4,7 +4,6 @@ using K12SmartLessonForPad.Data.Dto.Interfaces;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.ConnectModels;
 using K12SmartLessonForPad.EventBus;
-using K12SmartLessonForPad.Forms.GroupUserControl;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.CloudClassroom;

@@ -5,13 +5,11 @@ using K12SmartLessonForPad.Data.Dto.Models.ConnectModels;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.SuperSocket.CacheManagers;
-using K12SmartLessonForPad.Services.ConnectSrcipts;
 using K12SmartLessonForPad.Services.Immp;
 using K12SmartLessonForPad.Services.Interfaces;
 using K12SmartLessonForPad.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SmartLesson.K12AdapterServer;
 using System;
 using SuperSocket.SocketBase.Protocol;
 

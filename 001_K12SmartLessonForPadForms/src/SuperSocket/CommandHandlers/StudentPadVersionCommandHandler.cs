@@ -12,7 +12,6 @@ using K12SmartLessonForPad.Services.Immp;
 using K12SmartLessonForPad.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SmartLesson.K12AdapterServer;
 using System;
 using SuperSocket.SocketBase.Protocol;
 

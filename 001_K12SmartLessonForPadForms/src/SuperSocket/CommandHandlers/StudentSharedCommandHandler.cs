@@ -8,7 +8,6 @@ using K12SmartLessonForPad.Forms.SuperSocket.CacheManagers;
 using K12SmartLessonForPad.Forms.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SmartLesson.K12AdapterServer;
 using System;
 
 namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers

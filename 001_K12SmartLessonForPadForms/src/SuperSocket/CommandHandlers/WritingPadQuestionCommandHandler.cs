@@ -1,4 +1,3 @@
-using K12AdapterLibrary.StructurePackages;
 using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.Models.WritePadModels;
 using K12SmartLessonForPad.EventBus;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.SuperSocket.Common;
 using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using K12SmartLessonForPad.Forms.SuperSocket.Filters;
 using SuperSocket.SocketBase.Command;

@@ -1,6 +1,5 @@
 using System;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.SuperSocket.Common;
 using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using K12SmartLessonForPad.Forms.SuperSocket.Filters;
 using SuperSocket.SocketBase.Command;

@@ -1,5 +1,4 @@
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.SuperSocket.Common;
 using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using K12SmartLessonForPad.Forms.SuperSocket.Filters;
 using K12SmartLessonForPad.Services.Immp;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.SuperSocket.Common;
 using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using K12SmartLessonForPad.Forms.SuperSocket.Filters;
 using SuperSocket.SocketBase.Command;

@@ -4,12 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using K12SmartLessonForPad.Forms.Manager;
 using DSkin.Controls;
-using K12SmartLessonForPad.DataModels;
-using K12SmartLessonForPad.Data.DbContexts;
-using K12SmartLessonForPad.AnswerAdapter;
 using K12SmartLessonForPad.Utility;
-using K12SmartLessonForPad.Forms.Projects;
-using K12SmartLessonForPad.IPC;
 using FluentMigrator.Runner;
 
 namespace K12SmartLessonForPad.Forms.UserControls.Settings
