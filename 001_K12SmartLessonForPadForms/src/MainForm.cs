@@ -553,7 +553,7 @@ namespace K12SmartLessonForPad.Forms
         /// <summary>
         /// socket连接关闭
         /// </summary>
-        private void _socketServer_SessionClosed(K12SocketSession session, CloseReason value)
+        private void _socketServer_SessionClosed(K12SocketSession session, global::SuperSocket.SocketBase.CloseReason value)
         {
             string kid = session.Kid;
             string type = session.Type;

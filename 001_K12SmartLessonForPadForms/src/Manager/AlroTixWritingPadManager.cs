@@ -1,5 +1,6 @@
 using K12AlroTixWritingPad;
 using K12AlroTixWritingPad.Interops;
+using WritePadManager = K12AlroTixWritingPad.WritePadManager;
 using K12AlroTixWritingPad.Models;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.Constants;

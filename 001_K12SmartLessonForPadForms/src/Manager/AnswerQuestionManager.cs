@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using K12SmartLesson.Common.Helpers;
 using K12AdapterLibrary.DataCache;
+using CacheDataFactory = K12SmartLessonForPad.Data.Dto.DataCache.CacheDataFactory;
 
 namespace K12SmartLessonForPad.Forms.Manager
 {

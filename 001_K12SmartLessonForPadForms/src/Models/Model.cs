@@ -1,6 +1,7 @@
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Utility;
+using TimeUtils = K12SmartLessonForPad.Forms.Utility.TimeUtils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using K12SmartLessonForPad.Data.Dto.Models.AnswerAdapter;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.SuperSocket;
-using K12SmartLesson.Common.Extensions;
 using K12SmartLesson.Common.Helpers;
 using Newtonsoft.Json;
 using DataCache = K12AdapterLibrary.DataCache;

@@ -1,5 +1,6 @@
 using K12AlroTixWritingPad;
 using K12AlroTixWritingPad.Interops;
+using WritePadManager = K12AlroTixWritingPad.WritePadManager;
 using K12AlroTixWritingPad.Models;
 using K12TelmeNiaWritingPad.Models;
 using K12SmartLessonForPad.Data.Dto.DataCache;
