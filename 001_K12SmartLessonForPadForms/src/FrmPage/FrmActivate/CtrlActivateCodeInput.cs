@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
 {
-    public partial class CtrlActivateCodeInput : DSkinUserControl
+    public partial class CtrlActivateCodeInput : DSkinUserControl, EventBus.IEventHandler<Models.SchoolCodeInput>
     {
         private DSkinButton btnActivate;
 
@@ -128,6 +128,47 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
                 btnActivate.BaseColor = Color.FromArgb(82, 167, 251);
             }
             this.btnActivate.Enabled = enabled;
+        }
+
+        public Models.SchoolCodeInput EventHandle(Models.SchoolCodeInput evt)
+        {
+            // Activation needs both the box text and evt.SchoolCode to be non-blank. The code
+            // passed on is the box's, not evt.SchoolCode.
+            string code = string.Empty;
+            //启动时可能会被其他窗口覆盖,这里校验一下,保持自己的窗口为活跃窗口
+            if (ParentForm != null)
+            {
+                Invoke(new Action(() =>
+                {
+                    ParentForm.Activate();
+                }));
+            }
+
+            // The text is copied out through Invoke so the checks below run on the caller's thread
+            // without touching the control.
+            Invoke(new Action(() =>
+            {
+                code = inputTextbox.Content;
+            }));
+
+            if (string.IsNullOrWhiteSpace(code))
+            {
+                return evt;
+            }
+
+            if (string.IsNullOrWhiteSpace(evt.SchoolCode))
+            {
+                return evt;
+            }
+
+            if (OnActivate != null)
+            {
+                Invoke(new Action(() =>
+                {
+                    OnActivate(code);
+                }));
+            }
+            return evt;
         }
     }
 }

@@ -141,5 +141,23 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
                 this.label.Text = content;
             }
         }
+
+        public void SetContent(Models.ActivateModel activateModel)
+        {
+            this.content = activateModel.ActiveCode;
+            // A null ExpirationDate falls back to DateTime.MinValue, so the label is never built
+            // from null.
+            this.mDateTime = activateModel.ExpirationDate ?? DateTime.MinValue;
+            // The controls exist only after Load has run. Before that, only the fields are
+            // updated.
+            if (inputTextbox != null)
+            {
+                inputTextbox.Content = content;
+            }
+            if (label != null)
+            {
+                label.Text = "已激活！" + mDateTime.ToString("yyyy/MM/dd") + "到期";
+            }
+        }
     }
 }

@@ -25,6 +25,11 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
             base.Load += new EventHandler(this.CtrlModifyActivateCode_Load);
         }
 
+        public CtrlModifyActivateCode(string prevInputCode) : this()
+        {
+            this.mPrevInputCode = prevInputCode;
+        }
+
         /// <summary>
         /// Blank or whitespace input shows a modal message and raises nothing. Any other input is
         /// passed exactly as typed, without trimming.
