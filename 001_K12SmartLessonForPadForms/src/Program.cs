@@ -8,6 +8,7 @@ using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Migrations;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Utility;
+using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Configuration;
 using System.Diagnostics;
@@ -159,17 +160,20 @@ namespace K12SmartLessonForPad.Forms
                     directoryInfo.Create();
                 }
 
-                var runnerAnnouncer = new ConsoleAnnouncer() { ShowSql = true };
-
-                IRunnerContext runnerContext = new RunnerContext(runnerAnnouncer);
-
-                IMigrationProcessor processor = new SQLiteProcessorFactory().Create(ConfigurationManager.ConnectionStrings["SmartLessonForPadDbContext"].ConnectionString, runnerAnnouncer, new FluentMigrator.Runner.Processors.ProcessorOptions());
+                // The served runner is put together by dependency injection; it writes each step
+                // and its SQL to the console.
+                var serviceProvider = new ServiceCollection().AddFluentMigratorCore()
+                    .ConfigureRunner(rb => rb.AddSQLite().WithGlobalConnectionString(ConfigurationManager.ConnectionStrings["SmartLessonForPadDbContext"].ConnectionString)
+                        .ScanIn(typeof(_201902251947_Initialize).Assembly).For.Migrations())
+                    .AddLogging(lb => lb.AddFluentMigratorConsole()).Configure<FluentMigratorLoggerOptions>(o => o.ShowSql = true)
+                    .BuildServiceProvider(false);
 
                 // Finds every migration in the assembly that holds _201902251947_Initialize.
                 // MigrateUp applies only those not yet recorded in the version table.
-                MigrationRunner runner = new MigrationRunner(typeof(_201902251947_Initialize).Assembly, runnerContext, processor);
-
-                runner.MigrateUp();
+                using (var scope = serviceProvider.CreateScope())
+                {
+                    scope.ServiceProvider.GetRequiredService<IMigrationRunner>().MigrateUp();
+                }
             }
             catch (Exception ex)
             {
