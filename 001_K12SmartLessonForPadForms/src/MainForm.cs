@@ -839,14 +839,17 @@ namespace K12SmartLessonForPad.Forms
                 var json = JsonConvert.SerializeObject(connectionInfo);
                 byte[] data = Encoding.UTF8.GetBytes(json);
 
-                IPEndPoint endpoint = new IPEndPoint(IPAddress.Broadcast, GlobalConfigConstant.UDPBroadcastPort);
                 // Both UDP clients bind to the selected interface address with port 0, which lets
-                // the OS pick a local port. The broadcasts therefore go out through that
-                // interface.
+                // the OS pick a local port, and send to that interface's broadcast address. The
+                // broadcasts therefore go out through that interface only.
+                IPAddress broadcastAddress = BroadcastSender.GetBroadcastAddress(networkInterfaceInfo.InterNetwork);
+                IPEndPoint endpoint = new IPEndPoint(broadcastAddress, GlobalConfigConstant.UDPBroadcastPort);
                 UdpClient sender = new UdpClient(new IPEndPoint(IPAddress.Parse(networkInterfaceInfo.InterNetwork), 0));
+                sender.EnableBroadcast = true;
 
-                IPEndPoint multiscreenEndpoint = new IPEndPoint(IPAddress.Broadcast, GlobalConfigConstant.UDPMultiScreenBroadcastPort);
+                IPEndPoint multiscreenEndpoint = new IPEndPoint(broadcastAddress, GlobalConfigConstant.UDPMultiScreenBroadcastPort);
                 UdpClient multiscreenClient = new UdpClient(new IPEndPoint(IPAddress.Parse(networkInterfaceInfo.InterNetwork), 0));
+                multiscreenClient.EnableBroadcast = true;
 
 
                 Task.Run(() =>

@@ -35,5 +35,10 @@ namespace K12SmartLessonForPad.Forms.Instantaneous {
 		/// </summary>
 		public static int UDPBroadcastPort = int.Parse( System.Configuration.ConfigurationManager.AppSettings[ "UDP-Broadcast-Port" ] ?? "8082" );
 		public static int UDPExhibitionPort = int.Parse( System.Configuration.ConfigurationManager.AppSettings[ "UDP-Exhibition-Port" ] ?? "8083" );
+		/// <summary>
+		/// The discovery broadcast for the group PCs of the multi-screen classroom, sent beside the
+		/// one on UDPBroadcastPort; read once like it.
+		/// </summary>
+		public static int UDPMultiScreenBroadcastPort = int.Parse( System.Configuration.ConfigurationManager.AppSettings[ "UDP-MultiScreen-Broadcast-Port" ] ?? "8084" );
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
@@ -18,6 +20,30 @@ namespace K12SmartLessonForPad.Forms.Utility
             _broadcastEndpoint = new IPEndPoint(IPAddress.Broadcast, port);
             // Port 0 lets the OS pick the local sending port.
             _udpClient = new UdpClient(new IPEndPoint(IPAddress.Any, 0));
+            _udpClient.EnableBroadcast = true;
+        }
+
+        /// <summary>
+        /// The broadcast address of the interface holding the address localIp (192.168.1.255 for
+        /// 192.168.1.20/24, 127.255.255.255 for loopback), so a broadcast leaves by that interface
+        /// only; the limited broadcast 255.255.255.255 when no interface holds it.
+        /// </summary>
+        public static IPAddress GetBroadcastAddress(string localIp)
+        {
+            var unicast = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .FirstOrDefault(u => u.Address.ToString() == localIp && u.IPv4Mask != null);
+            if (unicast == null)
+            {
+                return IPAddress.Broadcast;
+            }
+            byte[] address = unicast.Address.GetAddressBytes();
+            byte[] mask = unicast.IPv4Mask.GetAddressBytes();
+            for (int i = 0; i < address.Length; i++)
+            {
+                address[i] |= (byte)~mask[i];
+            }
+            return new IPAddress(address);
         }
 
         public void Start(string localip, string port)
@@ -36,9 +62,10 @@ namespace K12SmartLessonForPad.Forms.Utility
             ip.CopyTo(requestBuffer, 5);
             p2p_port.CopyTo(requestBuffer, 5 + ip.Length);
 
-            // The payload is swapped before the running check, so calling Start again changes what
-            // the existing loop sends without starting a second loop.
+            // The payload and the interface are swapped before the running check, so calling Start
+            // again changes what the existing loop sends and where without starting a second loop.
             _data = requestBuffer;
+            _broadcastEndpoint = new IPEndPoint(GetBroadcastAddress(localip), _broadcastEndpoint.Port);
 
             if (_isStart) { return; }
             _isStart = true;
