@@ -1,0 +1,21 @@
+// Stand-in for the Internet Explorer browser COM types (namespace SHDocVw, not served): written from
+// this project's callers only. The browser is a host of Windows; under Mono a WinForms WebBrowser has
+// no Internet Explorer behind it, so nothing implements this interface and a caller that asks the
+// control for it gets none.
+namespace SHDocVw
+{
+    public enum OLECMDID
+    {
+        OLECMDID_OPTICAL_ZOOM
+    }
+
+    public enum OLECMDEXECOPT
+    {
+        OLECMDEXECOPT_DONTPROMPTUSER
+    }
+
+    public interface WebBrowser
+    {
+        void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt, ref object pvaIn, ref object pvaOut);
+    }
+}
