@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using Excel = Microsoft.Office.Interop.Excel;
 using Res = K12SmartLessonForPad.Forms.Properties.Resources;
 using MessageBox = System.Windows.Forms.MessageBox;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
@@ -70,7 +69,8 @@ namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
                     true, true, false, ref missing);
 
                 doc.Close(ref missing, ref missing, ref missing);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(doc);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(doc))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(doc);
                 winword.Quit(ref missing, ref missing, ref missing);
               // Quit alone can leave the WPS process alive, so it is killed explicitly before
               // rendering begins.
