@@ -130,5 +130,19 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal(Tuple.Create("02", ""), ReadReply());
             Assert.True(_session.Connected);
         }
+
+        [Fact]
+        public void ACommandOfASessionThatHasNotLoggedInIsCancelled()
+        {
+            Send(PackageHelper.MessageToBytes("", "07"));
+            Assert.Equal("Not Login", Encoding.UTF8.GetString(ReadBytes(9)));
+
+            // What a successful login sets on the session.
+            _session.IsLoggedIn = true;
+            Send(PackageHelper.MessageToBytes("", "07"));
+            var reply = ReadReply();
+            Assert.Equal("07", reply.Item1);
+            Assert.Contains("\"Prot\":8899", reply.Item2);
+        }
     }
 }

@@ -10,6 +10,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
     /// <summary>
     /// 锁屏
     /// </summary>
+    [LoggedInValidationFilter]
     [LogTimeCommandFilter]
     public class LockPadScreenCommand : CommandBase<K12SocketSession, K12RequestInfo>
     {

@@ -9,6 +9,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
     /// <summary>
     /// 平板电脑请求老师机信息
     /// </summary>
+    [LoggedInValidationFilter]
     [LogTimeCommandFilter]
     public class PCInformationCommand : CommandBase<K12SocketSession, K12RequestInfo>
     {

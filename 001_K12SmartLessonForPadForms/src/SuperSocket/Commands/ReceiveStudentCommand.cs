@@ -12,6 +12,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
     /// <summary>
     /// 接收学生数据
     /// </summary>
+    [LoggedInValidationFilter]
     [LogTimeCommandFilter]
     public class ReceiveStudentCommand : CommandBase<K12SocketSession, K12RequestInfo>
     {

@@ -10,6 +10,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
     /// <summary>
     /// 客户端登陆命令
     /// </summary>
+    [LoggedInValidationFilter]
     [LogTimeCommandFilter]
     public class StudentLoginStatus : CommandBase<K12SocketSession, K12RequestInfo>
     {
