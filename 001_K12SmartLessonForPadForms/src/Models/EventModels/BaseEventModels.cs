@@ -6,7 +6,7 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using Newtonsoft.Json.Linq;
 using K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
-using static K12SmartLessonForPad.Forms.Constants;
+using static K12SmartLessonForPad.Forms.Models.Constants;
 
 namespace K12SmartLessonForPad.Forms.Models.EventModels
 {
