@@ -750,7 +750,7 @@ namespace K12SmartLessonForPad.Forms
 
         private void DeviceManager_OnReceivedData(ResponseStatus status, BaseModel model)
         {
-            if (status != ResponseStatus.Success || model == null)
+            if (status != ResponseStatus.RES_DATA || model == null)
             {
                 return;
             }

@@ -10,6 +10,21 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface Application
     {
         SlideShowWindows SlideShowWindows { get; }
+        Presentations Presentations { get; }
+        event EApplication_PresentationCloseEventHandler PresentationClose;
+        event EApplication_SlideShowNextSlideEventHandler SlideShowNextSlide;
+    }
+
+    public delegate void EApplication_SlideShowNextSlideEventHandler(SlideShowWindow Wn);
+
+    public interface Presentations
+    {
+        Presentation Open(string FileName, MsoTriState ReadOnly, MsoTriState Untitled, MsoTriState WithWindow);
+    }
+
+    public interface SlideShowSettings
+    {
+        SlideShowWindow Run();
     }
 
     public interface SlideShowWindows
@@ -20,6 +35,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface Presentation
     {
         Slides Slides { get; }
+        SlideShowSettings SlideShowSettings { get; }
     }
 
     public interface Slides

@@ -619,8 +619,8 @@ namespace K12SmartLessonForPad.Forms.FrmPage
 
         public ImagePenColorChangedEventModel EventHandle(ImagePenColorChangedEventModel evt)
         {
-            // Only local colour changes apply, and they always give a pen 4 wide.
-            if (evt.Flag != EventFlagType.Local)
+            // Only colour changes of the PC's slide toolbar apply, and they always give a pen 4 wide.
+            if (evt.Flag != Models.EventModels.SlideControlModel.PageType.PPT)
             {
                 return evt;
             }
@@ -637,9 +637,9 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         /// <returns></returns>
         public DocumentDrawClearEventModel EventHandle(DocumentDrawClearEventModel evt)
         {
-            // Events not flagged Local are ignored here, so only locally raised clears are applied
-            // and forwarded to the teacher.
-            if (evt.Flag != EventFlagType.Local)
+            // Events not flagged PPT are ignored here, so only clears raised by the PC's slide
+            // toolbar are applied and forwarded to the teacher.
+            if (evt.Flag != Models.EventModels.SlideControlModel.PageType.PPT)
             {
                 return evt;
             }

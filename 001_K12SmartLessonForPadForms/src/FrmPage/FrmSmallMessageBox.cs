@@ -127,7 +127,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             });
         }
 
-        public static DialogResult ShowDialog(string title, string header, string message, FrmMessageBox.MessageboxType type, bool autoClose = false)
+        public static DialogResult ShowDialog(string title, string header, string message, FrmMessageBox.MessageboxType type = FrmMessageBox.MessageboxType.OK, bool autoClose = false)
         {
             var frm = new FrmSmallMessageBox(title, header, message, type);
             if (autoClose)

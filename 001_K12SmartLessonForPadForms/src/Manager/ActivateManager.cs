@@ -248,7 +248,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     activateModel.MachineCode = machineCode;
                     activateModel.ActiveCode = code;
                     activateModel.Level = (ActivateModel.ProductLevel)model.Data.Mode;
-                    activateModel.ExpirationDate = PubUtil.TimeUtils.ConvertUnixToDataTime(model.Data.ExpiredDate);
+                    activateModel.ExpirationDate = TimeUtils.ConvertUnixToDataTime(model.Data.ExpiredDate);
 
                     WriteActivateInfo(activateModel);
                 }
@@ -448,9 +448,9 @@ namespace K12SmartLessonForPad.Forms.Manager
         /// </summary>
         private bool CheckUsageType(ActivateModel.ProductLevel productLevel)
         {
-            // A None level accepts every usage type, and AllInOne satisfies every other level.
+            // An All level accepts every usage type, and AllInOne satisfies every other level.
             // Levels not listed here return false.
-            if (productLevel == ActivateModel.ProductLevel.None)
+            if (productLevel == ActivateModel.ProductLevel.All)
             {
                 return true;
             }

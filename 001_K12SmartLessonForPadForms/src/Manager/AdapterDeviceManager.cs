@@ -40,7 +40,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         {
             try
             {
-                QuickSendHelper.SendAdapterBaseStatus();
+                QuickSendHelper.SendAdapterBaseStatus(3);
             }
             catch (Exception ex)
             {

@@ -8,7 +8,6 @@ using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using K12SmartLessonForPad.EventBus;
-using K12SmartLessonForPad.Forms.DB.Daos;
 using K12SmartLessonForPad.Forms.FrmPage.WritingPad;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.EventModels;
@@ -251,7 +250,7 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 return;
             }
-            if (obj.keyType != enumKeyType.Confirm)
+            if (obj.keyType != KeyConstants.Confirm)
             {
                 return;
             }

@@ -9,7 +9,7 @@ using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.DocumentModels;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Models;
-using K12SmartLessonForPad.Forms.Models.Constants;
+using static K12SmartLessonForPad.Forms.Models.Constants;
 using K12SmartLessonForPad.Forms.Models.EventModels;
 using K12SmartLessonForPad.Forms.Models.EventModels.DocumentControlModel;
 using K12SmartLessonForPad.Forms.Utility;

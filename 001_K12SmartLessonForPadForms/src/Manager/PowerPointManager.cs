@@ -536,7 +536,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 // UI thread with BeginInvoke, so the publisher does not wait for it.
                 if (evt.cmd == (int)ImageOperateCmd.ImageDrawOperate && evt.ImageDrawModel.flag == 1)
                 {
-                    AnnotationManager.Instance.AddImageDraw(evt.ImageDrawModel);
+                    AnnotationManager.Instance.AddImageDraw(evt.ImageDrawModel, 0);
                 }
                 _mainContext.BeginInvoke(new Action(() =>
                 {

@@ -20,6 +20,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using QuestionModel = K12SmartLessonForPad.Data.Dto.Models.WritePadModels.QuestionModel;
 
 namespace K12SmartLessonForPad.Forms.Manager
 {

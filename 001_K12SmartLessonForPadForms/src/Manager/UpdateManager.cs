@@ -327,7 +327,8 @@ namespace K12SmartLessonForPad.Forms.Manager
 		{
 			try
 			{
-				HttpWebRequest http = (HttpWebRequest)HttpWebRequest.Create($"http://api.update-service.example/v1/general/version_last?id=16&beta={CacheStatus.Beta}");
+				// The update service is the appSettings key UpdateServiceAddress, on this machine when unset.
+				HttpWebRequest http = (HttpWebRequest)HttpWebRequest.Create($"{(ConfigurationManager.AppSettings["UpdateServiceAddress"] ?? "http://127.0.0.1:8087").TrimEnd('/')}/v1/general/version_last?id=16&beta={CacheStatus.Beta}");
 				http.Method = "GET";
 				http.ContentType = "application/x-www-form-urlencoded";
 

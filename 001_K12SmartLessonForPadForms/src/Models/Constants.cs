@@ -39,5 +39,15 @@ namespace K12SmartLessonForPad.Forms.Models
         /// </summary>
         public static DocumentType CurrentDocumentType { get; set; } = DocumentType.None;
 
+        /// <summary>
+        /// The flag of FrmImage.Execute: 0 opens a picture, 1 zooms or turns it, 2 draws on it.
+        /// </summary>
+        public static class HistoryType
+        {
+            public const int Image = 0;
+            public const int YunXu = 1;
+            public const int Draw = 2;
+        }
+
     }
 }

@@ -163,7 +163,7 @@ namespace K12SmartLessonForPad.Forms.UForms
             // actual Close on the UI thread through Invoke, because the callback may run on
             // another thread.
             EventBusManager.Instance.Publish(new SlideControlModel.ExitEventModel(), ExitCallback);
-            if (PageType == SlideControlModel.PageType.Document)
+            if (PageType == SlideControlModel.PageType.PPT)
             {
                 EventBusManager.Instance.Publish(new PowerPointScreenClosedEventModel(), null);
             }
@@ -175,7 +175,7 @@ namespace K12SmartLessonForPad.Forms.UForms
 
         private void NextBtn_MouseClick(object sender, DuiMouseEventArgs e)
         {
-            if (PageType == SlideControlModel.PageType.Document)
+            if (PageType == SlideControlModel.PageType.PPT)
             {
                 EventBusManager.Instance.Publish(new SlideControlModel.NextPageEventModel(DocumentName, PageType), NextPagePageCallback);
             }
@@ -223,7 +223,7 @@ namespace K12SmartLessonForPad.Forms.UForms
 
         private void PreviousBtn_MouseClick(object sender, DuiMouseEventArgs e)
         {
-            if (PageType == SlideControlModel.PageType.Document)
+            if (PageType == SlideControlModel.PageType.PPT)
             {
                 EventBusManager.Instance.Publish(new SlideControlModel.PreviousPageEventModel(DocumentName, PageType), PreviousPageCallback);
             }
@@ -555,6 +555,14 @@ namespace K12SmartLessonForPad.Forms.UForms
             {
                 _frmPage.Visible = false;
             }));
+        }
+
+        /// <summary>
+        /// Puts the page form above other windows (or lets it go under them).
+        /// </summary>
+        public void SetTopMostFrmPage(bool topMost)
+        {
+            _frmPage.TopMost = topMost;
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace K12SmartLessonForPad.Forms.Utility
@@ -71,6 +72,31 @@ namespace K12SmartLessonForPad.Forms.Utility
                 // Any failure returns false, and files already extracted are left in place.
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Unpacks like Decompress and returns the full names of the files written, one per name
+        /// (empty when the archive cannot be read).
+        /// </summary>
+        public static List<string> DecompressFullName(string filePath, string baseDirectoryName)
+        {
+            var names = new List<string>();
+            if (!Decompress(filePath, baseDirectoryName))
+            {
+                return names;
+            }
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(filePath))
+            {
+                foreach (ZipEntry entry in zip)
+                {
+                    string name = Path.Combine(baseDirectoryName, Path.GetFileName(entry.Name));
+                    if (entry.IsFile && !names.Contains(name))
+                    {
+                        names.Add(name);
+                    }
+                }
+            }
+            return names;
         }
 
         private static bool IsInsideDirectory(string baseDirectoryName, string path)

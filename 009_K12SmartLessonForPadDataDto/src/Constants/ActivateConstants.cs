@@ -2,7 +2,7 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
 {
     /// <summary>
     /// Public keys in .NET RSA XML format with endpoint addresses for activation; both keys hold
-    /// the same value.
+    /// the same value. The addresses are on the platform address setting (Address.BaiscAddress).
     /// </summary>
     public class ActivateConstants
     {
@@ -18,24 +18,24 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
         /// <summary>
         ///  正式绑定地址
         /// </summary>
-        public static string SoftwareBindUrl = "http://platform.example/v1/secret/binding";
+        public static string SoftwareBindUrl = Address.BaiscAddress + "/v1/secret/binding";
 
         /// <summary>
         /// 【新】云教室平台正式绑定地址
         /// </summary>
-        public static string CloudClassroomBindUrl = "http://platform.example/v1/ccr/binding";
+        public static string CloudClassroomBindUrl = Address.BaiscAddress + "/v1/ccr/binding";
 
         /// <summary>
         /// 【新】云教室平台地址
         /// </summary>
-        public static string CloudClassroomUrl = "http://platform.example/v1/ccr/classroom";
+        public static string CloudClassroomUrl = Address.BaiscAddress + "/v1/ccr/classroom";
         /// <summary>
         /// 正式白名单地址
         /// </summary>
-        public static string WhiteUrl = "http://platform.example/v1/secret/whitelist";
+        public static string WhiteUrl = Address.BaiscAddress + "/v1/secret/whitelist";
         /// <summary>
         /// 正式更换机器码
         /// </summary>
-        public static string MachineCodeBindChangeUrl = "http://platform.example/v1/secret/machinecode";
+        public static string MachineCodeBindChangeUrl = Address.BaiscAddress + "/v1/secret/machinecode";
     }
 }

@@ -1,6 +1,5 @@
 using DSkin.Controls;
 using K12SmartLessonForPad.EventBus;
-using K12SmartLessonForPad.Forms.FrmPage.FrmMainform.Models;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.CloudClassroom;
@@ -159,7 +158,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
 
             // CtrlActivateCodeInput raises this handler from a worker thread, and the continuation
             // after await is not bound to the UI, so all control work goes through Invoke.
-            if (result.Type != ActivateResultType.Normal || !result.IsVaild)
+            if (result.Type != ServerVerifyResult.ErrorType.None || !result.IsVaild)
             {
 
                 this.Invoke(new Action(() =>
@@ -214,7 +213,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
                 result = await CloudActivateManager.Instance.Activate(code, "");
             }
 
-            if (result.Type != ActivateResultType.Normal || !result.IsVaild)
+            if (result.Type != ServerVerifyResult.ErrorType.None || !result.IsVaild)
             {
                 // On failure the edit panel stays shown so the user can retry.
                 FrmActivateFail form = new FrmActivateFail();

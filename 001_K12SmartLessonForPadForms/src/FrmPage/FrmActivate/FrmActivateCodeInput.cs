@@ -55,9 +55,9 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
         private async void OnActivateHandler(string code)
         {
             Models.ServerVerifyResult result = await ActivateManager.Instance.Activate(code, "");
-            // Anything other than SucceedAuthorized with IsVaild true counts as failure; the
+            // Anything other than Type None with IsVaild true counts as failure; the
             // server's ErrorMsg is shown modally and the input stays so the user can try again.
-            if (result.Type != Models.ServerVerifyResultCode.SucceedAuthorized || !result.IsVaild)
+            if (result.Type != Models.ServerVerifyResult.ErrorType.None || !result.IsVaild)
             {
                 // UI changes go through Invoke because the code runs after an await.
                 this.Invoke(new Action(() =>

@@ -65,7 +65,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.FrmActivate
         private async void MCtrlModifyActivateCode_OnComfirm(string code)
         {
             var result = await ActivateManager.Instance.Activate(code, "");
-            if (result.Type != ServerVerifyResultType.None || !result.IsVaild)
+            if (result.Type != ServerVerifyResult.ErrorType.None || !result.IsVaild)
             {
                 this.Invoke(new Action(
                     () =>

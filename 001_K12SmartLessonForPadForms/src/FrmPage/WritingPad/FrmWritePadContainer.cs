@@ -187,7 +187,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.WritingPad
         /// </summary>
         private void Instance_OnDevKeyPress(DevKeyDataModel obj)
         {
-            if (obj.keyType != enumClientKeyType.CLIENT_KEYTYPE_ERASER)
+            if (obj.keyType != KeyConstants.Clear)
             {
                 return;
             }

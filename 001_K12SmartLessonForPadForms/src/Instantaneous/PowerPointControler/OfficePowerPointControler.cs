@@ -58,6 +58,26 @@ namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
             EventBusManager.Instance.Publish(new PowerPointScreenPagedEventModel(Wn.View.Slide.SlideIndex, FileName));
         }
 
+        /// <summary>
+        /// Starts PowerPoint through COM, opens the file read-only with clicks turned off, runs the
+        /// show, exports the slide images and goes to the cached position; returns that slide, or 1.
+        /// </summary>
+        public virtual int OpenPowerPoint(PowerPointControlInfo requestModel, string filePath, int number = 1)
+        {
+            _fileName = System.IO.Path.GetFileName(filePath);
+            pptApplication = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(Type.GetTypeFromProgID("PowerPoint.Application", true));
+            pptApplication.PresentationClose += PptApplication_PresentationClose;
+            pptApplication.SlideShowNextSlide += PptApplication_SlideShowNextSlide;
+            presentation = pptApplication.Presentations.Open(filePath, Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue);
+            SetClickSlideDisable(presentation);
+            slides = presentation.Slides;
+            slidescount = slides.Count;
+            presentation.SlideShowSettings.Run();
+            slide = pptApplication.SlideShowWindows[1].View.Slide;
+            PPTToImageHelper.ConvertByOfficeCom(slides, _fileName);
+            return GoToSlideIndex(requestModel, _fileName);
+        }
+
         public virtual int PreviousSlide(PowerPointControlInfo requestModel)
         {
             if (pptApplication != null)

@@ -5,7 +5,6 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models;
-using K12SmartLessonForPad.Forms.Models.Device.K12Model;
 using K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel;
 using System;
 using System.IO;
@@ -236,23 +235,23 @@ namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
 
         public NextPageEventModel EventHandle(NextPageEventModel evt)
         {
-            // Only Normal page events move the slides; other types pass through unchanged. A null
+            // Only PPT page events move the slides; other types pass through unchanged. A null
             // request model is passed on.
-            if (evt.Type != PageEventType.Normal) return evt;
+            if (evt.Type != PageType.PPT) return evt;
             evt.Page = NextSlide(null);
             return evt;
         }
 
         public PageEventModel EventHandle(PageEventModel evt)
         {
-            if (evt.Type != PageEventType.Normal) return evt;
+            if (evt.Type != PageType.PPT) return evt;
             evt.Page = GoToSlide(null, evt.Page);
             return evt;
         }
 
         public PreviousPageEventModel EventHandle(PreviousPageEventModel evt)
         {
-            if (evt.Type != PageEventType.Normal) return evt;
+            if (evt.Type != PageType.PPT) return evt;
             evt.Page = PreviousSlide(null);
             return evt;
         }

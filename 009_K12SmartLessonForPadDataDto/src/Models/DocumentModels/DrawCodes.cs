@@ -7,6 +7,7 @@ namespace K12SmartLessonForPad.Data.Dto.Models.DocumentModels
     public enum PadDrawType
     {
         Pen = 0,
+        Rect = 1,
         De = 2,
         Redo = 3,
         ClearAll = 4,

@@ -105,9 +105,9 @@ namespace K12SmartLessonForPad.Forms.Models.EventModels.DocumentControlModel
         public ImageDrawStatusChangedEventModel(bool isOpen, int flag)
         {
             IsOpen = isOpen;
-            // 0 maps to PageType.image. Every other value, including negatives, maps to
+            // 0 maps to PageType.IMAGE. Every other value, including negatives, maps to
             // ImageDetail; for example 1 and -1 both become ImageDetail.
-            Flag = flag == 0 ? PageType.image : PageType.ImageDetail;
+            Flag = flag == 0 ? PageType.IMAGE : PageType.ImageDetail;
         }
 
         public bool IsOpen { get; set; }
