@@ -32,8 +32,8 @@ namespace K12SmartLessonForPad.EventBus
 
         /// <summary>
         /// Reads RegisterEventBus.xml from the app base directory. Each Event element loads one
-        /// event type and creates one subscriber with its parameterless constructor, and it
-        /// replaces any list already held for that type. Registration happens only while no
+        /// event type and creates one subscriber with its parameterless constructor, added after
+        /// the ones already held for that type. Registration happens only while no
         /// instance exists, so it must run before the first use of Instance.
         /// </summary>
         public static EventBusManager RegisterInstanceForXml()
@@ -49,7 +49,8 @@ namespace K12SmartLessonForPad.EventBus
                     Type publishEvent = Assembly.Load(ele.Element("TypeDllName").Value).GetType(ele.Element("PublishEventType").Value);
                     Assembly sub = Assembly.Load(ele.Element("SubscribedDll").Value);
                     lstParam.Add(Activator.CreateInstance(sub.GetType(ele.Element("SubscribedEvent").Value)));
-                    _dicEventHandler[publishEvent] = lstParam;
+                    if (_dicEventHandler.ContainsKey(publishEvent)) _dicEventHandler[publishEvent].AddRange(lstParam);
+                    else _dicEventHandler[publishEvent] = lstParam;
                 }
 
                 _eventBus = new EventBusManager();

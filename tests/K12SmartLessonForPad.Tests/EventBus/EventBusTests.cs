@@ -82,16 +82,17 @@ namespace K12SmartLessonForPad.Tests.EventBus
             Directory.CreateDirectory(dir);
             foreach (var dll in new[] { "K12AdapterLibrary.dll", "K12AnswerAdapter.dll", "K12SmartLessonForPad.Tests.dll", "xunit.assert.dll", "xunit.core.dll", "xunit.abstractions.dll" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dir, dll));
-            File.WriteAllText(Path.Combine(dir, "RegisterEventBus.xml"),
-                "<Events><Event><TypeDllName>K12SmartLessonForPad.Tests</TypeDllName>" +
+            // The handler is named twice for one event type: both entries handle it.
+            var entry = "<Event><TypeDllName>K12SmartLessonForPad.Tests</TypeDllName>" +
                 "<PublishEventType>" + typeof(Registered).FullName + "</PublishEventType>" +
                 "<SubscribedDll>K12SmartLessonForPad.Tests</SubscribedDll>" +
-                "<SubscribedEvent>" + typeof(RegisteredHandler).FullName + "</SubscribedEvent></Event></Events>");
+                "<SubscribedEvent>" + typeof(RegisteredHandler).FullName + "</SubscribedEvent></Event>";
+            File.WriteAllText(Path.Combine(dir, "RegisterEventBus.xml"), "<Events>" + entry + entry + "</Events>");
             var domain = AppDomain.CreateDomain("bus", null, new AppDomainSetup { ApplicationBase = dir });
             try
             {
                 var registration = (XmlRegistration)domain.CreateInstanceAndUnwrap("K12SmartLessonForPad.Tests", typeof(XmlRegistration).FullName);
-                Assert.Equal(1, registration.PublishOnce());
+                Assert.Equal(2, registration.PublishOnce());
             }
             finally
             {

@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Threading;
 using FluentMigrator.Runner;
 using K12SmartLessonForPad.Data.Dto;
+using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Migrations;
 using K12SmartLessonForPad.Forms.Utility;
@@ -82,18 +83,30 @@ namespace K12SmartLessonForPad.Tests.Start
 
         public class BusRegistration : MarshalByRefObject
         {
-            public bool Register() => EventBusManager.RegisterInstanceForXml() != null;
+            // The bus as Program.RegisterEventBus registers it, then a teacher's sign-in as LoginCommandHandler publishes it.
+            public string PublishASignIn()
+            {
+                var bus = EventBusManager.RegisterInstanceForXml();
+                var answer = "no answer";
+                bus.Publish(new LoginInfo { Type = "T", Kid = "T1", Name = "Wang", ClassId = 3 }, (e, ok, ex) => answer = ok + " " + e.Result);
+                return answer;
+            }
         }
 
         [Fact]
-        public void TheShippedRegisterEventBusXmlLoads()
+        public void TheShippedRegisterEventBusXmlHandsASignInToLoginService()
         {
-            // A fresh application domain, since registration only happens before the bus exists.
-            var domain = AppDomain.CreateDomain("start", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            // A fresh application domain with the program's config, since registration only happens before the bus exists.
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            var setup = new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = Path.Combine(dir, "K12SmartLessonForPad.Forms.dll.config") };
+            var domain = AppDomain.CreateDomain("start", null, setup);
             try
             {
                 var registration = (BusRegistration)domain.CreateInstanceAndUnwrap(typeof(BusRegistration).Assembly.FullName, typeof(BusRegistration).FullName);
-                Assert.True(registration.Register());
+                // LoginService answers (with no handler the callback gets False). Its store does not open under
+                // Mono: no Entity Framework provider for System.Data.SQLite runs there, so none is registered
+                // and the first query fails; LoginService answers DBError.
+                Assert.Equal("True DBError", registration.PublishASignIn());
             }
             finally
             {
