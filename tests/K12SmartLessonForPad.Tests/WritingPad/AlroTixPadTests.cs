@@ -41,9 +41,15 @@ namespace K12SmartLessonForPad.Tests.WritingPad
         {
             Pads.Send($"online {mac} {uid} {uid} 20000 15000 1024");
             var deadline = DateTime.Now.AddSeconds(10);
-            while (!QuestionManager.Instance._onlineDevice.Any(d => d.uid == uid) && DateTime.Now < deadline)
+            // The pad thread adds to the list while this reads it, so each look is at a copy.
+            while (!OnlineCopy().Any(d => d.uid == uid) && DateTime.Now < deadline)
                 Thread.Sleep(50);
-            Assert.Contains(QuestionManager.Instance._onlineDevice, d => d.uid == uid && d.mac == mac && d.maxX == 20000);
+            Assert.Contains(OnlineCopy(), d => d.uid == uid && d.mac == mac && d.maxX == 20000);
+        }
+
+        static DevInfoModel[] OnlineCopy()
+        {
+            return QuestionManager.Instance._onlineDevice.ToArray().Where(d => d != null).ToArray();
         }
 
         public void Dispose()
