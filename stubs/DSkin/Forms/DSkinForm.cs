@@ -31,8 +31,9 @@ namespace DSkin.Forms
 
         public DSkinForm()
         {
+            // A skin form may take a transparent back colour (FrmSlideControl does).
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer
-                | ControlStyles.ResizeRedraw, true);
+                | ControlStyles.ResizeRedraw | ControlStyles.SupportsTransparentBackColor, true);
             FormBorderStyle = FormBorderStyle.None;
         }
 
