@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using K12SmartLesson.Common.Helpers;
+using K12SmartLessonForPad.Data.Dto.DataCache;
+using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.EventBus;
+using K12SmartLessonForPad.Forms.Manager;
+using K12SmartLessonForPad.Forms.Models;
+using K12SmartLessonForPad.Forms.SuperSocket;
+using Newtonsoft.Json.Linq;
+using SuperSocket.SocketBase;
+using SuperSocket.SocketEngine;
+using Xunit;
+
+namespace K12SmartLessonForPad.Tests.Server
+{
+    /// <summary>
+    /// The jobs of the class (issue 9) through the command server started as MainForm starts it,
+    /// with pads on loopback that frame their requests as pads do. The store does not run under
+    /// Mono, so no login succeeds here: a pad is marked logged in the way LoginCommandHandler's
+    /// callback marks it (session fields, K12SessionFactory.AddNewClient).
+    /// </summary>
+    public class ClassJobsTests : IDisposable
+    {
+        private readonly K12SocketServer _server;
+        private readonly int _configuredPort;
+        private readonly BlockingCollection<K12SocketSession> _connected = new BlockingCollection<K12SocketSession>();
+        private readonly List<Pad> _pads = new List<Pad>();
+
+        public ClassJobsTests()
+        {
+            var bootstrap = BootstrapFactory.CreateBootstrap();
+            Assert.True(bootstrap.Initialize());
+            _server = (K12SocketServer)bootstrap.AppServers.Single(p => p.Name == "mySocketServer");
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            _configuredPort = _server.Config.Port;
+            _server.Config.Port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            // What MainForm does with a new session.
+            _server.NewSessionConnected += session => { K12SessionFactory.AddConnectSession(session); _connected.Add(session); };
+            Assert.Equal(StartResult.Success, bootstrap.Start());
+            CacheDataFactory.StudentList.Clear();
+        }
+
+        public void Dispose()
+        {
+            foreach (var pad in _pads)
+            {
+                pad.Client.Close();
+                if (pad.Session.Kid != null && K12SessionFactory.GetSession(pad.Session.Kid) == pad.Session)
+                    K12SessionFactory.RemoveClient(pad.Session.Kid);
+                K12SessionFactory.RemoveClient(pad.Session);
+            }
+            _server.Stop();
+            _server.Config.Port = _configuredPort;
+            CacheDataFactory.StudentList.Clear();
+        }
+
+        private class Pad
+        {
+            public TcpClient Client;
+            public NetworkStream Stream;
+            public K12SocketSession Session;
+
+            public void Send(byte[] data)
+            {
+                Stream.Write(data, 0, data.Length);
+                Stream.Flush();
+            }
+
+            public byte[] ReadBytes(int count)
+            {
+                var data = new byte[count];
+                for (int read = 0, n; read < count; read += n)
+                {
+                    n = Stream.Read(data, read, count - read);
+                    if (n == 0)
+                        throw new EndOfStreamException();
+                }
+                return data;
+            }
+
+            public Tuple<string, string> ReadReply()
+            {
+                var header = ReadBytes(14);
+                var body = ReadBytes(BitConverter.ToInt32(header, 2));
+                return Tuple.Create(Encoding.UTF8.GetString(header, 0, 2), Encoding.UTF8.GetString(body));
+            }
+
+            public bool IsClosedByServer()
+            {
+                try { return Stream.Read(new byte[1], 0, 1) == 0; }
+                catch (IOException) { return true; }
+            }
+
+            // A heartbeat answered next shows that nothing else was sent before it.
+            public void AssertNothingElseWasSent()
+            {
+                Send(PackageHelper.MessageToBytes("", "02"));
+                Assert.Equal(Tuple.Create("02", ""), ReadReply());
+            }
+        }
+
+        private Pad Connect()
+        {
+            var client = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
+            client.Connect(IPAddress.Loopback, _server.Config.Port);
+            Assert.True(_connected.TryTake(out var session, 5000));
+            var pad = new Pad { Client = client, Stream = client.GetStream(), Session = session };
+            _pads.Add(pad);
+            return pad;
+        }
+
+        // What LoginCommandHandler's callback sets on a session whose login the store accepted.
+        private Pad LoggedIn(string type, string kid)
+        {
+            var pad = Connect();
+            pad.Session.IsLoggedIn = true;
+            pad.Session.Kid = kid;
+            pad.Session.Type = type;
+            pad.Session.HeartBeatTime = DateTime.Now;
+            K12SessionFactory.AddNewClient(kid, pad.Session);
+            if (type == "S")
+                CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid });
+            return pad;
+        }
+
+        [Fact]
+        public void ASecondTeacherIsTurnedAwayWith70()
+        {
+            var teacher = LoggedIn("T", "t1");
+            var second = Connect();
+
+            second.Send(PackageHelper.MessageToBytes("{\"Type\":\"T\",\"Kid\":\"t2\"}", "01"));
+
+            var reply = second.ReadReply();
+            Assert.Equal("70", reply.Item1);
+            Assert.Contains("\"t1\"", reply.Item2);
+            Assert.True(second.IsClosedByServer());
+            Assert.Same(teacher.Session, K12SessionFactory.GetSession("t1"));
+            teacher.AssertNothingElseWasSent();
+        }
+
+        [Fact]
+        public void ADuplicateStudentKidClosesTheEarlierPad()
+        {
+            var earlier = LoggedIn("S", "s1");
+            var later = Connect();
+
+            later.Send(PackageHelper.MessageToBytes("{\"Type\":\"S\",\"Kid\":\"s1\"}", "01"));
+
+            Assert.Equal("70", earlier.ReadReply().Item1);
+            Assert.True(earlier.IsClosedByServer());
+            // The later login goes on to the store, which has no answer here: nothing comes back.
+            later.AssertNothingElseWasSent();
+            Assert.Null(K12SessionFactory.GetSession("s1"));
+            Assert.False(later.Session.IsLoggedIn);
+        }
+
+        [Fact]
+        public void AMalformedLoginBodyIsDroppedAndTheConnectionStays()
+        {
+            var pad = Connect();
+
+            pad.Send(PackageHelper.MessageToBytes("{\"Type\":\"T\",", "01"));
+
+            pad.AssertNothingElseWasSent();
+            Assert.False(pad.Session.IsLoggedIn);
+        }
+
+        [Fact]
+        public void APadSilentForMoreThan36SecondsIsClosed()
+        {
+            var silent = LoggedIn("S", "s1");
+            var beating = LoggedIn("S", "s2");
+            silent.Session.HeartBeatTime = DateTime.Now.AddSeconds(-37);
+
+            K12SessionFactory.MonitorHeartBeatTime();
+
+            Assert.True(silent.IsClosedByServer());
+            Assert.Null(K12SessionFactory.GetSession("s1"));
+            beating.AssertNothingElseWasSent();
+            Assert.Same(beating.Session, K12SessionFactory.GetSession("s2"));
+        }
+
+        // One block of a multi-block request, in the layout K12ReceiveFilter reads.
+        private static byte[] Block(string key, byte[] body, int total, int number)
+        {
+            return Encoding.UTF8.GetBytes(key).Concat(BitConverter.GetBytes(body.Length))
+                .Concat(BitConverter.GetBytes(total)).Concat(BitConverter.GetBytes(number)).Concat(body).ToArray();
+        }
+
+        [Fact]
+        public void ARosterInTwoBlocksReplacesTheListsAndSendsTheClassIdToEverySession()
+        {
+            var teacher = LoggedIn("T", "t1");
+            var other = Connect();
+            CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "old" });
+            var body = Encoding.UTF8.GetBytes("{\"cmd\":1,\"data\":{\"Students\":[{\"Kid\":\"s1\",\"Name\":\"李雷\"},{\"Kid\":\"s2\",\"Name\":\"韩梅梅\"}]}}");
+            var cut = 40; // inside the first name's UTF-8 bytes
+
+            teacher.Send(Block("03", body.Take(cut).ToArray(), 2, 1).Concat(Block("03", body.Skip(cut).ToArray(), 2, 2)).ToArray());
+
+            var classId = Tuple.Create("04", "{\"ClassId\":\"" + CacheDataFactory.ClassId + "\"}");
+            Assert.Equal(classId, teacher.ReadReply());
+            Assert.Equal(classId, other.ReadReply());
+            Assert.Equal(new[] { "s1:李雷", "s2:韩梅梅" }, CacheDataFactory.StudentList.Select(p => p.Kid + ":" + p.Name));
+            Assert.Equal(new[] { "s1", "s2" }, K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Select(p => p.Kid));
+        }
+
+        [Fact]
+        public void LockReachesEveryPadAndUnlockOnlyTheOneNamed()
+        {
+            var teacher = LoggedIn("T", "t1");
+            var first = LoggedIn("S", "s1");
+            var second = LoggedIn("S", "s2");
+
+            teacher.Send(PackageHelper.MessageToBytes("{\"Type\":\"L\"}", "05"));
+            Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), first.ReadReply());
+            Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), second.ReadReply());
+
+            teacher.Send(PackageHelper.MessageToBytes("{\"Type\":\"O\",\"Kid\":\"s1\"}", "05"));
+            Assert.Equal(Tuple.Create("05", "{\"Type\":\"O\"}"), first.ReadReply());
+            second.AssertNothingElseWasSent();
+        }
+
+        [Fact]
+        public void ClassOverIsRelayedToThePads()
+        {
+            var teacher = LoggedIn("T", "t1");
+            var student = LoggedIn("S", "s1");
+            var classOver = "{\"Type\":2,\"UserType\":\"T\",\"Extra\":1}";
+
+            teacher.Send(PackageHelper.MessageToBytes(classOver, "70"));
+
+            Assert.Equal(Tuple.Create("70", classOver), student.ReadReply());
+            teacher.AssertNothingElseWasSent();
+        }
+
+        [Fact]
+        public void TheClassListIsDisabledAndEnabled()
+        {
+            var teacher = LoggedIn("T", "t1");
+
+            teacher.Send(PackageHelper.MessageToBytes("{\"ListDisabled\":true}", "72"));
+            teacher.AssertNothingElseWasSent();
+            Assert.True(CacheDataFactory.SingleListDisabled);
+
+            teacher.Send(PackageHelper.MessageToBytes("{\"ListDisabled\":false}", "72"));
+            teacher.AssertNothingElseWasSent();
+            Assert.False(CacheDataFactory.SingleListDisabled);
+        }
+
+        [Fact]
+        public void AnUnactivatedPCTurnsTheTeacherAwayWith70()
+        {
+            // Subscribed as MainForm subscribes it; the manager takes an open form as its context.
+            // This machine holds no activation record, so no key is there and the platform is
+            // never asked.
+            using (var mainForm = new System.Windows.Forms.Form())
+            {
+                mainForm.Show();
+                EventBusManager.Instance.Subscribe((IEventHandler<PadActivateModel>)ActivateManager.Instance);
+            }
+            try
+            {
+                var teacher = LoggedIn("T", "t1");
+                var student = LoggedIn("S", "s1");
+
+                teacher.Send(PackageHelper.MessageToBytes("{\"cmd\":1,\"data\":{\"Timestamp\":0}}", "71"));
+
+                var reply = teacher.ReadReply();
+                Assert.Equal("70", reply.Item1);
+                Assert.Equal(4, (int)JObject.Parse(reply.Item2)["Type"]); // RequestCode.NeedActive
+                Assert.True(teacher.IsClosedByServer());
+                var toPads = student.ReadReply();
+                Assert.Equal("70", toPads.Item1);
+                Assert.Equal(0, (int)JObject.Parse(toPads.Item2)["Type"]); // TeacherDisconnect
+                Assert.False(K12SessionFactory.IsTeacherLogined);
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<PadActivateModel>)ActivateManager.Instance);
+            }
+        }
+    }
+}
