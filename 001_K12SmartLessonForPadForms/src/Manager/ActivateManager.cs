@@ -206,7 +206,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     SchoolCode = schoolCode,
                     Code = random.Next(1, 10000).ToString(),
                 };
-                requestModel.Secret = PubUtil.Tools.RASHelper.RASEncryption(requestModel.Code, "<RSAKeyValue><Modulus>YOUR_RSA_PUBLIC_KEY_MODULUS</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>");
+                requestModel.Secret = PubUtil.Tools.RASHelper.RASEncryption(requestModel.Code, ActivateConstants.SoftwarePlatformSerectKey);
                 var jsonData = JsonConvert.SerializeObject(requestModel);
                 // The whole request travels as JSON in the single form field "macinfo".
                 var formData = new FormUrlEncodedContent(new Dictionary<string, string>
