@@ -15,7 +15,9 @@ namespace K12SmartLessonForPad.Forms.Manager
     /// </summary>
     public class EmailManager : BasePageManager
     {
-        private const string EmailHost = "smtp.qq.com";//发送邮箱服务器
+        // The mail server is the appSettings keys MailServerAddress and MailServerPort, on this machine when unset.
+        private static readonly string EmailHost = System.Configuration.ConfigurationManager.AppSettings["MailServerAddress"] ?? "127.0.0.1";//发送邮箱服务器
+        private static readonly int EmailPort = int.Parse(System.Configuration.ConfigurationManager.AppSettings["MailServerPort"] ?? "25");
         private const string ZipFilename = "Logs.rar";
         private const string LogDirectoryName = "Logs";
         private const string CopyDirectoryName = "CopyLogs";
@@ -104,6 +106,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 SmtpClient client = new SmtpClient();
                 client.DeliveryMethod = SmtpDeliveryMethod.Network;
                 client.Host = EmailHost;
+                client.Port = EmailPort;
                 client.UseDefaultCredentials = false;
                 client.Credentials = new NetworkCredential(username, password);
                 client.EnableSsl = true;
