@@ -18,7 +18,7 @@ namespace K12SmartLessonForPad.Forms.Utility
         /// <returns></returns>
         public static List<NetworkInterfaceInfo> GetAllIpAddresses()
         {
-            // Keeps only interfaces that are up, are Ethernet or Wi-Fi, and are not VMware or
+            // Keeps only interfaces that are up, are Ethernet, Wi-Fi or loopback, and are not VMware or
             // Bluetooth adapters.
             IEnumerable<NetworkInterface> network = GetAllNetWorkInterfaces();
 
@@ -85,9 +85,10 @@ namespace K12SmartLessonForPad.Forms.Utility
         {
             return NetworkInterface.GetAllNetworkInterfaces().Where(w =>
             {
-                 bool isOpreation = w.OperationalStatus == OperationalStatus.Up;
+                 // Loopback is listed too (Mono reports its status as Unknown), so a run can keep its broadcasts on this machine.
+                 bool isOpreation = w.OperationalStatus == OperationalStatus.Up || w.NetworkInterfaceType == NetworkInterfaceType.Loopback;
                  // The description checks are case-sensitive substring matches.
-                 return isOpreation && (w.NetworkInterfaceType == NetworkInterfaceType.Ethernet || w.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
+                 return isOpreation && (w.NetworkInterfaceType == NetworkInterfaceType.Ethernet || w.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 || w.NetworkInterfaceType == NetworkInterfaceType.Loopback)
                  && !w.Description.Contains("VMware") && !w.Description.Contains("Bluetooth");
              });
         }
