@@ -581,10 +581,6 @@ namespace K12SmartLessonForPad.Forms
                     K12ApplicationSessionManager.RemoveSession(session);
                     break;
                 default:
-                    Console.WriteLine($"断开连接。。。。Type-{session.Type},Reason-{value}");
-                    EventBusManager.Instance.Publish(new DeviceOnOfflineStatusChanged(session.Kid, false, session.Type));
-                    K12SessionFactory.ClientDisconnectHandler(session, value);
-                    LoggerManager.LogInstance.InfoFormat("断线Type:{0}，时间:{1},原因:{2},Kid:{3},IP:{4}", session.Type, DateTime.Now, value, session.Kid, remoteAddr);
                     break;
             }
         }

@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using K12SmartLesson.Common.Helpers;
+using K12SmartLessonForPad.Data.Dto.DataCache;
+using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.Forms;
+using K12SmartLessonForPad.Forms.SuperSocket;
+using K12SmartLessonForPad.Forms.Utility;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace K12SmartLessonForPad.Tests.MainStart
+{
+    /// <summary>
+    /// The program's start in an application domain of its own whose folder is a temp copy of the
+    /// test output: the program's config with free ports, and Config/CustomerSetting.xml with the
+    /// loopback card saved, a class name, and the Intel media SDK and activation notices turned
+    /// off as a user turns them off. Bootstrap's steps run as Program runs them, except the
+    /// nginx ones (BootNginx and the window's close end every process named nginx on the machine).
+    /// </summary>
+    public class MainStartTests : IDisposable
+    {
+        private const string ClassName = "Class 8";
+        private readonly string _app;
+        private readonly AppDomain _domain;
+        private readonly Program _program;
+        private readonly int _commandPort, _httpPort, _udpPort;
+        private readonly UdpClient _discovery;
+
+        /// <summary>
+        /// The program inside its domain.
+        /// </summary>
+        public class Program : MarshalByRefObject
+        {
+            private MainForm _form;
+
+            public bool Start()
+            {
+                var program = typeof(MainForm).Assembly.GetType("K12SmartLessonForPad.Forms.Program");
+                foreach (var step in new[] { "StartDBMigration", "RegisterEventBus" })
+                    program.GetMethod(step, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                K12SoftwareEnvironmentSetHelper.EnvironmentSet();
+                var shown = new ManualResetEventSlim();
+                var ui = new Thread(() =>
+                {
+                    _form = new MainForm();
+                    _form.Shown += (s, e) => shown.Set();
+                    // The start's modal notices that no setting turns off (the firewall rules fail
+                    // without Windows' firewall, no nginx runs) are closed as a user closes them.
+                    var user = new System.Windows.Forms.Timer { Interval = 300 };
+                    user.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                    user.Start();
+                    Application.Run(_form);
+                }) { IsBackground = true };
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                return shown.Wait(60000);
+            }
+
+            /// <summary>
+            /// Marks the session of a pad connected from the given port as LoginService and
+            /// LoginCommandHandler do on a successful login (the store that answers a login does
+            /// not run under Mono).
+            /// </summary>
+            public bool LogIn(int clientPort, string type, string kid)
+            {
+                var session = K12SessionFactory.Clients.LastOrDefault(p => p.RemoteEndPoint != null && p.RemoteEndPoint.Port == clientPort);
+                if (session == null)
+                    return false;
+                session.IsLoggedIn = true;
+                session.Kid = kid;
+                session.Type = type;
+                session.HeartBeatTime = DateTime.Now;
+                if (type == "T")
+                    CacheDataFactory.TeacherKid = kid;
+                else
+                    CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid });
+                K12SessionFactory.AddNewClient(kid, session);
+                return true;
+            }
+
+            public void Stop()
+            {
+                _form.Invoke((Action)(() =>
+                {
+                    foreach (var name in new[] { "_webServer", "_socketServer", "_writingPadBroadcastSender" })
+                    {
+                        var server = typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
+                        server?.GetType().GetMethod("Stop", Type.EmptyTypes).Invoke(server, null);
+                    }
+                    _form.Dispose();
+                    Application.ExitThread();
+                }));
+            }
+        }
+
+        private static int FreePort()
+        {
+            var tcp = new TcpListener(IPAddress.Loopback, 0);
+            tcp.Start();
+            var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
+            tcp.Stop();
+            return port;
+        }
+
+        public MainStartTests()
+        {
+            var shipped = AppDomain.CurrentDomain.BaseDirectory;
+            _app = Path.Combine(Path.GetTempPath(), "k12main-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(_app, file.Substring(shipped.Length).TrimStart('/'));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+            _commandPort = FreePort();
+            _httpPort = FreePort();
+            _discovery = new UdpClient(new IPEndPoint(IPAddress.Any, 0)) { EnableBroadcast = true };
+            _discovery.Client.ReceiveTimeout = 10000;
+            _udpPort = ((IPEndPoint)_discovery.Client.LocalEndPoint).Port;
+
+            // The program's own config, on free ports.
+            var config = XDocument.Load(Path.Combine(shipped, "K12SmartLessonForPad.Forms.exe.config"));
+            config.Root.Descendants("server").Single(s => (string)s.Attribute("name") == "mySocketServer").SetAttributeValue("port", _commandPort);
+            config.Root.Element("configSections").AddAfterSelf(new XElement("appSettings",
+                new XElement("add", new XAttribute("key", "HttpServerPort"), new XAttribute("value", _httpPort)),
+                new XElement("add", new XAttribute("key", "UDP-Broadcast-Port"), new XAttribute("value", _udpPort)),
+                new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort()))));
+            config.Save(Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config"));
+
+            var loopback = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback);
+            new XElement("config",
+                new XElement("SelectedNetworkInterfaceInfoId", new XAttribute("ID", loopback.Id)),
+                new XElement("ClassName", new XAttribute("Name", ClassName)),
+                new XElement("Boradcast", new XAttribute("Ignore", "True")),
+                new XElement("Activate", new XAttribute("NeedNofity", "False"))).Save(Path.Combine(_app, "Config", "CustomerSetting.xml"));
+
+            var setup = new AppDomainSetup { ApplicationBase = _app, ConfigurationFile = Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config") };
+            _domain = AppDomain.CreateDomain("main-start", null, setup);
+            _program = (Program)_domain.CreateInstanceAndUnwrap(typeof(Program).Assembly.FullName, typeof(Program).FullName);
+            Assert.True(_program.Start());
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                _program.Stop();
+            }
+            finally
+            {
+                _discovery.Close();
+                AppDomain.Unload(_domain);
+                Directory.Delete(_app, true);
+            }
+        }
+
+        private static TcpClient Pad(int port)
+        {
+            var pad = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
+            pad.Connect(IPAddress.Loopback, port);
+            return pad;
+        }
+
+        private static byte[] ReadBytes(NetworkStream stream, int count)
+        {
+            var data = new byte[count];
+            for (int read = 0, n; read < count; read += n)
+            {
+                n = stream.Read(data, read, count - read);
+                if (n == 0)
+                    throw new EndOfStreamException();
+            }
+            return data;
+        }
+
+        /// <summary>
+        /// The replies a pad reads until none comes for the socket's receive timeout.
+        /// </summary>
+        private static List<string> ReadReplies(TcpClient pad)
+        {
+            var keys = new List<string>();
+            try
+            {
+                while (true)
+                {
+                    var header = ReadBytes(pad.GetStream(), 14);
+                    ReadBytes(pad.GetStream(), BitConverter.ToInt32(header, 2));
+                    keys.Add(Encoding.UTF8.GetString(header, 0, 2));
+                }
+            }
+            catch (IOException)
+            {
+                return keys;
+            }
+        }
+
+        [Fact]
+        public void TheStartedProgramAnswersAHeartbeatAndAnUploadRequestAndBroadcastsItsPortAndClassNameOnLoopback()
+        {
+            using (var pad = Pad(_commandPort))
+            {
+                var heartbeat = PackageHelper.MessageToBytes("", "02");
+                pad.GetStream().Write(heartbeat, 0, heartbeat.Length);
+                var header = ReadBytes(pad.GetStream(), 14);
+                Assert.Equal("02", Encoding.UTF8.GetString(header, 0, 2));
+            }
+
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _httpPort + "/");
+            request.Proxy = null;
+            request.Timeout = 5000;
+            var e = Assert.Throws<WebException>(() => request.GetResponse().Close());
+            // The web server takes uploads only, and says so to a GET.
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, ((HttpWebResponse)e.Response).StatusCode);
+
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            var datagram = JObject.Parse(Encoding.UTF8.GetString(_discovery.Receive(ref from)));
+            Assert.Equal(IPAddress.Loopback, from.Address);
+            Assert.Equal(_commandPort, (int)datagram["Port"]);
+            Assert.Equal(ClassName, (string)datagram["Name"]);
+        }
+
+        [Fact]
+        public void AStudentsAndATeachersDisconnectReachThePadsOnce()
+        {
+            using (var leaving = Pad(_commandPort))
+            using (var student = Pad(_commandPort))
+            using (var teacher = Pad(_commandPort))
+            {
+                Thread.Sleep(500);
+                Assert.True(_program.LogIn(((IPEndPoint)leaving.Client.LocalEndPoint).Port, "S", "S1"));
+                Assert.True(_program.LogIn(((IPEndPoint)student.Client.LocalEndPoint).Port, "S", "S2"));
+                Assert.True(_program.LogIn(((IPEndPoint)teacher.Client.LocalEndPoint).Port, "T", "T1"));
+
+                // A student's disconnect goes to the teacher's pad ("01"), a teacher's to the students' ("70").
+                leaving.Close();
+                teacher.ReceiveTimeout = 3000;
+                Assert.Equal(new[] { "01" }, ReadReplies(teacher).Where(k => k == "01"));
+                teacher.Close();
+                student.ReceiveTimeout = 3000;
+                Assert.Equal(new[] { "70" }, ReadReplies(student).Where(k => k == "70"));
+            }
+        }
+    }
+}
