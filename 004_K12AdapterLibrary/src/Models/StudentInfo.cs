@@ -104,12 +104,12 @@ namespace K12SmartLessonForPad.Data.Dto.Models
         }
 
         /// <summary>
-        /// Strings shorter than 13 characters are rejected, so the 6-character branch below is
-        /// never reached.
+        /// Takes a full serial (13 characters or more) or the 6-character address that the binding
+        /// list keeps (AdapterBindTemplateManager).
         /// </summary>
         public void AddSN(string sn)
         {
-            if (string.IsNullOrEmpty(sn) || sn.Length < 13)
+            if (string.IsNullOrEmpty(sn) || sn.Length < 6)
                 return;
             byte[] address = null;
             if (sn.Length == 6)

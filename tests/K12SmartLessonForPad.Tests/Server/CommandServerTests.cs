@@ -13,6 +13,12 @@ using K12SmartLessonForPad.Forms.SuperSocket;
 using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketEngine;
+using Newtonsoft.Json.Linq;
+using System.Runtime.Serialization;
+using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.Forms.AnswerAdapter.Models;
+using K12SmartLessonForPad.Forms.Manager;
+using K12AdapterLibrary.Models.EventModel;
 using Xunit;
 
 namespace K12SmartLessonForPad.Tests.Server
@@ -143,6 +149,69 @@ namespace K12SmartLessonForPad.Tests.Server
             var reply = ReadReply();
             Assert.Equal("07", reply.Item1);
             Assert.Contains("\"Prot\":8899", reply.Item2);
+        }
+
+        [Fact]
+        public void TheClickerBaseStatusIsAnsweredAndABindingReachesBothRosters()
+        {
+            Send(PackageHelper.MessageToBytes("{\"cmd\":1}", "60"));
+            var reply = ReadReply();
+            Assert.Equal("60", reply.Item1);
+            var status = JObject.Parse(reply.Item2);
+            Assert.Equal(1, (int)status["cmd"]);
+            Assert.Equal(K12AdapterLibrary.DataCache.DeviceInfo.IsConnect, (bool)status["data"]["BaseStatus"]);
+            Assert.Equal((int)CustomerSettingManager.GetUsageType(), (int)status["data"]["LastUsageType"]);
+            Send(PackageHelper.MessageToBytes("{\"cmd\":3}", "60"));
+            Assert.Equal(3, (int)JObject.Parse(ReadReply().Item2)["cmd"]);
+
+            // MainForm subscribes its AnswerAdapterManager (whose constructor only finds the UI context).
+            var manager = (AnswerAdapterManager)FormatterServices.GetUninitializedObject(typeof(AnswerAdapterManager));
+            EventBusManager.Instance.Subscribe((IEventHandler<BindAdapterModel>)manager);
+            var student = new StudentInfo { Kid = "kid-401", SNumber = "000401" };
+            var adapterStudent = new StudentInfo { Kid = "kid-401", SNumber = "000401" };
+            Data.Dto.DataCache.CacheDataFactory.StudentList.Add(student);
+            K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Add(adapterStudent);
+            try
+            {
+                Send(PackageHelper.MessageToBytes("{\"cmd\":4,\"data\":{\"Kid\":\"kid-401\",\"SN\":\"CLICKERCK0401\"}}", "60")
+                    .Concat(PackageHelper.MessageToBytes("", "02")).ToArray());
+                Assert.Equal(Tuple.Create("02", ""), ReadReply());
+                Assert.True(student.Match(Encoding.ASCII.GetBytes("CK0401")));
+                Assert.True(adapterStudent.Match(Encoding.ASCII.GetBytes("CK0401")));
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<BindAdapterModel>)manager);
+                Data.Dto.DataCache.CacheDataFactory.StudentList.Remove(student);
+                K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Remove(adapterStudent);
+            }
+        }
+
+        [Fact]
+        public void AQuestionTheClickersCannotTakeIsAnswered99WithTheReason()
+        {
+            // The error goes to the teacher's connection through MainForm's AdapterDeviceManager.
+            var manager = new AdapterDeviceManager();
+            EventBusManager.Instance.Subscribe((IEventHandler<DistrubteQuestionResultEventData>)manager);
+            var teacherKid = Data.Dto.DataCache.CacheDataFactory.TeacherKid;
+            Data.Dto.DataCache.CacheDataFactory.TeacherKid = "teacher-61";
+            K12SessionFactory.AddNewClient("teacher-61", _session);
+            try
+            {
+                // A single choice question with no question in it.
+                Send(PackageHelper.MessageToBytes("{\"cmd\":0,\"data\":{\"cmd\":0,\"name\":\"Q1\",\"questions\":[]}}", "61"));
+                var reply = ReadReply();
+                Assert.Equal("61", reply.Item1);
+                var error = JObject.Parse(reply.Item2);
+                Assert.Equal(99, (int)error["cmd"]);
+                Assert.Equal("没有题目", (string)error["msg"]);
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<DistrubteQuestionResultEventData>)manager);
+                K12SessionFactory.RemoveClient("teacher-61");
+                Data.Dto.DataCache.CacheDataFactory.TeacherKid = teacherKid;
+            }
         }
     }
 }
