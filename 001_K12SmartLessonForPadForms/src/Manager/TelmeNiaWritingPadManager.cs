@@ -335,6 +335,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         {
             // This uses the same all-pads target that the rush start and stop use.
             WritePadManager.Instance.EndQuestion(allMacAddress);
+            QuestionManager.Instance.ClearQuestion();
             return evt;
         }
 
