@@ -7,15 +7,20 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using K12SmartLesson.Common.Helpers;
+using K12SmartLessonForPad.Data.Dto;
+using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Models;
 using K12SmartLessonForPad.Forms.Models.EventModels;
+using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models.EventModels.CorrectingQuestion;
+using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.SuperSocket;
 using Newtonsoft.Json.Linq;
+using System.Windows.Forms;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketEngine;
 using Xunit;
@@ -246,6 +251,82 @@ namespace K12SmartLessonForPad.Tests.Server
             AssertNothingMore("t1");
             var change = Assert.Single(changed);
             Assert.Equal(Tuple.Create(2, "q1"), Tuple.Create(change.flag, change.id));
+        }
+        /// <summary>
+        /// The board side of "48": StudentCorrectingManager (made on a UI thread, as MainForm makes
+        /// it) keeps the answers of the question, saves them when answering ends, and on cmd 3
+        /// flag 2 hands each student another's paper, opens FrmStudentCorrectingListAnswer and
+        /// answers the teacher; a corrected paper (cmd 2) locks the corrector's pad.
+        /// </summary>
+        [Fact]
+        public void CorrectingHandsEachStudentAnothersSavedPaperAndLocksTheCorrectorWhenDone()
+        {
+            var folder = NginxConfig.BasicFileFolder;
+            NginxConfig.BasicFileFolder = Path.Combine(Path.GetTempPath(), "i12-" + Guid.NewGuid().ToString("N"));
+            _undo.Add(() => { Directory.Delete(NginxConfig.BasicFileFolder, true); NginxConfig.BasicFileFolder = folder; });
+            foreach (var file in new[] { "q.png", "a1.png", "a2.png" })
+                File.WriteAllText(Path.Combine(K12FilePathConstants.UploadFilePath, file), file);
+
+            StudentCorrectingManager manager = null;
+            Form main = null;
+            var ready = new ManualResetEventSlim();
+            var ui = new Thread(() =>
+            {
+                main = new Form();
+                main.Load += (o, e) => { manager = new StudentCorrectingManager(); ready.Set(); };
+                Application.Run(main);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ready.Wait(10000));
+            _undo.Add(() =>
+            {
+                EventBusManager.Instance.Unsubscribe<DistributeQuestionEventModel>(manager);
+                EventBusManager.Instance.Unsubscribe<StudentSubmitAnswer>(manager);
+                EventBusManager.Instance.Unsubscribe<CorrectingTypeChangedEventModel>(manager);
+                EventBusManager.Instance.Unsubscribe<EndHandQuestionInfo>(manager);
+                EventBusManager.Instance.Unsubscribe<StudentSorrectingCompletedModel>(manager);
+                EventBusManager.Instance.Unsubscribe<DeviceOnOfflineStatusChanged>(manager);
+                main.Invoke(new Action(() => { foreach (var f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); }));
+                ui.Join(5000);
+            });
+
+            Send("t1", "40", "{\"cmd\":0,\"fileName\":\"q.png\",\"classType\":\"1\"}");
+            foreach (var kid in new[] { "s1", "s2" })
+            {
+                Assert.Equal("40", Read(kid).Item1);
+                Send(kid, "41", "{\"kid\":\"" + kid + "\",\"zipPackageName\":\"a" + kid.Substring(1) + ".png\"}");
+                Assert.Equal("05", Read(kid).Item1);
+                Assert.Equal("41", Read("t1").Item1);
+            }
+            Send("t1", "43", "{\"cmd\":0,\"EndSecond\":0,\"Id\":\"q1\"}");
+            foreach (var kid in new[] { "s1", "s2" })
+            {
+                Assert.Equal("43", Read(kid).Item1);
+                Assert.Equal("05", Read(kid).Item1);
+            }
+            Assert.True(File.Exists(Path.Combine(K12FilePathConstants.UploadStorageFilePath, "q1", "a1.png")));
+
+            Send("t1", "48", "{\"cmd\":3,\"data\":{\"flag\":2,\"id\":\"q1\"}}");
+            var response = JObject.Parse(Read("t1").Item2);
+            Assert.Equal(4, response["cmd"].Value<int>());
+            Assert.True(response["data"]["isSuccess"].Value<bool>());
+            foreach (var pair in new[] { Tuple.Create("s1", "s2"), Tuple.Create("s2", "s1") })
+            {
+                Assert.Equal(Tuple.Create("05", "{\"Type\":\"O\"}"), Read(pair.Item1));
+                var paper = Read(pair.Item1);
+                Assert.Equal("48", paper.Item1);
+                Assert.Equal(pair.Item2, JObject.Parse(paper.Item2)["data"]["answer"]["kid"].ToString());
+            }
+            var board = (FrmStudentCorrectingListAnswer)main.Invoke(new Func<Form>(() =>
+                Application.OpenForms.OfType<FrmStudentCorrectingListAnswer>().SingleOrDefault()));
+            Assert.NotNull(board);
+            Assert.True((bool)main.Invoke(new Func<bool>(() => board.Visible)));
+
+            Send("s2", "48", "{\"cmd\":2,\"data\":{\"kid\":\"s2\",\"zipPackageName\":\"c.png\"}}");
+            Assert.Equal("48", Read("t1").Item1);
+            Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), Read("s2"));
+            AssertNothingMore("s1");
         }
     }
 }
