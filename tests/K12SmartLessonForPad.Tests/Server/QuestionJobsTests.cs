@@ -175,7 +175,8 @@ namespace K12SmartLessonForPad.Tests.Server
             }
             Assert.Equal("Q1", K12SmartLessonForPad.Data.Dto.DataCache.AnswerAdapter.CacheQuestion.PadQuestionTitle);
             Assert.Single(distributed);
-            Assert.Equal("40", Assert.Single(history).CommandKey);
+            WaitFor(() => history.Count == 1);
+            Assert.Equal("40", history[0].CommandKey);
             AssertNothingMore("t1");
 
             Send("t1", "40", "{\"cmd\":2,\"fileName\":\"q2.png\",\"kids\":[\"s2\"]}");
@@ -229,6 +230,7 @@ namespace K12SmartLessonForPad.Tests.Server
                 Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), Read(kid));
             }
             Assert.Equal(new[] { "10:q1", "0:q1" }, ends.Select(p => p.EndSecond + ":" + p.ID));
+            WaitFor(() => history.Count == 2);
             Assert.Equal(new[] { "43", "43" }, history.Select(p => p.CommandKey));
         }
 
@@ -327,6 +329,49 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal("48", Read("t1").Item1);
             Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), Read("s2"));
             AssertNothingMore("s1");
+        }
+        /// <summary>
+        /// HistoryPackageManager (subscribed as MainForm subscribes it) keeps the question for a
+        /// student who was not sent it (s2 not logged in yet): the login replay holds it until an
+        /// answer of that question's version comes in; an answer to another version leaves it.
+        /// </summary>
+        [Fact]
+        public void AQuestionIsKeptForALateStudentUntilTheyAnswerThatVersion()
+        {
+            var history = new HistoryPackageManager();
+            EventBusManager.Instance.Subscribe((IEventHandler<QuestionHistoryDataPackageModel>)history);
+            EventBusManager.Instance.Subscribe((IEventHandler<StudentHandJsonInfo>)history);
+            EventBusManager.Instance.Subscribe((IEventHandler<StudentReceiveQuestion>)history);
+            _undo.Add(() =>
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<QuestionHistoryDataPackageModel>)history);
+                EventBusManager.Instance.Unsubscribe((IEventHandler<StudentHandJsonInfo>)history);
+                EventBusManager.Instance.Unsubscribe((IEventHandler<StudentReceiveQuestion>)history);
+                history.EventHandle(new DisconnectionReasonModel { Type = 0, UserType = "T" });
+            });
+            K12SessionFactory.RemoveClient("s2");
+            var recorded = Seen<QuestionHistoryDataPackageModel>();
+
+            Send("t1", "40", "{\"cmd\":0,\"fileName\":\"q.png\",\"classType\":\"1\"}");
+            var version = JObject.Parse(Read("s1").Item2)["version"].ToString();
+            WaitFor(() => recorded.Count == 1);
+            Send("s1", "40", "{\"cmd\":1,\"kid\":\"s1\"}");
+            AssertNothingMore("s1");
+
+            // s2 logs in late and answers before its replay, once to an older question.
+            K12SessionFactory.AddNewClient("s2", _pads["s2"].Session);
+            Send("s2", "41", "{\"kid\":\"s2\",\"version\":\"1\",\"zipPackageName\":\"\"}");
+            Assert.Equal("05", Read("s2").Item1);
+            Assert.Equal("41", Read("t1").Item1);
+            Thread.Sleep(600);
+            var replay = Assert.Single(HistoryPackageManager.GetUnsentPackage("s2"));
+            Assert.Contains(version, Encoding.UTF8.GetString(replay));
+
+            Send("s2", "41", "{\"kid\":\"s2\",\"version\":\"" + version + "\",\"zipPackageName\":\"\"}");
+            Assert.Equal("05", Read("s2").Item1);
+            Assert.Equal("41", Read("t1").Item1);
+            Thread.Sleep(600);
+            Assert.Empty(HistoryPackageManager.GetUnsentPackage("s2"));
         }
     }
 }
