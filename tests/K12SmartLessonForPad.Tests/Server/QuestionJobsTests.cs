@@ -373,5 +373,60 @@ namespace K12SmartLessonForPad.Tests.Server
             Thread.Sleep(600);
             Assert.Empty(HistoryPackageManager.GetUnsentPackage("s2"));
         }
+        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        /// <summary>
+        /// The answer board: AnswerQuestionManager (made and subscribed as MainForm does) opens
+        /// FrmStudentListAnswer on "42", counts a hand-in on it and hides it on close.
+        /// </summary>
+        [Fact]
+        public void TheAnswerBoardOpensCountsAHandInAndHides()
+        {
+            AnswerQuestionManager manager = null;
+            Form main = null;
+            var ready = new ManualResetEventSlim();
+            var ui = new Thread(() =>
+            {
+                main = new Form();
+                main.Load += (o, e) =>
+                {
+                    manager = new AnswerQuestionManager();
+                    EventBusManager.Instance.Subscribe((IEventHandler<StudentHandJsonInfo>)manager);
+                    EventBusManager.Instance.Subscribe((IEventHandler<AnswerQuestionControlInfo>)manager);
+                    EventBusManager.Instance.Subscribe((IEventHandler<SendMessageModel>)manager);
+                    ready.Set();
+                };
+                Application.Run(main);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ready.Wait(10000));
+            _undo.Add(() =>
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<StudentHandJsonInfo>)manager);
+                EventBusManager.Instance.Unsubscribe((IEventHandler<AnswerQuestionControlInfo>)manager);
+                EventBusManager.Instance.Unsubscribe((IEventHandler<SendMessageModel>)manager);
+                main.Invoke(new Action(() => { foreach (var f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); }));
+                ui.Join(5000);
+            });
+            Func<Func<FrmStudentListAnswer, string>, string> board = look => (string)main.Invoke(new Func<string>(() =>
+            {
+                var form = Application.OpenForms.OfType<FrmStudentListAnswer>().SingleOrDefault();
+                return form == null ? null : look(form);
+            }));
+
+            Send("t1", "40", "{\"cmd\":0,\"fileName\":\"q.png\",\"classType\":\"1\"}");
+            Assert.Equal("40", Read("s1").Item1);
+            Send("t1", "42", "{\"Type\":1,\"FormType\":0}");
+            WaitFor(() => board(f => f.Visible.ToString()) == "True");
+
+            Send("s1", "41", "{\"kid\":\"s1\",\"zipPackageName\":\"\"}");
+            Assert.Equal("05", Read("s1").Item1);
+            Assert.Equal("41", Read("t1").Item1);
+            WaitFor(() => board(f => All(f).Single(c => c.Text.StartsWith("已提交人数")).Text) == "已提交人数: 1");
+
+            Send("t1", "42", "{\"Type\":2,\"FormType\":0}");
+            WaitFor(() => board(f => f.Visible.ToString()) != "True");
+        }
     }
 }
