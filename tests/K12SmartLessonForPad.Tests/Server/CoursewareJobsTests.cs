@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -139,6 +140,45 @@ namespace K12SmartLessonForPad.Tests.Server
                 Assert.Contains("\"CurrentCount\":1,", progress.Item2);
                 using (var page = Image.FromFile(Path.Combine(pages, "1.jpg")))
                     Assert.Equal(ImageFormat.Jpeg, page.RawFormat);
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
+            }
+        }
+
+        [Fact]
+        public void AnUploadedWordDocumentIsFoundAndPreRenderedThroughPdfToJpgPages()
+        {
+            var path = Path.Combine(K12FilePathConstants.UploadFilePath, "notes11.docx");
+            File.Delete(path);
+            using (var docx = ZipFile.Open(path, ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(docx.CreateEntry("word/document.xml").Open()))
+                writer.Write("<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>"
+                    + "<w:p><w:r><w:t>one</w:t><w:br w:type=\"page\"/><w:t>two</w:t></w:r></w:p></w:body></w:document>");
+            var pages = Path.Combine(K12FilePathConstants.DocumentImageFilePath, FileOperaterHelper.GetDocumentFileName(
+                Path.Combine(K12FilePathConstants.UploadFilePath, "notes11.pdf"), ".docx"));
+            if (Directory.Exists(pages))
+                Directory.Delete(pages, true);
+            using (var mainForm = new Form())
+            {
+                mainForm.Show();
+                EventBusManager.Instance.Subscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
+            }
+            try
+            {
+                Send("{\"FileName\":\"notes11.docx\"}", "09");
+                Assert.Equal("09", ReadReply().Item1);
+
+                Tuple<string, string> progress;
+                do
+                {
+                    progress = ReadReply();
+                    Assert.Equal("23", progress.Item1);
+                    Assert.Contains("\"TotalCount\":2,", progress.Item2);
+                } while (!progress.Item2.Contains("\"CurrentCount\":2,"));
+                Assert.True(File.Exists(Path.Combine(pages, "1.jpg")));
+                Assert.True(File.Exists(Path.Combine(pages, "2.jpg")));
             }
             finally
             {
