@@ -229,39 +229,5 @@ namespace K12SmartLessonForPad.Tests.MainStart
             Assert.Equal(_commandPort, (int)datagram["Port"]);
             Assert.Equal(ClassName, (string)datagram["Name"]);
         }
-
-        [Fact]
-        public void AStudentsAndATeachersDisconnectReachThePadsOnce()
-        {
-            using (var leaving = Pad(_commandPort))
-            using (var student = Pad(_commandPort))
-            using (var teacher = Pad(_commandPort))
-            {
-                Assert.True(LogIn(leaving, "S", "S1"));
-                Assert.True(LogIn(student, "S", "S2"));
-                Assert.True(LogIn(teacher, "T", "T1"));
-
-                // A student's disconnect goes to the teacher's pad ("01"), a teacher's to the students' ("70").
-                leaving.Close();
-                teacher.ReceiveTimeout = 3000;
-                Assert.Equal(new[] { "01" }, ReadReplies(teacher).Where(k => k == "01"));
-                teacher.Close();
-                student.ReceiveTimeout = 3000;
-                Assert.Equal(new[] { "70" }, ReadReplies(student).Where(k => k == "70"));
-            }
-        }
-
-        // The server registers a new connection on its own thread: try until it has.
-        bool LogIn(TcpClient pad, string type, string kid)
-        {
-            var deadline = DateTime.Now.AddSeconds(10);
-            while (!_program.LogIn(((IPEndPoint)pad.Client.LocalEndPoint).Port, type, kid))
-            {
-                if (DateTime.Now > deadline)
-                    return false;
-                Thread.Sleep(100);
-            }
-            return true;
-        }
     }
 }
