@@ -13,6 +13,7 @@ using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.SuperSocket;
+using K12SmartLessonForPad.Tests.Server;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketEngine;
 using Xunit;
@@ -25,15 +26,11 @@ namespace K12SmartLessonForPad.Tests.Tools
     /// thread as the main context. A pad is marked logged in the way LoginCommandHandler's callback
     /// marks it (the store does not run under Mono).
     /// </summary>
-    public class ToolsJobsTests : IDisposable
+    public class ToolsJobsTests : PadServer
     {
-        private readonly K12SocketServer _server;
-        private readonly int _configuredPort;
-        private readonly BlockingCollection<K12SocketSession> _connected = new BlockingCollection<K12SocketSession>();
         private readonly Form _main;
         private readonly Thread _ui;
         private readonly ToolsPagesManager _manager;
-        private TcpClient _client;
 
         public ToolsJobsTests()
         {
@@ -56,29 +53,14 @@ namespace K12SmartLessonForPad.Tests.Tools
             EventBusManager.Instance.Subscribe((IEventHandler<RandomAnwserInfo>)_manager);
             EventBusManager.Instance.Subscribe((IEventHandler<TimerControlInfo>)_manager);
 
-            var bootstrap = BootstrapFactory.CreateBootstrap();
-            Assert.True(bootstrap.Initialize());
-            _server = (K12SocketServer)bootstrap.AppServers.Single(p => p.Name == "mySocketServer");
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            _configuredPort = _server.Config.Port;
-            _server.Config.Port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            _server.NewSessionConnected += session => { K12SessionFactory.AddConnectSession(session); _connected.Add(session); };
             _server.SessionClosed += K12SessionFactory.ClientDisconnectHandler;
-            Assert.Equal(StartResult.Success, bootstrap.Start());
-            CacheDataFactory.StudentList.Clear();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             EventBusManager.Instance.Unsubscribe((IEventHandler<RandomAnwserInfo>)_manager);
             EventBusManager.Instance.Unsubscribe((IEventHandler<TimerControlInfo>)_manager);
-            _client?.Close();
-            K12SessionFactory.RemoveClient("t1");
-            _server.Stop();
-            _server.Config.Port = _configuredPort;
-            CacheDataFactory.StudentList.Clear();
+            base.Dispose();
             _main.Invoke(new Action(() =>
             {
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
@@ -86,26 +68,6 @@ namespace K12SmartLessonForPad.Tests.Tools
                 Application.ExitThread();
             }));
             _ui.Join(5000);
-        }
-
-        // A teacher pad, marked logged in as LoginCommandHandler's callback marks it.
-        private NetworkStream Teacher()
-        {
-            _client = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
-            _client.Connect(IPAddress.Loopback, _server.Config.Port);
-            Assert.True(_connected.TryTake(out var session, 5000));
-            session.IsLoggedIn = true;
-            session.Kid = "t1";
-            session.Type = "T";
-            session.HeartBeatTime = DateTime.Now;
-            K12SessionFactory.AddNewClient("t1", session);
-            return _client.GetStream();
-        }
-
-        private static void Send(NetworkStream pad, string json, string key)
-        {
-            var data = PackageHelper.MessageToBytes(json, key);
-            pad.Write(data, 0, data.Length);
         }
 
         private T Shown<T>() where T : Form
@@ -124,9 +86,7 @@ namespace K12SmartLessonForPad.Tests.Tools
         {
             CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "s1", Name = "s1", SNumber = "1" });
             CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "s2", Name = "s2", SNumber = "2" });
-            var pad = Teacher();
-
-            Send(pad, "{}", "51");
+            LoggedIn("T", "t1").Send("{}", "51");
 
             Assert.NotNull(Shown<FrmRandomAnswer>());
         }
@@ -134,15 +94,15 @@ namespace K12SmartLessonForPad.Tests.Tools
         [Fact]
         public void TimerOpensRunsAndIsShutWhenTheTeacherDisconnects()
         {
-            var pad = Teacher();
+            var teacher = LoggedIn("T", "t1");
 
-            Send(pad, "{\"Flag\":\"S\"}", "55");
+            teacher.Send("{\"Flag\":\"S\"}", "55");
             var timer = Shown<FrmTimerControl>();
             Assert.NotNull(timer);
             Thread.Sleep(1500);
             _main.Invoke(new Action(() => Assert.True(timer.Seconds >= 1)));
 
-            _client.Close();
+            teacher.Client.Close();
 
             for (int i = 0; i < 100 && !timer.IsDisposed; i++)
                 Thread.Sleep(100);

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using K12SmartLesson.Common.Helpers;
+using K12SmartLessonForPad.Data.Dto.DataCache;
+using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.Forms.SuperSocket;
+using SuperSocket.SocketBase;
+using SuperSocket.SocketEngine;
+using Xunit;
+
+namespace K12SmartLessonForPad.Tests.Server
+{
+    /// <summary>
+    /// The command server started as MainForm starts it (on a free port), with pads on loopback that
+    /// frame their requests as pads do. The store does not run under Mono, so no login succeeds: a
+    /// pad is marked logged in the way LoginCommandHandler's callback marks it.
+    /// </summary>
+    public abstract class PadServer : IDisposable
+    {
+        protected readonly K12SocketServer _server;
+        private readonly int _configuredPort;
+        private readonly BlockingCollection<K12SocketSession> _connected = new BlockingCollection<K12SocketSession>();
+        private readonly List<Pad> _pads = new List<Pad>();
+
+        protected PadServer()
+        {
+            var bootstrap = BootstrapFactory.CreateBootstrap();
+            Assert.True(bootstrap.Initialize());
+            _server = (K12SocketServer)bootstrap.AppServers.Single(p => p.Name == "mySocketServer");
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            _configuredPort = _server.Config.Port;
+            _server.Config.Port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            // What MainForm does with a new session.
+            _server.NewSessionConnected += session => { K12SessionFactory.AddConnectSession(session); _connected.Add(session); };
+            Assert.Equal(StartResult.Success, bootstrap.Start());
+            CacheDataFactory.StudentList.Clear();
+        }
+
+        public virtual void Dispose()
+        {
+            foreach (var pad in _pads)
+            {
+                // Off the lists before closing, so no disconnect handler runs for the test's pads.
+                if (pad.Session.Kid != null && K12SessionFactory.GetSession(pad.Session.Kid) == pad.Session)
+                    K12SessionFactory.RemoveClient(pad.Session.Kid);
+                K12SessionFactory.RemoveClient(pad.Session);
+                pad.Session.Type = null;
+                pad.Client.Close();
+            }
+            _server.Stop();
+            _server.Config.Port = _configuredPort;
+            CacheDataFactory.StudentList.Clear();
+        }
+
+        protected class Pad
+        {
+            public TcpClient Client;
+            public NetworkStream Stream;
+            public K12SocketSession Session;
+
+            public void Send(byte[] data)
+            {
+                Stream.Write(data, 0, data.Length);
+                Stream.Flush();
+            }
+
+            public void Send(string json, string key) => Send(PackageHelper.MessageToBytes(json, key));
+
+            public byte[] ReadBytes(int count)
+            {
+                var data = new byte[count];
+                for (int read = 0, n; read < count; read += n)
+                {
+                    n = Stream.Read(data, read, count - read);
+                    if (n == 0)
+                        throw new EndOfStreamException();
+                }
+                return data;
+            }
+
+            /// <summary>The next reply: key and UTF-8 body.</summary>
+            public Tuple<string, string> ReadReply()
+            {
+                var header = ReadBytes(14);
+                var body = ReadBytes(BitConverter.ToInt32(header, 2));
+                return Tuple.Create(Encoding.UTF8.GetString(header, 0, 2), Encoding.UTF8.GetString(body));
+            }
+
+            public bool IsClosedByServer()
+            {
+                try { return Stream.Read(new byte[1], 0, 1) == 0; }
+                catch (IOException) { return true; }
+            }
+
+            // A heartbeat answered next shows that nothing else was sent before it.
+            public void AssertNothingElseWasSent()
+            {
+                Send("", "02");
+                Assert.Equal(Tuple.Create("02", ""), ReadReply());
+            }
+        }
+
+        protected Pad Connect()
+        {
+            var client = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
+            client.Connect(IPAddress.Loopback, _server.Config.Port);
+            Assert.True(_connected.TryTake(out var session, 5000));
+            var pad = new Pad { Client = client, Stream = client.GetStream(), Session = session };
+            _pads.Add(pad);
+            return pad;
+        }
+
+        // What LoginCommandHandler's callback sets on a session whose login the store accepted.
+        protected Pad LoggedIn(string type, string kid)
+        {
+            var pad = Connect();
+            pad.Session.IsLoggedIn = true;
+            pad.Session.Kid = kid;
+            pad.Session.Type = type;
+            pad.Session.Name = kid;
+            pad.Session.HeartBeatTime = DateTime.Now;
+            K12SessionFactory.AddNewClient(kid, pad.Session);
+            if (type == "S")
+                CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid });
+            return pad;
+        }
+    }
+}
