@@ -28,77 +28,24 @@ namespace K12SmartLessonForPad.Tests.Server
     /// of the config, the server named "mySocketServer"), moved to a free port, and a client on
     /// loopback that frames its requests as a pad does.
     /// </summary>
-    public class CommandServerTests : IDisposable
+    public class CommandServerTests : PadServer
     {
-        private readonly K12SocketServer _server;
-        private readonly int _configuredPort;
-        private readonly TcpClient _pad;
-        private readonly NetworkStream _stream;
-        private K12SocketSession _session;
+        private readonly Pad _pad;
+        private readonly K12SocketSession _session;
 
         public CommandServerTests()
         {
-            var bootstrap = BootstrapFactory.CreateBootstrap();
-            Assert.True(bootstrap.Initialize());
-            _server = (K12SocketServer)bootstrap.AppServers.Single(p => p.Name == "mySocketServer");
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            // The config section is read once per process, so the port is put back in Dispose.
-            _configuredPort = _server.Config.Port;
-            _server.Config.Port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            var connected = new ManualResetEventSlim();
-            _server.NewSessionConnected += session => { _session = session; connected.Set(); };
-            Assert.Equal(StartResult.Success, bootstrap.Start());
-
-            _pad = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
-            _pad.Connect(IPAddress.Loopback, _server.Config.Port);
-            _stream = _pad.GetStream();
-            Assert.True(connected.Wait(5000));
-        }
-
-        public void Dispose()
-        {
-            _pad.Close();
-            _server.Stop();
-            _server.Config.Port = _configuredPort;
-        }
-
-        private void Send(byte[] data)
-        {
-            _stream.Write(data, 0, data.Length);
-            _stream.Flush();
-        }
-
-        private byte[] ReadBytes(int count)
-        {
-            var data = new byte[count];
-            for (int read = 0, n; read < count; read += n)
-            {
-                n = _stream.Read(data, read, count - read);
-                if (n == 0)
-                    throw new EndOfStreamException();
-            }
-            return data;
-        }
-
-        /// <summary>
-        /// One reply in the layout K12ReceiveFilter reads: key and UTF-8 body.
-        /// </summary>
-        private Tuple<string, string> ReadReply()
-        {
-            var header = ReadBytes(14);
-            var body = ReadBytes(BitConverter.ToInt32(header, 2));
-            return Tuple.Create(Encoding.UTF8.GetString(header, 0, 2), Encoding.UTF8.GetString(body));
+            _pad = Connect();
+            _session = _pad.Session;
         }
 
         [Fact]
         public void HeartbeatIsAnsweredAndStampsTheSession()
         {
             var before = DateTime.Now;
-            Send(PackageHelper.MessageToBytes("", "02"));
+            _pad.Send(PackageHelper.MessageToBytes("", "02"));
 
-            Assert.Equal(Tuple.Create("02", ""), ReadReply());
+            Assert.Equal(Tuple.Create("02", ""), _pad.ReadReply());
             Assert.InRange(_session.HeartBeatTime, before, DateTime.Now);
         }
 
@@ -115,11 +62,11 @@ namespace K12SmartLessonForPad.Tests.Server
 
                 // The first write ends inside the first body; the second holds its rest and all of
                 // the next request. A heartbeat after them shows when both have been handled.
-                Send(first.Take(20).ToArray());
+                _pad.Send(first.Take(20).ToArray());
                 Thread.Sleep(300);
-                Send(first.Skip(20).Concat(second).Concat(PackageHelper.MessageToBytes("", "02")).ToArray());
+                _pad.Send(first.Skip(20).Concat(second).Concat(PackageHelper.MessageToBytes("", "02")).ToArray());
 
-                Assert.Equal(Tuple.Create("02", ""), ReadReply());
+                Assert.Equal(Tuple.Create("02", ""), _pad.ReadReply());
                 Assert.Equal(new[] { "Start", "Pause" }, flags);
             }
             finally
@@ -131,22 +78,22 @@ namespace K12SmartLessonForPad.Tests.Server
         [Fact]
         public void AnUnknownKeyDoesNotBreakTheConnection()
         {
-            Send(PackageHelper.MessageToBytes("{\"cmd\":1}", "zz").Concat(PackageHelper.MessageToBytes("", "02")).ToArray());
+            _pad.Send(PackageHelper.MessageToBytes("{\"cmd\":1}", "zz").Concat(PackageHelper.MessageToBytes("", "02")).ToArray());
 
-            Assert.Equal(Tuple.Create("02", ""), ReadReply());
+            Assert.Equal(Tuple.Create("02", ""), _pad.ReadReply());
             Assert.True(_session.Connected);
         }
 
         [Fact]
         public void ACommandOfASessionThatHasNotLoggedInIsCancelled()
         {
-            Send(PackageHelper.MessageToBytes("", "07"));
-            Assert.Equal("Not Login", Encoding.UTF8.GetString(ReadBytes(9)));
+            _pad.Send(PackageHelper.MessageToBytes("", "07"));
+            Assert.Equal("Not Login", Encoding.UTF8.GetString(_pad.ReadBytes(9)));
 
             // What a successful login sets on the session.
             _session.IsLoggedIn = true;
-            Send(PackageHelper.MessageToBytes("", "07"));
-            var reply = ReadReply();
+            _pad.Send(PackageHelper.MessageToBytes("", "07"));
+            var reply = _pad.ReadReply();
             Assert.Equal("07", reply.Item1);
             Assert.Contains("\"Prot\":8899", reply.Item2);
         }

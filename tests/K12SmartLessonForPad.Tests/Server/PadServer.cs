@@ -6,9 +6,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.SuperSocket;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketEngine;
@@ -27,6 +29,8 @@ namespace K12SmartLessonForPad.Tests.Server
         private readonly int _configuredPort;
         private readonly BlockingCollection<K12SocketSession> _connected = new BlockingCollection<K12SocketSession>();
         private readonly List<Pad> _pads = new List<Pad>();
+        /// <summary>Run first in Dispose: unsubscribe and put back what a test set.</summary>
+        protected readonly List<Action> _undo = new List<Action>();
 
         protected PadServer()
         {
@@ -46,6 +50,7 @@ namespace K12SmartLessonForPad.Tests.Server
 
         public virtual void Dispose()
         {
+            _undo.ForEach(p => p());
             foreach (var pad in _pads)
             {
                 // Off the lists before closing, so no disconnect handler runs for the test's pads.
@@ -58,6 +63,23 @@ namespace K12SmartLessonForPad.Tests.Server
             _server.Stop();
             _server.Config.Port = _configuredPort;
             CacheDataFactory.StudentList.Clear();
+        }
+
+        /// <summary>Events of type T published on the bus while the test runs.</summary>
+        protected List<T> Seen<T>() where T : class, IEventData
+        {
+            var seen = new List<T>();
+            Action<T> add = e => { lock (seen) seen.Add(e); };
+            EventBusManager.Instance.Subscribe(add);
+            _undo.Add(() => EventBusManager.Instance.Unsubscribe(new ActionDelegatedEventHandler<T>(add)));
+            return seen;
+        }
+
+        protected static void WaitFor(Func<bool> condition)
+        {
+            for (var i = 0; i < 100 && !condition(); i++)
+                Thread.Sleep(50);
+            Assert.True(condition());
         }
 
         protected class Pad

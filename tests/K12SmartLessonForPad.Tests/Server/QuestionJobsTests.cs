@@ -34,127 +34,27 @@ namespace K12SmartLessonForPad.Tests.Server
     /// (IsLoggedIn, Kid, Type, Name, K12SessionFactory.AddNewClient) and the roster the store would
     /// have loaded is put in CacheDataFactory.StudentList.
     /// </summary>
-    public class QuestionJobsTests : IDisposable
+    public class QuestionJobsTests : PadServer
     {
-        private readonly K12SocketServer _server;
-        private readonly int _configuredPort;
         private readonly Dictionary<string, Pad> _pads = new Dictionary<string, Pad>();
-        private readonly List<Action> _undo = new List<Action>();
         private readonly PCUsageType _type = CacheDataFactory.Type;
         private readonly string _teacherKid = CacheDataFactory.TeacherKid;
 
-        private class Pad
-        {
-            public TcpClient Client;
-            public NetworkStream Stream;
-            public K12SocketSession Session;
-        }
-
         public QuestionJobsTests()
         {
-            var bootstrap = BootstrapFactory.CreateBootstrap();
-            Assert.True(bootstrap.Initialize());
-            _server = (K12SocketServer)bootstrap.AppServers.Single(p => p.Name == "mySocketServer");
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            _configuredPort = _server.Config.Port;
-            _server.Config.Port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            K12SocketSession connectedSession = null;
-            var connected = new AutoResetEvent(false);
-            _server.NewSessionConnected += session => { connectedSession = session; connected.Set(); };
-            Assert.Equal(StartResult.Success, bootstrap.Start());
-
             CacheDataFactory.Type = PCUsageType.Teacher;
             CacheDataFactory.TeacherKid = "t1";
             CacheStatus.ScreenStatus = "L";
             foreach (var login in new[] { Tuple.Create("t1", "T"), Tuple.Create("s1", "S"), Tuple.Create("s2", "S") })
-            {
-                var pad = new Pad { Client = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 } };
-                pad.Client.Connect(IPAddress.Loopback, _server.Config.Port);
-                pad.Stream = pad.Client.GetStream();
-                Assert.True(connected.WaitOne(5000));
-                pad.Session = connectedSession;
-                // What LoginCommandHandler.CallBack sets after a successful login.
-                pad.Session.IsLoggedIn = true;
-                pad.Session.Kid = login.Item1;
-                pad.Session.Type = login.Item2;
-                pad.Session.Name = login.Item1;
-                pad.Session.HeartBeatTime = DateTime.Now;
-                K12SessionFactory.AddNewClient(login.Item1, pad.Session);
-                if (login.Item2 == "S")
-                    CacheDataFactory.StudentList.Add(new StudentInfo { Kid = login.Item1, Name = login.Item1 });
-                _pads[login.Item1] = pad;
-            }
+                _pads[login.Item1] = LoggedIn(login.Item2, login.Item1);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            _undo.ForEach(p => p());
-            foreach (var pad in _pads)
-            {
-                // Off the lists before closing, so the disconnect handlers (teacher offline: kill
-                // WPS, unlock all) don't run for the test's pads.
-                K12SessionFactory.RemoveClient(pad.Key);
-                pad.Value.Session.Type = null;
-                pad.Value.Client.Close();
-            }
-            CacheDataFactory.StudentList.RemoveAll(p => _pads.ContainsKey(p.Kid));
+            base.Dispose();
             CacheDataFactory.Type = _type;
             CacheDataFactory.TeacherKid = _teacherKid;
             CacheStatus.ScreenStatus = string.Empty;
-            _server.Stop();
-            _server.Config.Port = _configuredPort;
-        }
-
-        /// <summary>Events of type T published on the bus while the test runs.</summary>
-        private List<T> Seen<T>() where T : class, IEventData
-        {
-            var seen = new List<T>();
-            Action<T> add = e => { lock (seen) seen.Add(e); };
-            EventBusManager.Instance.Subscribe(add);
-            _undo.Add(() => EventBusManager.Instance.Unsubscribe(new ActionDelegatedEventHandler<T>(add)));
-            return seen;
-        }
-
-        private void Send(string kid, string key, string json)
-        {
-            var data = PackageHelper.MessageToBytes(json, key);
-            _pads[kid].Stream.Write(data, 0, data.Length);
-        }
-
-        private byte[] ReadBytes(string kid, int count)
-        {
-            var data = new byte[count];
-            for (int read = 0, n; read < count; read += n)
-            {
-                n = _pads[kid].Stream.Read(data, read, count - read);
-                if (n == 0)
-                    throw new EndOfStreamException();
-            }
-            return data;
-        }
-
-        /// <summary>The next reply to that pad: key and UTF-8 body.</summary>
-        private Tuple<string, string> Read(string kid)
-        {
-            var header = ReadBytes(kid, 14);
-            var body = ReadBytes(kid, BitConverter.ToInt32(header, 2));
-            return Tuple.Create(Encoding.UTF8.GetString(header, 0, 2), Encoding.UTF8.GetString(body));
-        }
-
-        /// <summary>Asserts the pad was sent nothing more: its heartbeat is the next reply.</summary>
-        private void AssertNothingMore(string kid)
-        {
-            Send(kid, "02", "");
-            Assert.Equal("02", Read(kid).Item1);
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(50);
-            Assert.True(condition());
         }
 
         [Fact]
@@ -164,10 +64,10 @@ namespace K12SmartLessonForPad.Tests.Server
             var history = Seen<QuestionHistoryDataPackageModel>();
             var receipts = Seen<StudentReceiveQuestion>();
 
-            Send("t1", "40", "{\"cmd\":0,\"fileName\":\"q1.png \",\"classType\":\"1\",\"classTitle\":\"Q1\"}");
+            _pads["t1"].Send("{\"cmd\":0,\"fileName\":\"q1.png \",\"classType\":\"1\",\"classTitle\":\"Q1\"}", "40");
             foreach (var kid in new[] { "s1", "s2" })
             {
-                var reply = Read(kid);
+                var reply = _pads[kid].ReadReply();
                 Assert.Equal("40", reply.Item1);
                 var question = JObject.Parse(reply.Item2);
                 Assert.EndsWith("q1.png", question["url"].ToString());
@@ -177,15 +77,15 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Single(distributed);
             WaitFor(() => history.Count == 1);
             Assert.Equal("40", history[0].CommandKey);
-            AssertNothingMore("t1");
+            _pads["t1"].AssertNothingElseWasSent();
 
-            Send("t1", "40", "{\"cmd\":2,\"fileName\":\"q2.png\",\"kids\":[\"s2\"]}");
-            Assert.Equal("40", Read("s2").Item1);
-            AssertNothingMore("s1");
+            _pads["t1"].Send("{\"cmd\":2,\"fileName\":\"q2.png\",\"kids\":[\"s2\"]}", "40");
+            Assert.Equal("40", _pads["s2"].ReadReply().Item1);
+            _pads["s1"].AssertNothingElseWasSent();
             Assert.Single(history);
 
-            Send("s1", "40", "{\"cmd\":1,\"kid\":\"s1\"}");
-            AssertNothingMore("s1");
+            _pads["s1"].Send("{\"cmd\":1,\"kid\":\"s1\"}", "40");
+            _pads["s1"].AssertNothingElseWasSent();
             var receipt = Assert.Single(receipts);
             Assert.Equal(Tuple.Create(0, "s1"), Tuple.Create(receipt.Cmd, receipt.Kid));
         }
@@ -196,10 +96,10 @@ namespace K12SmartLessonForPad.Tests.Server
             var handed = Seen<StudentHandJsonInfo>();
             var submitted = Seen<StudentSubmitAnswer>();
 
-            Send("s1", "41", "{\"kid\":\"s1\",\"version\":\"v1\",\"zipPackageName\":\"a1.zip \",\"answer\":[]}");
+            _pads["s1"].Send("{\"kid\":\"s1\",\"version\":\"v1\",\"zipPackageName\":\"a1.zip \",\"answer\":[]}", "41");
 
-            Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), Read("s1"));
-            var toTeacher = Read("t1");
+            Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), _pads["s1"].ReadReply());
+            var toTeacher = _pads["t1"].ReadReply();
             Assert.Equal("41", toTeacher.Item1);
             var answer = JObject.Parse(toTeacher.Item2);
             Assert.Equal("s1", answer["kid"].ToString());
@@ -207,7 +107,7 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal("s1", Assert.Single(submitted).Answer.kid);
             WaitFor(() => handed.Count == 1);
             Assert.Equal("v1", handed[0].version);
-            AssertNothingMore("s2");
+            _pads["s2"].AssertNothingElseWasSent();
         }
 
         [Fact]
@@ -216,18 +116,18 @@ namespace K12SmartLessonForPad.Tests.Server
             var ends = Seen<EndHandQuestionInfo>();
             var history = Seen<QuestionHistoryDataPackageModel>();
 
-            Send("t1", "43", "{\"cmd\":0,\"EndSecond\":10,\"Id\":\"q1\"}");
+            _pads["t1"].Send("{\"cmd\":0,\"EndSecond\":10,\"Id\":\"q1\"}", "43");
             foreach (var kid in new[] { "s1", "s2" })
             {
-                Assert.Equal("43", Read(kid).Item1);
-                AssertNothingMore(kid);
+                Assert.Equal("43", _pads[kid].ReadReply().Item1);
+                _pads[kid].AssertNothingElseWasSent();
             }
 
-            Send("t1", "43", "{\"cmd\":0,\"EndSecond\":0,\"Id\":\"q1\"}");
+            _pads["t1"].Send("{\"cmd\":0,\"EndSecond\":0,\"Id\":\"q1\"}", "43");
             foreach (var kid in new[] { "s1", "s2" })
             {
-                Assert.Equal("43", Read(kid).Item1);
-                Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), Read(kid));
+                Assert.Equal("43", _pads[kid].ReadReply().Item1);
+                Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), _pads[kid].ReadReply());
             }
             Assert.Equal(new[] { "10:q1", "0:q1" }, ends.Select(p => p.EndSecond + ":" + p.ID));
             WaitFor(() => history.Count == 2);
@@ -240,8 +140,8 @@ namespace K12SmartLessonForPad.Tests.Server
             var completed = Seen<StudentSorrectingCompletedModel>();
             var changed = Seen<CorrectingTypeChangedEventModel>();
 
-            Send("s1", "48", "{\"cmd\":2,\"data\":{\"kid\":\"s2\",\"oNumber\":\"x\",\"zipPackageName\":\"c2.zip \"}}");
-            var toTeacher = Read("t1");
+            _pads["s1"].Send("{\"cmd\":2,\"data\":{\"kid\":\"s2\",\"oNumber\":\"x\",\"zipPackageName\":\"c2.zip \"}}", "48");
+            var toTeacher = _pads["t1"].ReadReply();
             Assert.Equal("48", toTeacher.Item1);
             var paper = JObject.Parse(toTeacher.Item2)["data"];
             Assert.Equal("s1", paper["oNumber"].ToString());
@@ -249,8 +149,8 @@ namespace K12SmartLessonForPad.Tests.Server
             WaitFor(() => completed.Count == 1);
             Assert.Equal(Tuple.Create("s2", "s1"), Tuple.Create(completed[0].kid, completed[0].oKid));
 
-            Send("t1", "48", "{\"cmd\":3,\"data\":{\"flag\":2,\"id\":\"q1\"}}");
-            AssertNothingMore("t1");
+            _pads["t1"].Send("{\"cmd\":3,\"data\":{\"flag\":2,\"id\":\"q1\"}}", "48");
+            _pads["t1"].AssertNothingElseWasSent();
             var change = Assert.Single(changed);
             Assert.Equal(Tuple.Create(2, "q1"), Tuple.Create(change.flag, change.id));
         }
@@ -276,24 +176,24 @@ namespace K12SmartLessonForPad.Tests.Server
             K12SessionFactory.RemoveClient("s2");
             var recorded = Seen<QuestionHistoryDataPackageModel>();
 
-            Send("t1", "40", "{\"cmd\":0,\"fileName\":\"q.png\",\"classType\":\"1\"}");
-            var version = JObject.Parse(Read("s1").Item2)["version"].ToString();
+            _pads["t1"].Send("{\"cmd\":0,\"fileName\":\"q.png\",\"classType\":\"1\"}", "40");
+            var version = JObject.Parse(_pads["s1"].ReadReply().Item2)["version"].ToString();
             WaitFor(() => recorded.Count == 1);
-            Send("s1", "40", "{\"cmd\":1,\"kid\":\"s1\"}");
-            AssertNothingMore("s1");
+            _pads["s1"].Send("{\"cmd\":1,\"kid\":\"s1\"}", "40");
+            _pads["s1"].AssertNothingElseWasSent();
 
             // s2 logs in late and answers before its replay, once to an older question.
             K12SessionFactory.AddNewClient("s2", _pads["s2"].Session);
-            Send("s2", "41", "{\"kid\":\"s2\",\"version\":\"1\",\"zipPackageName\":\"\"}");
-            Assert.Equal("05", Read("s2").Item1);
-            Assert.Equal("41", Read("t1").Item1);
+            _pads["s2"].Send("{\"kid\":\"s2\",\"version\":\"1\",\"zipPackageName\":\"\"}", "41");
+            Assert.Equal("05", _pads["s2"].ReadReply().Item1);
+            Assert.Equal("41", _pads["t1"].ReadReply().Item1);
             Thread.Sleep(600);
             var replay = Assert.Single(HistoryPackageManager.GetUnsentPackage("s2"));
             Assert.Contains(version, Encoding.UTF8.GetString(replay));
 
-            Send("s2", "41", "{\"kid\":\"s2\",\"version\":\"" + version + "\",\"zipPackageName\":\"\"}");
-            Assert.Equal("05", Read("s2").Item1);
-            Assert.Equal("41", Read("t1").Item1);
+            _pads["s2"].Send("{\"kid\":\"s2\",\"version\":\"" + version + "\",\"zipPackageName\":\"\"}", "41");
+            Assert.Equal("05", _pads["s2"].ReadReply().Item1);
+            Assert.Equal("41", _pads["t1"].ReadReply().Item1);
             Thread.Sleep(600);
             Assert.Empty(HistoryPackageManager.GetUnsentPackage("s2"));
         }
