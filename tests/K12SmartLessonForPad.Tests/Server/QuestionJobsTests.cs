@@ -19,6 +19,8 @@ using K12SmartLessonForPad.Forms.Manager;
 using K12SmartLessonForPad.Forms.Models.EventModels.CorrectingQuestion;
 using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.SuperSocket;
+using K12SmartLessonForPad.Forms.UserControls;
+using K12SmartLessonForPad.Forms.Models.CloudClassroom;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 using SuperSocket.SocketBase;
@@ -34,7 +36,7 @@ namespace K12SmartLessonForPad.Tests.Server
     /// (IsLoggedIn, Kid, Type, Name, K12SessionFactory.AddNewClient) and the roster the store would
     /// have loaded is put in CacheDataFactory.StudentList.
     /// </summary>
-    public class QuestionJobsTests : PadServer
+    public class QuestionJobsTests : BoardServer
     {
         private readonly Dictionary<string, Pad> _pads = new Dictionary<string, Pad>();
         private readonly PCUsageType _type = CacheDataFactory.Type;
@@ -196,6 +198,61 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal("41", _pads["t1"].ReadReply().Item1);
             Thread.Sleep(600);
             Assert.Empty(HistoryPackageManager.GetUnsentPackage("s2"));
+        }
+
+        /// <summary>AnswerQuestionManager made and subscribed as MainForm does.</summary>
+        private AnswerQuestionManager AnswerBoards()
+        {
+            var manager = Manager(() => new AnswerQuestionManager());
+            // Its constructor subscribes the cloud-classroom events itself.
+            _undo.Add(() =>
+            {
+                EventBusManager.Instance.Unsubscribe<CloudRoomStudentSubmitAnswer>(manager);
+                EventBusManager.Instance.Unsubscribe<CloudRoomStudentList>(manager);
+                EventBusManager.Instance.Unsubscribe<CloudRoomStatusChanged>(manager);
+            });
+            Subscribe((IEventHandler<StudentHandJsonInfo>)manager);
+            Subscribe((IEventHandler<AnswerQuestionControlInfo>)manager);
+            Subscribe((IEventHandler<MutilAswerAccuracyInfo>)manager);
+            Subscribe((IEventHandler<SendMessageModel>)manager);
+            return manager;
+        }
+
+        [Fact]
+        public void TheAnswerBoardsOpenCountAHandInAndAllHideOnClose()
+        {
+            AnswerBoards();
+
+            _pads["t1"].Send("{\"Type\":1,\"FormType\":0}", "42");
+            var board = Shown<FrmStudentListAnswer>();
+            Assert.NotNull(board);
+            _pads["s1"].Send("{\"kid\":\"s1\",\"version\":\"v1\",\"zipPackageName\":\"\"}", "41");
+            Assert.Equal("05", _pads["s1"].ReadReply().Item1);
+            Assert.Equal("41", _pads["t1"].ReadReply().Item1);
+            WaitFor(() => OnUi(() => board.Controls.Find("headerSubmittedNumberLabel", true).Single().Text) == "已提交人数: 1");
+
+            _pads["t1"].Send("{\"Type\":1,\"FormType\":1}", "42");
+            var summary = Shown<FrmSummaryStudentListAnswer>();
+            Assert.NotNull(summary);
+
+            _pads["t1"].Send("{\"Type\":2,\"FormType\":0}", "42");
+            WaitFor(() => OnUi(() => !board.Visible && !summary.Visible));
+        }
+
+        [Fact]
+        public void MoreThan20AccuraciesOpenTheTableAndFlag0ClosesIt()
+        {
+            AnswerBoards();
+            var accuracies = string.Join(",", Enumerable.Range(1, 21).Select(n => "{\"QNumber\":" + n + ",\"Accur\":0.5}"));
+
+            _pads["t1"].Send("{\"Flag\":1,\"QuestionName\":\"Q\",\"questionAccuracy\":[" + accuracies + "]}", "45");
+            var table = Shown<FrmMutilMoreAnswerAccuracy>();
+            Assert.NotNull(table);
+            Assert.Equal("50%", OnUi(() => table.Controls.Find("Head", true).Single().Parent.Controls.OfType<MutilButtonControl>()
+                .Select(c => c.Controls.OfType<Label>().Select(l => l.Text)).Single(t => t.Contains("第21题")).First(t => t.EndsWith("%"))));
+
+            _pads["t1"].Send("{\"Flag\":0}", "45");
+            WaitFor(() => table.IsDisposed);
         }
     }
 }
