@@ -9,6 +9,7 @@ using System.Threading;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto;
 using K12SmartLessonForPad.Data.Dto.Constants;
+using K12SmartLessonForPad.Data.Dto.Models.FilesModels;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Data.Dto.Models.QuestionModels;
@@ -253,6 +254,86 @@ namespace K12SmartLessonForPad.Tests.Server
 
             _pads["t1"].Send("{\"Flag\":0}", "45");
             WaitFor(() => table.IsDisposed);
+        }
+
+        [Fact]
+        public void AFileSharedWithAllPadsCarriesItsUploadUrlAndIsRecorded()
+        {
+            var recorded = Seen<HistoryDataPackageModel>();
+
+            _pads["t1"].Send("{\"FileName\":\"notes.pdf\"}", "10");
+
+            foreach (var kid in new[] { "s1", "s2" })
+            {
+                var reply = _pads[kid].ReadReply();
+                Assert.Equal("10", reply.Item1);
+                var share = JObject.Parse(reply.Item2);
+                Assert.Equal("notes.pdf", share["FileName"].ToString());
+                Assert.Equal(K12FilePathConstants.GetFileUrlAddress("notes.pdf", FileNames.UploadFile), share["Url"].ToString());
+            }
+            _pads["t1"].AssertNothingElseWasSent();
+            var record = Assert.Single(recorded);
+            Assert.Equal("10", record.CommandKey);
+            Assert.Empty(record.FailKids);
+        }
+
+        /// <summary>
+        /// "46" flag 0 opens a batch share, a student's upload ("44") is locked and handed to the
+        /// store (StudentShareService, which can't run under Mono), any other flag stops the share
+        /// and locks all pads.
+        /// </summary>
+        [Fact]
+        public void ABatchShareTakesAStudentsUploadUntilItIsStopped()
+        {
+            var status = CacheStatus.CurrentStatus;
+            _undo.Add(() => { CacheStatus.CurrentStatus = status; CacheDataFactory.BatchShareTimestamp = 0; });
+            var uploads = Seen<StudentShareRecordInfo>();
+
+            _pads["t1"].Send("{\"flag\":\"0\"}", "46");
+            foreach (var kid in new[] { "s1", "s2" })
+                Assert.Equal(Tuple.Create("46", "{\"flag\":\"0\"}"), _pads[kid].ReadReply());
+            Assert.True(CacheDataFactory.BatchShareTimestamp > 0);
+            Assert.True(CacheStatus.CurrentStatus.HasFlag(CacheStatus.Status.StartShare));
+
+            _pads["s1"].Send("{\"fName\":\"p1.png \",\"kid\":\"s1\"}", "44");
+            Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), _pads["s1"].ReadReply());
+            WaitFor(() => uploads.Count == 1);
+            Assert.Equal("s1", uploads[0].Kid);
+            Assert.Equal(K12FilePathConstants.GetFileUrlAddress("p1.png", FileNames.STUSHARESFLIES), uploads[0].FullName);
+
+            _pads["t1"].Send("{\"flag\":\"1\"}", "46");
+            foreach (var kid in new[] { "s1", "s2" })
+            {
+                Assert.Equal("46", _pads[kid].ReadReply().Item1);
+                Assert.Equal(Tuple.Create("05", "{\"Type\":\"L\"}"), _pads[kid].ReadReply());
+            }
+            Assert.Equal(0, CacheDataFactory.BatchShareTimestamp);
+            Assert.False(CacheStatus.CurrentStatus.HasFlag(CacheStatus.Status.StartShare));
+        }
+
+        [Fact]
+        public void AShareUploadWhileNoBatchShareIsOpenIsDropped()
+        {
+            var uploads = Seen<StudentShareRecordInfo>();
+
+            _pads["s1"].Send("{\"fName\":\"p1.png\",\"kid\":\"s1\"}", "44");
+
+            _pads["s1"].AssertNothingElseWasSent();
+            Thread.Sleep(600);
+            Assert.Empty(uploads);
+        }
+
+        /// <summary>The share history is asked of the store for this teacher and class; the store gives no answer under Mono, so no "47" comes back.</summary>
+        [Fact]
+        public void ShareHistoryIsAskedForTheTeachersClass()
+        {
+            var asked = Seen<SharedHistoryInfo>();
+
+            _pads["t1"].Send("{}", "47");
+
+            _pads["t1"].AssertNothingElseWasSent();
+            var request = Assert.Single(asked);
+            Assert.Equal(Tuple.Create("t1", CacheDataFactory.ClassId), Tuple.Create(request.TeacherId, request.ClassId));
         }
     }
 }
