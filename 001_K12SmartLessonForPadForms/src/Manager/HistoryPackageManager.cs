@@ -243,10 +243,12 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 QuestionHistoryDataPackageModel model = mQuestionPackageCache.Get("40") as QuestionHistoryDataPackageModel;
                 // A hand-in only counts as receipt of "40" when its version matches the cached
-                // package's version. Answers to an older question leave FailKids unchanged.
+                // package's version: like a receipt it also ends the re-send to that student.
+                // Answers to an older question leave FailKids unchanged.
                 if (model != null && model.Version == evt.version)
                 {
                     model.FailKids.Remove(evt.kid);
+                    mSendQuestionTask?.RemoveKid(evt.kid);
                 }
             }
             catch (Exception e)

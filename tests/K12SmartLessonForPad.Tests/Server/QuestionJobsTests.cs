@@ -157,6 +157,41 @@ namespace K12SmartLessonForPad.Tests.Server
             var change = Assert.Single(changed);
             Assert.Equal(Tuple.Create(2, "q1"), Tuple.Create(change.flag, change.id));
         }
+        /// <summary>HistoryPackageManager made and subscribed as MainForm does; its caches and re-send tasks are static, so they are ended after the test.</summary>
+        private void SubscribeHistory()
+        {
+            var history = new HistoryPackageManager();
+            Subscribe((IEventHandler<QuestionHistoryDataPackageModel>)history);
+            Subscribe((IEventHandler<StudentHandJsonInfo>)history);
+            Subscribe((IEventHandler<StudentReceiveQuestion>)history);
+            _undo.Add(() => history.EventHandle(new DisconnectionReasonModel { Type = 0, UserType = "T" }));
+        }
+
+        /// <summary>
+        /// The re-send task sends the question every 10 s to a student who was not sent it (s2,
+        /// not connected when it went out) and stops once that student hands in an answer to it.
+        /// </summary>
+        [Fact]
+        public void TheQuestionIsResentToALateStudentUntilTheyAnswerIt()
+        {
+            SubscribeHistory();
+            K12SessionFactory.RemoveClient("s2");
+            var late = _pads["s2"];
+            late.Client.ReceiveTimeout = 15000;
+
+            _pads["t1"].Send("{\"cmd\":0,\"fileName\":\"q.png\",\"classType\":\"1\"}", "40");
+            var question = _pads["s1"].ReadReply();
+            K12SessionFactory.AddNewClient("s2", late.Session);
+
+            Assert.Equal(question, late.ReadReply());
+            var version = JObject.Parse(question.Item2)["version"].ToString();
+            late.Send("{\"kid\":\"s2\",\"version\":\"" + version + "\",\"zipPackageName\":\"\"}", "41");
+            Assert.Equal("05", late.ReadReply().Item1);
+            Assert.Equal("41", _pads["t1"].ReadReply().Item1);
+            Thread.Sleep(10500);
+            late.AssertNothingElseWasSent();
+        }
+
         /// <summary>
         /// HistoryPackageManager (subscribed as MainForm subscribes it) keeps the question for a
         /// student who was not sent it (s2 not logged in yet): the login replay holds it until an
@@ -165,17 +200,7 @@ namespace K12SmartLessonForPad.Tests.Server
         [Fact]
         public void AQuestionIsKeptForALateStudentUntilTheyAnswerThatVersion()
         {
-            var history = new HistoryPackageManager();
-            EventBusManager.Instance.Subscribe((IEventHandler<QuestionHistoryDataPackageModel>)history);
-            EventBusManager.Instance.Subscribe((IEventHandler<StudentHandJsonInfo>)history);
-            EventBusManager.Instance.Subscribe((IEventHandler<StudentReceiveQuestion>)history);
-            _undo.Add(() =>
-            {
-                EventBusManager.Instance.Unsubscribe((IEventHandler<QuestionHistoryDataPackageModel>)history);
-                EventBusManager.Instance.Unsubscribe((IEventHandler<StudentHandJsonInfo>)history);
-                EventBusManager.Instance.Unsubscribe((IEventHandler<StudentReceiveQuestion>)history);
-                history.EventHandle(new DisconnectionReasonModel { Type = 0, UserType = "T" });
-            });
+            SubscribeHistory();
             K12SessionFactory.RemoveClient("s2");
             var recorded = Seen<QuestionHistoryDataPackageModel>();
 
