@@ -14,7 +14,9 @@ using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Forms;
+using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.SuperSocket;
+using K12SmartLessonForPad.Forms.UserControls;
 using K12SmartLessonForPad.Forms.Utility;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -34,7 +36,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         private readonly string _app;
         private readonly AppDomain _domain;
         private readonly Program _program;
-        private readonly int _commandPort, _httpPort, _udpPort;
+        private readonly int _commandPort, _httpPort, _udpPort, _mailPort;
         private readonly UdpClient _discovery;
 
         /// <summary>
@@ -43,6 +45,8 @@ namespace K12SmartLessonForPad.Tests.MainStart
         public class Program : MarshalByRefObject
         {
             private MainForm _form;
+            private readonly List<string> _seen = new List<string>();
+            private DialogResult _answer = DialogResult.Cancel;
 
             public bool Start()
             {
@@ -56,9 +60,19 @@ namespace K12SmartLessonForPad.Tests.MainStart
                     _form = new MainForm();
                     _form.Shown += (s, e) => shown.Set();
                     // The start's modal notices that no setting turns off (the firewall rules fail
-                    // without Windows' firewall, no nginx runs) are closed as a user closes them.
+                    // without Windows' firewall, no nginx runs) are closed as a user closes them;
+                    // a dialog of the menu (Menu) gets the answer asked for. Each is noted by its
+                    // type and header. The loading screen closes itself.
                     var user = new System.Windows.Forms.Timer { Interval = 300 };
-                    user.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                    user.Tick += (s, e) =>
+                    {
+                        foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is FrmLoading)).ToList())
+                        {
+                            lock (_seen) _seen.Add(f.GetType().Name + " " + f.Controls.Find("lbHeader", true).FirstOrDefault()?.Text);
+                            f.DialogResult = _answer;
+                            f.Close();
+                        }
+                    };
                     user.Start();
                     Application.Run(_form);
                 }) { IsBackground = true };
@@ -89,8 +103,42 @@ namespace K12SmartLessonForPad.Tests.MainStart
                 return true;
             }
 
+            /// <summary>
+            /// Picks an item of the window's More menu as a user does (the popup MainForm wires)
+            /// and answers its dialogs; gives the dialogs shown.
+            /// </summary>
+            public string[] Menu(MorePopupList.OperationEnum item, DialogResult answer)
+            {
+                _answer = answer;
+                lock (_seen) _seen.Clear();
+                _form.Invoke((Action)(() =>
+                {
+                    typeof(MainForm).GetMethod("btn_FrmMore_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, new object[] { null, EventArgs.Empty });
+                    var popup = (MorePopupList)typeof(MainForm).GetField("_morePopupForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
+                    var panel = (global::DSkin.Controls.DSkinPanel)typeof(MorePopupList).GetField("dSkinPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+                    var label = ((global::DSkin.DirectUI.DuiListBox)panel.DUIControls[0]).Items.Cast<global::DSkin.DirectUI.DuiBaseControl>().Single(l => Equals(l.Tag, item));
+                    typeof(MorePopupList).GetMethod("Item_MouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(popup, new object[] { label, null });
+                }));
+                _answer = DialogResult.Cancel;
+                lock (_seen) return _seen.ToArray();
+            }
+
+            public string StartupPath => Application.StartupPath;
+
+            public bool Closed => _form.IsDisposed;
+
+            /// <summary>
+            /// The program's TLS connections accept the certificate of the test's mail server.
+            /// </summary>
+            public void Trust(string thumbprint)
+            {
+                ServicePointManager.ServerCertificateValidationCallback = (s, certificate, chain, errors) => errors == System.Net.Security.SslPolicyErrors.None || certificate.GetCertHashString() == thumbprint;
+            }
+
             public void Stop()
             {
+                if (_form.IsDisposed)
+                    return;
                 _form.Invoke((Action)(() =>
                 {
                     foreach (var name in new[] { "_webServer", "_socketServer", "_writingPadBroadcastSender" })
@@ -125,6 +173,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
             }
             _commandPort = FreePort();
             _httpPort = FreePort();
+            _mailPort = FreePort();
             _discovery = new UdpClient(new IPEndPoint(IPAddress.Any, 0)) { EnableBroadcast = true };
             _discovery.Client.ReceiveTimeout = 10000;
             _udpPort = ((IPEndPoint)_discovery.Client.LocalEndPoint).Port;
@@ -134,6 +183,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
             config.Root.Descendants("server").Single(s => (string)s.Attribute("name") == "mySocketServer").SetAttributeValue("port", _commandPort);
             config.Root.Element("configSections").AddAfterSelf(new XElement("appSettings",
                 new XElement("add", new XAttribute("key", "HttpServerPort"), new XAttribute("value", _httpPort)),
+                new XElement("add", new XAttribute("key", "MailServerPort"), new XAttribute("value", _mailPort)),
                 new XElement("add", new XAttribute("key", "UDP-Broadcast-Port"), new XAttribute("value", _udpPort)),
                 new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort()))));
             config.Save(Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config"));
@@ -150,6 +200,11 @@ namespace K12SmartLessonForPad.Tests.MainStart
             _program = (Program)_domain.CreateInstanceAndUnwrap(typeof(Program).Assembly.FullName, typeof(Program).FullName);
             Assert.True(_program.Start());
         }
+
+        internal Program Main => _program;
+        internal int CommandPort => _commandPort;
+        internal int HttpPort => _httpPort;
+        internal int MailPort => _mailPort;
 
         public void Dispose()
         {

@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using K12SmartLessonForPad.Data.Dto;
+using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.Forms.Processer;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.Manager;
 using Xunit;
@@ -22,7 +28,8 @@ namespace K12SmartLessonForPad.Tests.Menu
         class Seen : IEventHandler<StudentPadVersionInfo>
         {
             public int Count;
-            public StudentPadVersionInfo EventHandle(StudentPadVersionInfo evt) { Count++; return evt; }
+            public readonly List<ControlTypes> Types = new List<ControlTypes>();
+            public StudentPadVersionInfo EventHandle(StudentPadVersionInfo evt) { lock (Types) { Count++; Types.Add(evt.ControlType); } return evt; }
         }
 
         [Fact]
@@ -60,6 +67,61 @@ namespace K12SmartLessonForPad.Tests.Menu
                 EventBusManager.Instance.Unsubscribe<StudentPadVersionInfo>(seen);
                 listener.Close();
                 host.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The service offers a newer version: FrmUpgrading shows the download's progress and closes
+        /// at its end, the installer lands as 智慧课堂.exe in the global upload folder, and the pads'
+        /// version handlers are told of it (UpdateAPK).
+        /// </summary>
+        [Fact]
+        public void AnOfferedVersionIsDownloadedIntoTheGlobalUploadFolder()
+        {
+            var address = ConfigurationManager.AppSettings["UpdateServiceAddress"].TrimEnd('/');
+            var installer = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
+            var host = new Form();
+            host.Show();
+            var seen = new Seen();
+            EventBusManager.Instance.Subscribe<StudentPadVersionInfo>(seen);
+            var listener = new HttpListener();
+            var landed = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.exe");
+            try
+            {
+                listener.Prefixes.Add(address + "/");
+                listener.Start();
+                Task.Run(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext ctx;
+                        try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
+                        var body = ctx.Request.Url.AbsolutePath == "/setup.exe" ? installer
+                            : Encoding.UTF8.GetBytes("{\"code\":0,\"data\":{\"number\":2,\"mandatory\":0,\"description\":\"new\",\"download\":\"" + address + "/setup.exe\"}}");
+                        ctx.Response.ContentLength64 = body.Length;
+                        ctx.Response.OutputStream.Write(body, 0, body.Length);
+                        ctx.Response.Close();
+                    }
+                });
+                UpdateManager.Instance.CheckUpgrade();
+                var upgrading = Application.OpenForms.OfType<FrmUpgrading>().Single();
+                var tmp = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.tmp");
+                for (var i = 0; i < 500 && !(seen.Types.Contains(ControlTypes.UpdateAPK) && !File.Exists(tmp) && !upgrading.Visible); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                Assert.Equal(new[] { ControlTypes.UpdateSoft, ControlTypes.UpdateAPK }, seen.Types.ToArray());
+                Assert.False(upgrading.Visible);
+                Assert.False(File.Exists(tmp));
+                Assert.Equal(installer, File.ReadAllBytes(landed));
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe<StudentPadVersionInfo>(seen);
+                listener.Close();
+                host.Dispose();
+                File.Delete(landed);
             }
         }
     }
