@@ -1,17 +1,53 @@
-// Part of the Office stand-ins (hosts, not served): the fixed-format (PDF) export that the Word and
-// Excel stand-ins share. Lines are laid out on A4 pages, 50 to a page and wrapped at 90 characters;
+// Part of the Office stand-ins (hosts, not served): the .docx reading and the fixed-format (PDF)
+// export that the Word and Excel stand-ins share, linked also into 011 for the WPS writer's stand-in
+// (stubs/WPS/Word.cs). Lines are laid out on A4 pages, 50 to a page and wrapped at 90 characters;
 // a section (a part of a document after a page break, a sheet) starts a new page. The text is set in
 // Helvetica, so characters outside ASCII print as '?'.
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 
 namespace Microsoft.Office.Core
 {
     internal static class FixedFormat
     {
         private const int LinesPerPage = 50, CharactersPerLine = 90;
+
+        /// <summary>
+        /// The paragraphs' texts of a .docx, a new section after each page break. A file that is not
+        /// a .docx fails.
+        /// </summary>
+        public static List<List<string>> ReadDocx(string fileName)
+        {
+            var sections = new List<List<string>> { new List<string>() };
+            using (var zip = new ZipArchive(File.OpenRead(fileName)))
+            {
+                var entry = zip.GetEntry("word/document.xml") ?? throw new InvalidDataException("Not a Word document: " + fileName);
+                using (var stream = entry.Open())
+                {
+                    foreach (var paragraph in XDocument.Load(stream).Descendants().Where(e => e.Name.LocalName == "p"))
+                    {
+                        var text = new StringBuilder();
+                        foreach (var run in paragraph.Descendants())
+                        {
+                            if (run.Name.LocalName == "t")
+                                text.Append(run.Value);
+                            else if (run.Name.LocalName == "br" && run.Attributes().Any(a => a.Name.LocalName == "type" && a.Value == "page"))
+                            {
+                                sections.Last().Add(text.ToString());
+                                text.Clear();
+                                sections.Add(new List<string>());
+                            }
+                        }
+                        sections.Last().Add(text.ToString());
+                    }
+                }
+            }
+            return sections;
+        }
 
         public static List<List<string>> Paginate(IEnumerable<IEnumerable<string>> sections)
         {

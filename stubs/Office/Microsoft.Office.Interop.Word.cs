@@ -5,12 +5,7 @@
 // as a PDF of its paragraphs' text. A file that is not a .docx fails to open.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
-using System.Linq;
 using System.Runtime.InteropServices;
-using System.Text;
-using System.Xml.Linq;
 using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
@@ -88,32 +83,7 @@ namespace Microsoft.Office.Interop.Word
 
         public DocumentClass(string fileName)
         {
-            // The paragraphs' texts, a new section after each page break.
-            var sections = new List<List<string>> { new List<string>() };
-            using (var zip = new ZipArchive(File.OpenRead(fileName)))
-            {
-                var entry = zip.GetEntry("word/document.xml") ?? throw new InvalidDataException("Not a Word document: " + fileName);
-                using (var stream = entry.Open())
-                {
-                    foreach (var paragraph in XDocument.Load(stream).Descendants().Where(e => e.Name.LocalName == "p"))
-                    {
-                        var text = new StringBuilder();
-                        foreach (var run in paragraph.Descendants())
-                        {
-                            if (run.Name.LocalName == "t")
-                                text.Append(run.Value);
-                            else if (run.Name.LocalName == "br" && run.Attributes().Any(a => a.Name.LocalName == "type" && a.Value == "page"))
-                            {
-                                sections.Last().Add(text.ToString());
-                                text.Clear();
-                                sections.Add(new List<string>());
-                            }
-                        }
-                        sections.Last().Add(text.ToString());
-                    }
-                }
-            }
-            pages = FixedFormat.Paginate(sections);
+            pages = FixedFormat.Paginate(FixedFormat.ReadDocx(fileName));
         }
 
         public int ComputeStatistics(WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes) => Open().Count;

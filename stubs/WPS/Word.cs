@@ -1,15 +1,12 @@
 // Stand-in for the WPS writer host behind the Word interop types (there is no COM under Mono). It
 // declares the Word types 011 uses and does the host's work on a .docx: opens it, counts its pages
 // (one more than its page breaks) and exports it as a plain PDF, one page per document page, showing
-// the page's paragraphs (characters outside ASCII print as '?').
+// the page's paragraphs (characters outside ASCII print as '?'). The .docx reading and the PDF writing
+// are the Office stand-ins' (stubs/Office/FixedFormat.cs, linked into 011).
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
-using System.Linq;
 using System.Runtime.InteropServices;
-using System.Text;
-using System.Xml.Linq;
+using Microsoft.Office.Core;
 
 namespace Word
 {
@@ -86,34 +83,12 @@ namespace Word
     public class DocumentClass : Document
     {
         // Each page is the list of its paragraphs' texts.
-        private readonly List<List<string>> pages = new List<List<string>> { new List<string>() };
+        private readonly List<List<string>> pages;
         private bool closed;
 
         public DocumentClass(string fileName)
         {
-            using (var zip = new ZipArchive(File.OpenRead(fileName)))
-            {
-                var entry = zip.GetEntry("word/document.xml") ?? throw new InvalidDataException("Not a Word document: " + fileName);
-                using (var stream = entry.Open())
-                {
-                    foreach (var paragraph in XDocument.Load(stream).Descendants().Where(e => e.Name.LocalName == "p"))
-                    {
-                        var text = new StringBuilder();
-                        foreach (var run in paragraph.Descendants())
-                        {
-                            if (run.Name.LocalName == "t")
-                                text.Append(run.Value);
-                            else if (run.Name.LocalName == "br" && run.Attributes().Any(a => a.Name.LocalName == "type" && a.Value == "page"))
-                            {
-                                pages.Last().Add(text.ToString());
-                                text.Clear();
-                                pages.Add(new List<string>());
-                            }
-                        }
-                        pages.Last().Add(text.ToString());
-                    }
-                }
-            }
+            pages = FixedFormat.ReadDocx(fileName);
         }
 
         public int ComputeStatistics(WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes) => Open().Count;
@@ -121,31 +96,7 @@ namespace Word
         public void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat, bool OpenAfterExport,
             WdExportOptimizeFor OptimizeFor, WdExportRange Range, int From, int To, WdExportItem Item,
             bool IncludeDocProps, bool KeepIRM, WdExportCreateBookmarks CreateBookmarks, bool DocStructureTags,
-            bool BitmapMissingFonts, bool UseISO19005_1, ref object FixedFormatExtClassPtr)
-        {
-            var pdf = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>",
-                $"<< /Type /Pages /Kids [{string.Join(" ", Open().Select((p, i) => $"{4 + 2 * i} 0 R"))}] /Count {pages.Count} >>",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>" };
-            foreach (var page in pages)
-            {
-                var content = "BT /F1 12 Tf 14 TL 72 784 Td\n" + string.Concat(page.Select(line => "(" + string.Concat(line.Select(c =>
-                    c > 126 || c < 32 ? "?" : c == '(' || c == ')' || c == '\\' ? "\\" + c : c.ToString())) + ") '\n")) + "ET";
-                pdf.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {pdf.Count + 2} 0 R >>");
-                pdf.Add($"<< /Length {content.Length} >>\nstream\n{content}\nendstream");
-            }
-            var file = new StringBuilder("%PDF-1.4\n");
-            var offsets = new List<int>();
-            for (int i = 0; i < pdf.Count; i++)
-            {
-                offsets.Add(file.Length);
-                file.Append($"{i + 1} 0 obj\n{pdf[i]}\nendobj\n");
-            }
-            var xref = file.Length;
-            file.Append($"xref\n0 {pdf.Count + 1}\n0000000000 65535 f \n");
-            offsets.ForEach(o => file.Append($"{o:D10} 00000 n \n"));
-            file.Append($"trailer\n<< /Size {pdf.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-            File.WriteAllText(OutputFileName, file.ToString(), Encoding.ASCII);
-        }
+            bool BitmapMissingFonts, bool UseISO19005_1, ref object FixedFormatExtClassPtr) => FixedFormat.WritePdf(OutputFileName, Open());
 
         public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) => closed = true;
 
