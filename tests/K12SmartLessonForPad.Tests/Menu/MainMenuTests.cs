@@ -20,7 +20,8 @@ namespace K12SmartLessonForPad.Tests.Menu
     /// The main window's More menu, picked as MainForm wires it, in the program started as
     /// MainStartTests starts it: MailError mails the zipped log folder to the mail server of the
     /// settings (MailServerAddress/MailServerPort, on this machine) three times a day and then
-    /// refuses; About opens FrmAboutUs; Exit, confirmed, closes the window and stops its servers.
+    /// refuses; About opens FrmAboutUs; Exit asks first, and confirmed closes the window and stops
+    /// its servers.
     /// </summary>
     public class MainMenuTests : IDisposable
     {
@@ -133,12 +134,17 @@ namespace K12SmartLessonForPad.Tests.Menu
         }
 
         [Fact]
-        public void AboutOpensItsScreenAndExitConfirmedStopsTheServers()
+        public void AboutOpensItsScreenAndExitAsksThenStopsTheServers()
         {
             Assert.Equal(new[] { "FrmAboutUs 关于我们" }, _main.Main.Menu(MorePopupList.OperationEnum.About, DialogResult.Cancel));
 
-            // Exit ends every process named nginx on the machine (ProcessHelper.KillNgix): none may run but the program's.
-            Assert.True(Process.GetProcessesByName("nginx").Length == 0, "an nginx runs on this machine; the program's Exit would end it");
+            Assert.Equal(new[] { "FrmMessageBox 确认要关闭软件吗?" }, _main.Main.Menu(MorePopupList.OperationEnum.Exit, DialogResult.Cancel));
+            Assert.False(_main.Main.Closed);
+
+            // Exit ends every process named nginx on the machine (ProcessHelper.KillNgix): while
+            // another nginx runs here (the program tried by hand), the confirmed Exit is not tried.
+            if (Process.GetProcessesByName("nginx").Length > 0)
+                return;
             Assert.Equal(new[] { "FrmMessageBox 确认要关闭软件吗?" }, _main.Main.Menu(MorePopupList.OperationEnum.Exit, DialogResult.OK));
             Assert.True(_main.Main.Closed);
             Assert.Throws<SocketException>(() => new TcpClient().Connect(IPAddress.Loopback, _main.CommandPort));
