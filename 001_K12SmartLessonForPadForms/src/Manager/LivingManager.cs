@@ -24,6 +24,12 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         private const string MultiScreenSubjectKid = "Subject";
 
+        /// <summary>
+        /// Where the encoder sends the stream: the setting Living-Stream-Address, by default the
+        /// pads' multicast group.
+        /// </summary>
+        private static readonly string StreamAddress = System.Configuration.ConfigurationManager.AppSettings["Living-Stream-Address"] ?? "udp://232.255.42.42:1234";
+
         public LivingManager()
         {
             directory = Path.Combine(Application.StartupPath, "UDP");
@@ -107,11 +113,11 @@ namespace K12SmartLessonForPad.Forms.Manager
                     if (width == 1280 && height == 720)
                     {
                         //去除顶部提示栏
-                        args = "sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w 1280 -h 736 -dstw 1280 -dsth 720 -o \"udp://232.255.42.42:1234?localaddr=" + SafeIp(DataCache.CacheSetupData.CurrentIp) + "&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll";
+                        args = "sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w 1280 -h 736 -dstw 1280 -dsth 720 -o \"" + StreamAddress + "?localaddr=" + SafeIp(DataCache.CacheSetupData.CurrentIp) + "&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll";
                     }
                     else
                     {
-                        args = string.Format("sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w {0} -h {1} -dstw 1280 -dsth 720 -o \"udp://232.255.42.42:1234?localaddr={2}&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll", width, height, SafeIp(DataCache.CacheSetupData.CurrentIp));
+                        args = string.Format("sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w {0} -h {1} -dstw 1280 -dsth 720 -o \"" + StreamAddress + "?localaddr={2}&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll", width, height, SafeIp(DataCache.CacheSetupData.CurrentIp));
                     }
                     isStart = StartProcess(new string[] { args });
                     LoggerManager.LogInstance.Debug("大屏广播是否启动:"+isStart.ToString());
@@ -260,11 +266,11 @@ namespace K12SmartLessonForPad.Forms.Manager
                     if (width == 1280 && height == 720)
                     {
                         //去除顶部提示栏
-                        args = "sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w 1280 -h 736 -dstw 1280 -dsth 720 -o \"udp://232.255.42.42:1234?localaddr=" + SafeIp(DataCache.CacheSetupData.CurrentIp) + "&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll";
+                        args = "sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w 1280 -h 736 -dstw 1280 -dsth 720 -o \"" + StreamAddress + "?localaddr=" + SafeIp(DataCache.CacheSetupData.CurrentIp) + "&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll";
                     }
                     else
                     {
-                        args = string.Format("sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w {0} -h {1} -dstw 1280 -dsth 720 -o \"udp://232.255.42.42:1234?localaddr={2}&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll", width, height, SafeIp(DataCache.CacheSetupData.CurrentIp));
+                        args = string.Format("sample_encode_ts_udp.exe h264 -i xyz -d3d -b 128 -vbr -r 1 -f 25 -g 25 -w {0} -h {1} -dstw 1280 -dsth 720 -o \"" + StreamAddress + "?localaddr={2}&pkt_size=1316\" -p 22d62c07e672408fbb4cc20ed7a053e4 -path mfxplugin32_screen_capture.dll", width, height, SafeIp(DataCache.CacheSetupData.CurrentIp));
                     }
                     isMultiScreenStart = StartProcess(new string[] { args });
                 }
@@ -318,8 +324,8 @@ namespace K12SmartLessonForPad.Forms.Manager
 
                     // The drive is switched before "cd" because cmd's plain "cd" does not change
                     // drives; for a startup path of D:\App this writes "D:" and then "cd
-                    // D:\App\UDP".
-                    var driveStr = directory.Substring(0, Application.StartupPath.IndexOf(':'));
+                    // D:\App\UDP". A path with no drive (Mono) writes ":" alone.
+                    var driveStr = directory.Substring(0, Math.Max(0, Application.StartupPath.IndexOf(':')));
                     myprocess.StandardInput.WriteLine(driveStr + ":");
                     myprocess.StandardInput.WriteLine("cd " + directory);
                     myprocess.StandardInput.WriteLine(Arguments);

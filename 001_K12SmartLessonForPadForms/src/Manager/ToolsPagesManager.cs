@@ -21,6 +21,7 @@ namespace K12SmartLessonForPad.Forms.Manager
     {
         private FrmRandomAnswer _frmRandomAnswer;
         private FrmTimerControl _frmTimerControl;
+        private FrmExhibitionLiving _frmExhibitionLiving;
 
         public RandomAnwserInfo EventHandle(RandomAnwserInfo evt)
         {
@@ -57,8 +58,33 @@ namespace K12SmartLessonForPad.Forms.Manager
             return evt;
         }
 
+        /// <summary>
+        /// "52" Laser: the pad shown to the class sends its screen to UDP-Exhibition-Port, and
+        /// FrmExhibitionLiving plays it on the PC; Flag 2 (the show stopped or ended) closes it.
+        /// </summary>
         public ExhibitionLiveInfo EventHandle(ExhibitionLiveInfo evt)
         {
+            if (evt == null || evt.Cmd != (int)ExhibitionTypes.Laser)
+            {
+                return evt;
+            }
+            _mainContext.Invoke(new Action(() =>
+            {
+                bool open = _frmExhibitionLiving != null && !_frmExhibitionLiving.IsDisposed;
+                if (evt.Flag == 2)
+                {
+                    if (open)
+                    {
+                        _frmExhibitionLiving.Close();
+                    }
+                    return;
+                }
+                if (!open)
+                {
+                    _frmExhibitionLiving = new FrmExhibitionLiving();
+                    _frmExhibitionLiving.Show();
+                }
+            }));
             return evt;
         }
 

@@ -54,6 +54,17 @@ namespace K12SmartLessonForPad.Forms.Utility
                 ScreenCaptureHelper.ReleaseDC(hscrdc, winDC);
                 return tmpBmp;
             }
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+            {
+                // Without Windows' user32 (Mono) the framework copies the screen.
+                Rectangle rect = Screen.PrimaryScreen.Bounds;
+                Bitmap bitmap = new Bitmap(rect.Width, rect.Height);
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.CopyFromScreen(rect.Location, Point.Empty, rect.Size);
+                }
+                return bitmap;
+            }
             catch (Exception)
             {
                 // Any failure yields null, so callers must check for it.

@@ -83,13 +83,6 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Same(beating.Session, K12SessionFactory.GetSession("s2"));
         }
 
-        // One block of a multi-block request, in the layout K12ReceiveFilter reads.
-        private static byte[] Block(string key, byte[] body, int total, int number)
-        {
-            return Encoding.UTF8.GetBytes(key).Concat(BitConverter.GetBytes(body.Length))
-                .Concat(BitConverter.GetBytes(total)).Concat(BitConverter.GetBytes(number)).Concat(body).ToArray();
-        }
-
         [Fact]
         public void ARosterInTwoBlocksReplacesTheListsAndSendsTheClassIdToEverySession()
         {

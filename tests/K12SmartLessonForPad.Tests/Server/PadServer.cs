@@ -9,6 +9,9 @@ using System.Text;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.EventBus;
+using K12SmartLessonForPad.Forms.Models.EventModels.MultiScreenModel;
+using K12SmartLessonForPad.Forms.Models.MultiScreen;
 using K12SmartLessonForPad.Forms.SuperSocket;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketEngine;
@@ -52,6 +55,10 @@ namespace K12SmartLessonForPad.Tests.Server
                 if (pad.Session.Kid != null && K12SessionFactory.GetSession(pad.Session.Kid) == pad.Session)
                     K12SessionFactory.RemoveClient(pad.Session.Kid);
                 K12SessionFactory.RemoveClient(pad.Session);
+                if (pad.Session.Type == "P")
+                    K12PCSessionManager.RemoveSession(pad.Session);
+                if (pad.Session.Type == "A")
+                    K12ApplicationSessionManager.RemoveSession(pad.Session);
                 pad.Session.Type = null;
                 pad.Client.Close();
             }
@@ -118,15 +125,38 @@ namespace K12SmartLessonForPad.Tests.Server
             return pad;
         }
 
-        // What LoginCommandHandler's callback sets on a session whose login the store accepted.
-        protected Pad LoggedIn(string type, string kid)
+        // One block of a multi-block request, in the layout K12ReceiveFilter reads.
+        protected static byte[] Block(string key, byte[] body, int total, int number)
+        {
+            return Encoding.UTF8.GetBytes(key).Concat(BitConverter.GetBytes(body.Length))
+                .Concat(BitConverter.GetBytes(total)).Concat(BitConverter.GetBytes(number)).Concat(body).ToArray();
+        }
+
+        // What LoginCommandHandler's callback sets on a session whose login the store accepted:
+        // teachers and pads join the session list, group PCs ("P") and the aid app ("A") leave
+        // the pads' lists for their own.
+        protected Pad LoggedIn(string type, string kid, string name = null)
         {
             var pad = Connect();
             pad.Session.IsLoggedIn = true;
             pad.Session.Kid = kid;
             pad.Session.Type = type;
-            pad.Session.Name = kid;
+            pad.Session.Name = name ?? kid;
             pad.Session.HeartBeatTime = DateTime.Now;
+            if (type == "P")
+            {
+                K12SessionFactory.RemoveClient(pad.Session);
+                K12PCSessionManager.AddSession(kid, pad.Session);
+                EventBusManager.Instance.Publish(new MultiScreenLoginEventModel(kid, pad.Session.Name, true));
+                return pad;
+            }
+            if (type == "A")
+            {
+                K12SessionFactory.RemoveClient(pad.Session);
+                K12ApplicationSessionManager.AddSession(kid, pad.Session);
+                EventBusManager.Instance.Publish(new MultiScreenAidAppLoginEventModel());
+                return pad;
+            }
             K12SessionFactory.AddNewClient(kid, pad.Session);
             if (type == "S")
                 CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid });

@@ -26,30 +26,13 @@ namespace K12SmartLessonForPad.Tests.Tools
     /// thread as the main context. A pad is marked logged in the way LoginCommandHandler's callback
     /// marks it (the store does not run under Mono).
     /// </summary>
-    public class ToolsJobsTests : PadServer
+    public class ToolsJobsTests : UiPadServer
     {
-        private readonly Form _main;
-        private readonly Thread _ui;
         private readonly ToolsPagesManager _manager;
 
         public ToolsJobsTests()
         {
-            var shown = new ManualResetEventSlim();
-            Form main = null;
-            var ui = _ui = new Thread(() =>
-            {
-                main = new Form();
-                main.Shown += (s, e) => shown.Set();
-                Application.Run(main);
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(shown.Wait(10000));
-            _main = main;
-            _manager = new ToolsPagesManager();
-            // In the program the context is MainForm; here another test's form may come first in
-            // Application.OpenForms, so the manager is pointed at the form this test runs.
-            typeof(BasePageManager).GetField("_mainContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(_manager, _main);
+            _manager = OnMain(new ToolsPagesManager());
             EventBusManager.Instance.Subscribe((IEventHandler<RandomAnwserInfo>)_manager);
             EventBusManager.Instance.Subscribe((IEventHandler<TimerControlInfo>)_manager);
 
@@ -61,24 +44,6 @@ namespace K12SmartLessonForPad.Tests.Tools
             EventBusManager.Instance.Unsubscribe((IEventHandler<RandomAnwserInfo>)_manager);
             EventBusManager.Instance.Unsubscribe((IEventHandler<TimerControlInfo>)_manager);
             base.Dispose();
-            _main.Invoke(new Action(() =>
-            {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
-                    form.Close();
-                Application.ExitThread();
-            }));
-            _ui.Join(5000);
-        }
-
-        private T Shown<T>() where T : Form
-        {
-            T found = null;
-            for (int i = 0; i < 100 && found == null; i++)
-            {
-                Thread.Sleep(100);
-                _main.Invoke(new Action(() => found = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)));
-            }
-            return found;
         }
 
         [Fact]
