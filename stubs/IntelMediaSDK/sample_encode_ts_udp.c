@@ -2,8 +2,8 @@
  * LivingManager runs it from the program's UDP folder as
  *   sample_encode_ts_udp.exe h264 ... -b KBITS ... -f FPS -g GOP -w W -h H -dstw DW -dsth DH -o "udp://..." ...
  * and ends it by its process name. Debian's ffmpeg does the work: it grabs the X display
- * ($DISPLAY), scales it to DW x DH, encodes H.264 and sends MPEG-TS to the -o address; ffmpeg is
- * ended with this process. */
+ * ($DISPLAY), scales it to DW x DH, encodes H.264 (headers on every key frame, so a pad that
+ * joins late can decode) and sends MPEG-TS to the -o address; ffmpeg is ended with this process. */
 #include <signal.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -36,7 +36,7 @@ int main(int argc, char **argv)
         prctl(PR_SET_PDEATHSIG, SIGTERM);
         execlp("ffmpeg", "ffmpeg", "-nostdin", "-loglevel", "error", "-f", "x11grab",
                "-framerate", arg(argc, argv, "-f", "25"), "-i", display, "-vf", scale,
-               "-c:v", "libx264", "-preset", "ultrafast", "-tune", "zerolatency", "-b:v", rate,
+               "-c:v", "libx264", "-preset", "ultrafast", "-tune", "zerolatency", "-x264-params", "repeat-headers=1", "-b:v", rate,
                "-g", arg(argc, argv, "-g", "25"), "-f", "mpegts", out, (char *)NULL);
         perror("sample_encode_ts_udp: ffmpeg");
         _exit(127);
