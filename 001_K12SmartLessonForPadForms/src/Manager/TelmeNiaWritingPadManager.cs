@@ -334,8 +334,8 @@ namespace K12SmartLessonForPad.Forms.Manager
         public WritePadEndQuestionEventModel EventHandle(WritePadEndQuestionEventModel evt)
         {
             // This uses the same all-pads target that the rush start and stop use.
-            WritePadManager.Instance.EndQuestion(allMacAddress);
             QuestionManager.Instance.ClearQuestion();
+            WritePadManager.Instance.EndQuestion(allMacAddress);
             return evt;
         }
 

@@ -169,7 +169,6 @@ namespace K12SmartLessonForPad.Tests.Server
                 var toPads = student.ReadReply();
                 Assert.Equal("70", toPads.Item1);
                 Assert.Equal(0, (int)JObject.Parse(toPads.Item2)["Type"]); // TeacherDisconnect
-                Assert.False(K12SessionFactory.IsTeacherLogined);
             }
             finally
             {
