@@ -1264,8 +1264,9 @@ namespace K12SmartLessonForPad.Forms.Manager
             try
             {
                 var cloudAddress = $"ws://{ip}:{port}";
-                ConfigurationManager.AppSettings.Set("CloudFileAddress", cloudAddress);
+                // Set first: the running program's AppSettings are read-only, so Set throws.
                 WebSocketAddress = cloudAddress;
+                ConfigurationManager.AppSettings.Set("CloudFileAddress", cloudAddress);
             }
             catch (Exception)
             {
