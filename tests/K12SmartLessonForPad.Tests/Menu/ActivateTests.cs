@@ -17,8 +17,9 @@ namespace K12SmartLessonForPad.Tests.Menu
 {
     /// <summary>
     /// More→Activate under Xvfb: the activation platform (PlatformAddress, on this machine) is
-    /// played by a listener that refuses every code. Entering a code on FrmActivate ends in
-    /// FrmActivateFail with the platform's refusal, and no licence is stored.
+    /// played by a listener that refuses every code. Entering a code on FrmActivate, on the software
+    /// or the cloud classroom tab, ends in FrmActivateFail with the platform's refusal, and no
+    /// licence is stored.
     /// </summary>
     public class ActivateTests
     {
@@ -48,7 +49,7 @@ namespace K12SmartLessonForPad.Tests.Menu
                     try { ctx = listener.GetContext(); } catch { return; }
                     using (var reader = new StreamReader(ctx.Request.InputStream))
                         lock (seen) seen.Add(ctx.Request.Url.AbsolutePath + " " + WebUtility.UrlDecode(reader.ReadToEnd()));
-                    var body = Encoding.UTF8.GetBytes("{\"IsValid\":false,\"ErrorMsg\":\"" + Refusal + "\"}");
+                    var body = Encoding.UTF8.GetBytes("{\"IsValid\":false,\"ErrorMsg\":\"" + Refusal + "\",\"status\":403,\"msg\":\"" + Refusal + "\"}");
                     ctx.Response.ContentType = "application/json";
                     ctx.Response.OutputStream.Write(body, 0, body.Length);
                     ctx.Response.Close();
@@ -57,21 +58,17 @@ namespace K12SmartLessonForPad.Tests.Menu
             return listener;
         }
 
-        [Fact]
-        public void CodeEnteredIsRefusedAndNoLicenceIsStored()
+        /// <summary>
+        /// Opens FrmActivate as the menu item does, picks the tab, enters the code and clicks
+        /// 立即激活; gives the text of FrmActivateFail.
+        /// </summary>
+        static string EnterCode(string tab, string code)
         {
-            Assert.StartsWith("http://127.0.0.1:", Address.BaiscAddress);
             // The managers take the first open form as their UI context, as MainForm is in the program.
             var host = new Form();
             host.Show();
-            var before = ActivateManager.Instance.GetActivateInfo();
-            // The refusal is recorded where the program keeps its licence files; the record is put back afterwards.
-            var record = Path.Combine(Path.GetPathRoot(Application.StartupPath), ".SmartLessonConfig", "server.record");
-            var recordBefore = File.Exists(record) ? File.ReadAllBytes(record) : null;
-            var seen = new List<string>();
             string shown = null;
             var steps = 0;
-            var listener = Refuser(seen);
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
@@ -85,11 +82,18 @@ namespace K12SmartLessonForPad.Tests.Menu
                 }
                 else if (activate != null && shown == null && steps == 0)
                 {
-                    var input = All(activate).OfType<InputTextbox>().FirstOrDefault();
-                    if (input == null) return;
-                    input.Content = "K12-TEST-CODE";
-                    Click(All(activate).Single(c => c.Text == "立即激活" && c.Visible));
+                    var label = All(activate).FirstOrDefault(c => c.Text == tab && c.Visible);
+                    if (label == null) return;
+                    Click(label);
                     steps = 1;
+                }
+                else if (activate != null && shown == null && steps == 1)
+                {
+                    var input = All(activate).OfType<InputTextbox>().FirstOrDefault(c => c.Visible);
+                    if (input == null) return;
+                    input.Content = code;
+                    Click(All(activate).Single(c => c.Text == "立即激活" && c.Visible));
+                    steps = 2;
                 }
                 else if (activate != null && (shown != null || ++steps > 300))
                 {
@@ -105,8 +109,29 @@ namespace K12SmartLessonForPad.Tests.Menu
             finally
             {
                 timer.Dispose();
-                listener.Stop();
                 host.Dispose();
+            }
+            return shown;
+        }
+
+        [Fact]
+        public void CodeEnteredIsRefusedAndNoLicenceIsStored()
+        {
+            Assert.StartsWith("http://127.0.0.1:", Address.BaiscAddress);
+            var before = ActivateManager.Instance.GetActivateInfo();
+            // The refusal is recorded where the program keeps its licence files; the record is put back afterwards.
+            var record = Path.Combine(Path.GetPathRoot(Application.StartupPath), ".SmartLessonConfig", "server.record");
+            var recordBefore = File.Exists(record) ? File.ReadAllBytes(record) : null;
+            var seen = new List<string>();
+            var listener = Refuser(seen);
+            string shown;
+            try
+            {
+                shown = EnterCode("软件激活", "K12-TEST-CODE");
+            }
+            finally
+            {
+                listener.Stop();
             }
 
             var refusal = ActivateManager.Instance.GetServerVaild();
@@ -119,6 +144,32 @@ namespace K12SmartLessonForPad.Tests.Menu
             Assert.Equal(before?.ActiveCode, after?.ActiveCode);
             Assert.Equal(before?.ExpirationDate, after?.ExpirationDate);
             Assert.NotEqual("K12-TEST-CODE", after?.ActiveCode);
+        }
+
+        [Fact]
+        public void ACloudClassroomCodeIsRefusedAndNoCloudLicenceIsStored()
+        {
+            var before = CloudActivateManager.Instance.GetActivateInfo();
+            var record = Path.Combine(Path.GetPathRoot(Application.StartupPath), ".SmartLessonConfig", "server.Cloud.record");
+            var recordBefore = File.Exists(record) ? File.ReadAllBytes(record) : null;
+            var seen = new List<string>();
+            var listener = Refuser(seen);
+            string shown;
+            try
+            {
+                shown = EnterCode("云教室激活", "K12-CLOUD-CODE");
+            }
+            finally
+            {
+                listener.Stop();
+            }
+
+            var refusal = CloudActivateManager.Instance.GetServerVaild();
+            if (recordBefore == null) File.Delete(record); else File.WriteAllBytes(record, recordBefore);
+            Assert.Equal(Refusal, shown);
+            Assert.False(refusal.IsVaild);
+            Assert.Contains(seen, r => r.StartsWith("/v1/ccr/binding macinfo=") && r.Contains("K12-CLOUD-CODE"));
+            Assert.Equal(before?.ActiveCode, CloudActivateManager.Instance.GetActivateInfo()?.ActiveCode);
         }
     }
 }
