@@ -667,6 +667,7 @@ namespace K12SmartLessonForPad.Forms
             EventBusManager.Instance.Subscribe((IEventHandler<TouchControlInfo>)_toolsPagesManager);
             EventBusManager.Instance.Subscribe((IEventHandler<ExhibitionLiveInfo>)_toolsPagesManager);
             EventBusManager.Instance.Subscribe((IEventHandler<TimerControlInfo>)_toolsPagesManager);
+            EventBusManager.Instance.Subscribe((IEventHandler<Models.WritingPad.WritingPadRushAnswerModel>)_toolsPagesManager);
             EventBusManager.Instance.Subscribe((IEventHandler<MediaControlInfo>)_coursewarePagesManagerHandler);
             EventBusManager.Instance.Subscribe((IEventHandler<FlashControlInfo>)_coursewarePagesManagerHandler);
             EventBusManager.Instance.Subscribe((IEventHandler<UsbFileInfo>)_coursewarePagesManagerHandler);

@@ -207,7 +207,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 ScreenCaptureDownloadModel model = new ScreenCaptureDownloadModel();
                 var v2Name = Path.GetFileName(currentConvertTask.OutputFullName);
 
-                model.Url = K12FilePathConstants.GetFileUrlAddress(v2Name,FileNames.Upload);
+                model.Url = K12FilePathConstants.GetFileUrlAddress(v2Name,FileNames.CaptureRecordFiles);
                 K12SessionFactory.SendMessageToTeacher(PackageHelper.MessageToBytes(JsonConvert.SerializeObject(new PadBasicModel<ScreenCaptureDownloadModel>(2, model)), "25"));
 
 
