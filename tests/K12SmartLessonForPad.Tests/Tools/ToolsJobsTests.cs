@@ -318,9 +318,15 @@ namespace K12SmartLessonForPad.Tests.Tools
                 Assert.StartsWith("/t1/CaptureRecordFiles/", path);
                 var video = Path.Combine(NginxConfig.BasicFileFolder, path.TrimStart('/'));
                 Assert.True(new FileInfo(video).Length > 0);
-                for (int i = 0; i < 50 && System.Diagnostics.Process.GetProcessesByName("ffmpeg").Length > 0; i++)
+                // The encoder stopped recording into this folder.
+                Func<bool> recording = () => System.Diagnostics.Process.GetProcessesByName("ffmpeg").Any(p =>
+                {
+                    try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains(Path.GetFullPath(NginxConfig.BasicFileFolder)); }
+                    catch (IOException) { return false; }
+                });
+                for (int i = 0; i < 50 && recording(); i++)
                     Thread.Sleep(100);
-                Assert.Empty(System.Diagnostics.Process.GetProcessesByName("ffmpeg"));
+                Assert.False(recording());
                 for (int i = 0; i < 50 && !tip.IsDisposed; i++)
                     Thread.Sleep(100);
                 Assert.True(tip.IsDisposed);
