@@ -16,6 +16,11 @@ using K12SmartLessonForPad.Forms.SuperSocket;
 using Newtonsoft.Json.Linq;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketEngine;
+using K12SmartLessonForPad.Data.Dto.Constants;
+using K12SmartLessonForPad.Forms.FrmPage;
+using K12SmartLessonForPad.Forms.Models.CloudClassroom;
+using K12SmartLessonForPad.Forms.Models.EventModels;
+using System.Windows.Forms;
 using Xunit;
 
 namespace K12SmartLessonForPad.Tests.Server
@@ -23,7 +28,7 @@ namespace K12SmartLessonForPad.Tests.Server
     /// <summary>
     /// The jobs of the class (issue 9) through the command server started as MainForm starts it.
     /// </summary>
-    public class ClassJobsTests : PadServer
+    public class ClassJobsTests : BoardServer
     {
         [Fact]
         public void ASecondTeacherIsTurnedAwayWith70()
@@ -174,6 +179,127 @@ namespace K12SmartLessonForPad.Tests.Server
             {
                 EventBusManager.Instance.Unsubscribe((IEventHandler<PadActivateModel>)ActivateManager.Instance);
             }
+        }
+
+        /// <summary>LoginPageManager made as MainForm makes it and subscribed to the given events as MainForm does.</summary>
+        private LoginPageManager LoginPages()
+        {
+            var manager = Manager(() => new LoginPageManager());
+            // Its constructor subscribes these itself.
+            _undo.Add(() =>
+            {
+                EventBusManager.Instance.Unsubscribe<K12SmartLessonForPad.Data.Dto.Models.StudentList.OtherClassroomStudentLogin>(manager);
+                EventBusManager.Instance.Unsubscribe<DeviceOnOfflineStatusChanged>(manager);
+                EventBusManager.Instance.Unsubscribe<CloudRoomStatusChanged>(manager);
+                EventBusManager.Instance.Unsubscribe<CloudRoomStudentList>(manager);
+            });
+            Subscribe((IEventHandler<LoginInfo>)manager);
+            Subscribe((IEventHandler<StudentLoginVisibleInfo>)manager);
+            Subscribe((IEventHandler<DisconnectionReasonModel>)manager);
+            return manager;
+        }
+
+        [Fact]
+        public void TheLoginBoardsShowAndCHidesThemAll()
+        {
+            LoginPages();
+            var teacher = LoggedIn("T", "t1");
+
+            teacher.Send("{\"Flag\":\"O\"}", "06");
+            var board = Shown<FrmStudentListLogin>();
+            Assert.NotNull(board);
+            teacher.Send("{\"Flag\":\"O\",\"LoginType\":1}", "06");
+            WaitFor(() => OnUi(() => Application.OpenForms.OfType<FrmStudentListLogin>().Count(f => f.Visible && !f.InvokeRequired)) == 2);
+            teacher.Send("{\"Flag\":\"O\",\"Type\":1}", "06");
+            var summary = Shown<FrmSummaryStudentListLogin>();
+            Assert.NotNull(summary);
+
+            teacher.Send("{\"Flag\":\"C\"}", "06");
+            WaitFor(() => OnUi(() => !Application.OpenForms.OfType<Form>().Any(f => f != _main && f.Visible && !f.InvokeRequired)));
+        }
+
+        /// <summary>
+        /// A teacher's login opens the class bar (the store that would answer first does not run
+        /// here, so the login goes no further); class over closes it.
+        /// </summary>
+        [Fact]
+        public void ATeachersLoginOpensTheClassBarAndClassOverClosesIt()
+        {
+            LoginPages();
+
+            Connect().Send("{\"Type\":\"T\",\"Kid\":\"t1\",\"Name\":\"Wang\"}", "01");
+            var bar = Shown<FrmClassAttend>();
+            Assert.NotNull(bar);
+
+            LoggedIn("T", "t1").Send("{\"Type\":0,\"UserType\":\"T\"}", "70");
+            WaitFor(() => bar.IsDisposed);
+        }
+
+        [Fact]
+        public void PCInformationGivesTheAddressAndScreenSize()
+        {
+            var teacher = LoggedIn("T", "t1");
+
+            teacher.Send("", "07");
+
+            var reply = teacher.ReadReply();
+            Assert.Equal("07", reply.Item1);
+            var info = JObject.Parse(reply.Item2);
+            Assert.Equal(CacheSetupData.CurrentIp, info["Ip"].ToString());
+            Assert.Equal(Screen.PrimaryScreen.Bounds.Width + "x" + Screen.PrimaryScreen.Bounds.Height, info["SW"] + "x" + info["SH"]);
+        }
+
+        /// <summary>
+        /// The teacher's new student app is kept in Config/Update.xml by the service
+        /// RegisterEventBus.xml names (StudentPadVersionConfigService) and broadcast to the pads;
+        /// a pad that asks later gets the same.
+        /// </summary>
+        [Fact]
+        public void ANewStudentAppVersionIsKeptAndSentToThePads()
+        {
+            var updateXml = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "Update.xml");
+            var saved = File.ReadAllText(updateXml);
+            var apk = Tuple.Create(CacheSetupData.AndroidApkName, CacheSetupData.AndroidSVer);
+            _undo.Add(() => { File.WriteAllText(updateXml, saved); CacheSetupData.AndroidApkName = apk.Item1; CacheSetupData.AndroidSVer = apk.Item2; });
+            Subscribe(new K12SmartLessonForPad.Services.Immp.StudentPadVersionConfigService());
+            var teacher = LoggedIn("T", "t1");
+            var pad = LoggedIn("S", "s1");
+
+            teacher.Send("{\"ApkName\":\"pad-2.0.apk\",\"Version\":\"2.0\",\"course_id\":\"c1\",\"course_name\":\"Math\",\"ClientType\":1}", "08");
+
+            var expected = Tuple.Create("08", "{\"ApkName\":\"pad-2.0.apk\",\"Version\":\"2.0\",\"url\":\"" +
+                K12FilePathConstants.GetFileUrlAddress("pad-2.0.apk", FileNames.APK) + "\",\"course_id\":\"c1\",\"course_name\":\"Math\"}");
+            Assert.Equal(expected, pad.ReadReply());
+            teacher.AssertNothingElseWasSent();
+            Assert.Contains("pad-2.0.apk", File.ReadAllText(updateXml));
+
+            pad.Send("{\"ClientType\":1}", "08");
+            Assert.Equal(expected, pad.ReadReply());
+        }
+
+        /// <summary>"03" cmd 3: a "single list" batch is recorded, saved to StudentList.csv and announced.</summary>
+        [Fact]
+        public void ASingleListBatchIsRecordedSavedAndAnnounced()
+        {
+            var csv = Path.Combine(Application.StartupPath, "StudentList.csv");
+            var saved = File.Exists(csv) ? File.ReadAllBytes(csv) : null;
+            _undo.Add(() =>
+            {
+                CacheDataFactory.RecordStudentInfoContainer.Clear();
+                K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Clear();
+                if (saved == null) File.Delete(csv); else File.WriteAllBytes(csv, saved);
+            });
+            var content = Seen<SingleListContentChanged>();
+            var enabled = Seen<SingleListEnabledChanged>();
+            var teacher = LoggedIn("T", "t1");
+
+            teacher.Send("{\"cmd\":3,\"data\":{\"IsInitial\":true,\"Students\":[{\"Kid\":\"s1\",\"SNumber\":\"1\",\"Name\":\"李雷\",\"SnList\":[\"A1\"]}]}}", "03");
+
+            teacher.AssertNothingElseWasSent();
+            Assert.Equal(new[] { "s1:1:李雷" }, CacheDataFactory.RecordStudentInfoContainer.Select(p => p.Kid + ":" + p.SNumber + ":" + p.Name));
+            Assert.Equal(new[] { "A1,1,李雷" }, File.ReadAllLines(csv));
+            Assert.Single(content);
+            Assert.Single(enabled);
         }
     }
 }
