@@ -25,6 +25,17 @@ namespace K12SmartLessonForPad.Tests.Menu
     {
         const string Refusal = "激活码无效";
 
+        public ActivateTests()
+        {
+            // ActivateManager takes the first open form as its UI context (MainForm in the program),
+            // so it is made while one is open if no test before made it.
+            using (var host = new Form())
+            {
+                host.Show();
+                Assert.NotNull(ActivateManager.Instance);
+            }
+        }
+
         static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         static void Click(Control c)
