@@ -26,11 +26,12 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
     public class BaseStationProtocolTests
     {
         static readonly BlockingCollection<Tuple<ResponseStatus, BaseModel>> Received = new BlockingCollection<Tuple<ResponseStatus, BaseModel>>();
-        static readonly BlockingCollection<byte[]> Written = new BlockingCollection<byte[]>();
+        internal static readonly BlockingCollection<byte[]> Written = new BlockingCollection<byte[]>();
         static readonly BlockingCollection<ReceiveAnswer> Answers = new BlockingCollection<ReceiveAnswer>();
         static bool joined;
 
-        static K12DeviceManager OpenDevice()
+        /// <summary>The one base-station fixture of the process; the clicker server jobs open it here too.</summary>
+        internal static K12DeviceManager OpenDevice()
         {
             // The character bitmaps the driver loads beside the program; none are needed here.
             var font = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gbk.dzk");
@@ -60,7 +61,7 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         /// <summary>
         /// What the library does when the base arrives: ask for its info, which marks it connected.
         /// </summary>
-        static void AskBaseInfo()
+        internal static void AskBaseInfo()
         {
             new DeviceStatusChangedHandler().Handle(BaseStatus.BASE_STATUS_ARRIVED);
         }
@@ -89,7 +90,7 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
             }
         }
 
-        static T Next<T>(BlockingCollection<T> items, Func<T, bool> match, int milliseconds = 5000)
+        internal static T Next<T>(BlockingCollection<T> items, Func<T, bool> match, int milliseconds = 5000)
         {
             var deadline = DateTime.Now.AddMilliseconds(milliseconds);
             while (true)

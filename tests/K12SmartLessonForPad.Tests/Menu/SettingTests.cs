@@ -17,9 +17,9 @@ namespace K12SmartLessonForPad.Tests.Menu
     /// </summary>
     public class SettingTests
     {
-        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        internal static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
-        static void Click(Control c)
+        internal static void Click(Control c)
         {
             var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
             var at = (IntPtr)((5 << 16) | 5);

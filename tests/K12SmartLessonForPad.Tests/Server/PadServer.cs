@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
@@ -44,8 +46,60 @@ namespace K12SmartLessonForPad.Tests.Server
             CacheDataFactory.StudentList.Clear();
         }
 
+        private Form _mainContext;
+        private Thread _ui;
+
+        /// <summary>
+        /// A form run on a UI thread of its own, as MainForm runs: the context a page manager takes.
+        /// It is closed, with the forms opened meanwhile, when the test ends.
+        /// </summary>
+        protected Form MainContext()
+        {
+            var shown = new ManualResetEventSlim();
+            _ui = new Thread(() =>
+            {
+                _mainContext = new Form();
+                _mainContext.Shown += (s, e) => shown.Set();
+                Application.Run(_mainContext);
+            });
+            _ui.SetApartmentState(ApartmentState.STA);
+            _ui.Start();
+            Assert.True(shown.Wait(10000));
+            return _mainContext;
+        }
+
+        /// <summary>The form of this type shown within 10 s.</summary>
+        protected T Visible<T>() where T : Form
+        {
+            T found = null;
+            for (int i = 0; i < 100 && found == null; i++)
+            {
+                Thread.Sleep(100);
+                _mainContext.Invoke(new Action(() => found = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)));
+            }
+            Assert.NotNull(found);
+            return found;
+        }
+
+        protected static void Closed(Form form)
+        {
+            for (int i = 0; i < 50 && !form.IsDisposed; i++)
+                Thread.Sleep(100);
+            Assert.True(form.IsDisposed);
+        }
+
         public virtual void Dispose()
         {
+            if (_ui != null)
+            {
+                _mainContext.Invoke(new Action(() =>
+                {
+                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _mainContext).ToList())
+                        form.Close();
+                    Application.ExitThread();
+                }));
+                _ui.Join(5000);
+            }
             foreach (var pad in _pads)
             {
                 // Off the lists before closing, so no disconnect handler runs for the test's pads.

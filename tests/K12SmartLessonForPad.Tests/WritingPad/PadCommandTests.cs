@@ -42,6 +42,7 @@ namespace K12SmartLessonForPad.Tests.WritingPad
                 Assert.Equal(SuperSocket.SocketBase.StartResult.Success, bootstrap.Start());
                 CacheDataFactory.WritePadType = WritePadType.TelmeNiaPad;
                 var manager = TelmeNiaWritingPadManager.Instance;
+                PadPeer.OpenAccessPoint(port);
                 CacheDataFactory.StudentList.Add(student);
                 K12TelmeNiaWritingPad.QuestionManager.Instance.SetStudents(CacheDataFactory.StudentList);
                 K12TelmeNiaWritingPadSessionFactory.AddMacAddressToRoute();
@@ -59,6 +60,13 @@ namespace K12SmartLessonForPad.Tests.WritingPad
                     teacher.GetStream().Write(data, 0, data.Length);
                     // The end goes to the access point's all-pads address.
                     Assert.Equal("00-00-00-00-00-00 end", pads.Expect("00-00-00-00-00-00", "end"));
+                    // A heartbeat answered next shows the "64" handler is done (the question cleared).
+                    data = PackageHelper.MessageToBytes("", "02");
+                    teacher.GetStream().Write(data, 0, data.Length);
+                    var header = new byte[14];
+                    teacher.ReceiveTimeout = 10000;
+                    Assert.Equal(14, teacher.GetStream().Read(header, 0, 14));
+                    Assert.Equal("02", System.Text.Encoding.UTF8.GetString(header, 0, 2));
 
                     // A pad of the roster that comes online after the end is not given the ended question.
                     const string late = "AB-00-00-00-00-09";

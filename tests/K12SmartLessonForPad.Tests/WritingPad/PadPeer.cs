@@ -41,6 +41,17 @@ namespace K12SmartLessonForPad.Tests.WritingPad
             return port;
         }
 
+        /// <summary>
+        /// Opens the USB pads' access point on this port: the pad manager is one for the process and
+        /// may have opened it on another port for an earlier test.
+        /// </summary>
+        public static void OpenAccessPoint(int port)
+        {
+            Environment.SetEnvironmentVariable("USBAP_PORT", port.ToString());
+            K12TelmeNiaWritingPad.WritePadManager.Instance.DisconnectAP();
+            K12TelmeNiaWritingPad.WritePadManager.Instance.ConnectAP();
+        }
+
         public void Send(params string[] lines)
         {
             foreach (var line in lines)

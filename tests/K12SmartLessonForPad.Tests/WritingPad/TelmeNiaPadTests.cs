@@ -24,9 +24,12 @@ namespace K12SmartLessonForPad.Tests.WritingPad
             Environment.SetEnvironmentVariable("USBAP_PORT", port.ToString());
             var confirmed = new TaskCompletionSource<StudentQuestionModel>();
             var info = new TaskCompletionSource<TelmeNiaDeviceInfo>();
-            QuestionManager.Instance.OnConfirm += model => confirmed.TrySetResult(model);
-            WritePadManager.Instance.OnDeviceOnlineStatusChanged += status => { if (status.isOnline) WritePadManager.Instance.GetDeviceInfo(status.mac); };
-            WritePadManager.Instance.OnDeviceInfo += device => info.TrySetResult(device);
+            Action<StudentQuestionModel> onConfirm = model => confirmed.TrySetResult(model);
+            Action<TelmeNiaDeviceOnlineStatusModel> onStatus = status => { if (status.isOnline) WritePadManager.Instance.GetDeviceInfo(status.mac); };
+            Action<TelmeNiaDeviceInfo> onInfo = device => info.TrySetResult(device);
+            QuestionManager.Instance.OnConfirm += onConfirm;
+            WritePadManager.Instance.OnDeviceOnlineStatusChanged += onStatus;
+            WritePadManager.Instance.OnDeviceInfo += onInfo;
             QuestionManager.Instance.SetStudents(new List<StudentInfo> { new StudentInfo { Kid = "k7", Name = "Zhao", Wacom_SN = mac } });
             WritePadManager.Instance.StopRouting();
             WritePadManager.Instance.RegisterWritePadMacAddress(mac);
@@ -62,6 +65,9 @@ namespace K12SmartLessonForPad.Tests.WritingPad
             }
             finally
             {
+                QuestionManager.Instance.OnConfirm -= onConfirm;
+                WritePadManager.Instance.OnDeviceOnlineStatusChanged -= onStatus;
+                WritePadManager.Instance.OnDeviceInfo -= onInfo;
                 WritePadManager.Instance.DisconnectAP();
             }
         }

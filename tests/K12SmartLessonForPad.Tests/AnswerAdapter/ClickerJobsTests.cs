@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using K12AdapterLibrary.Models.EventModel;
+using K12AnswerAdapter;
+using K12SmartLessonForPad.Data.Dto;
+using K12SmartLessonForPad.Data.Dto.Constants;
+using K12SmartLessonForPad.Data.Dto.DataCache;
+using K12SmartLessonForPad.Data.Dto.Models;
+using K12SmartLessonForPad.EventBus;
+using K12SmartLessonForPad.Forms.AnswerAdapter.Models;
+using K12SmartLessonForPad.Forms.FrmPage;
+using K12SmartLessonForPad.Forms.Models;
+using K12SmartLessonForPad.Forms.Manager;
+using K12SmartLessonForPad.Tests.Server;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace K12SmartLessonForPad.Tests.AnswerAdapter
+{
+    /// <summary>
+    /// The clicker commands "60" and "61" from the teacher through the command server, with the
+    /// managers MainForm subscribes and the one base-station fixture of the process (so these
+    /// tests and BaseStationProtocolTests join the device the same way in any order).
+    /// </summary>
+    public class ClickerJobsTests : PadServer
+    {
+        private readonly string _teacherKid = CacheDataFactory.TeacherKid;
+        private readonly AdapterDeviceManager _devices = new AdapterDeviceManager();
+        private readonly Pad _teacher;
+
+        public ClickerJobsTests()
+        {
+            BaseStationProtocolTests.OpenDevice();
+            EventBusManager.Instance.Subscribe((IEventHandler<DistrubteQuestionResultEventData>)_devices);
+            CacheDataFactory.TeacherKid = "t60";
+            _teacher = LoggedIn("T", "t60");
+        }
+
+        public override void Dispose()
+        {
+            EventBusManager.Instance.Unsubscribe((IEventHandler<DistrubteQuestionResultEventData>)_devices);
+            CacheDataFactory.TeacherKid = _teacherKid;
+            base.Dispose();
+        }
+
+        private JObject Reply(string key)
+        {
+            var reply = _teacher.ReadReply();
+            Assert.Equal(key, reply.Item1);
+            return JObject.Parse(reply.Item2);
+        }
+
+        // Frames the PC handed the base station until none came for a while (a broadcast goes out
+        // three times, a second apart).
+        private static List<byte[]> FramesToTheBase()
+        {
+            var frames = new List<byte[]>();
+            while (BaseStationProtocolTests.Written.TryTake(out var frame, 1500))
+                frames.Add(frame);
+            return frames;
+        }
+
+        [Fact]
+        public void BaseInfo60AnswersStatusAndCountSetsTheUsageAndBindsAClicker()
+        {
+            BaseStationProtocolTests.AskBaseInfo();
+            for (int i = 0; i < 100 && !K12AdapterLibrary.DataCache.DeviceInfo.IsConnect; i++)
+                Thread.Sleep(50);
+            _teacher.Send("{\"cmd\":1}", "60");
+            var status = Reply("60");
+            Assert.Equal(1, (int)status["cmd"]);
+            Assert.True((bool)status["data"]["BaseStatus"]);
+
+            var usage = CustomerSettingManager.GetUsageType();
+            var type = CacheDataFactory.Type;
+            var manager = (AnswerAdapterManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AnswerAdapterManager));
+            EventBusManager.Instance.Subscribe((IEventHandler<BindAdapterModel>)manager);
+            var student = new StudentInfo { Kid = "kid-601", SNumber = "000601" };
+            var clicker = new StudentInfo { Kid = "kid-601", SNumber = "000601" };
+            CacheDataFactory.StudentList.Add(student);
+            K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Add(clicker);
+            try
+            {
+                _teacher.Send("{\"cmd\":2,\"data\":{\"UsageType\":" + (int)PCUsageType.Class + "}}", "60");
+                _teacher.Send("{\"cmd\":3}", "60");
+                status = Reply("60");
+                Assert.Equal(3, (int)status["cmd"]);
+                Assert.Equal((int)PCUsageType.Class, (int)status["data"]["LastUsageType"]);
+                Assert.Equal(PCUsageType.Class, CacheDataFactory.Type);
+
+                _teacher.Send("{\"cmd\":4,\"data\":{\"Kid\":\"kid-601\",\"SN\":\"CLICKERCK0601\"}}", "60");
+                _teacher.AssertNothingElseWasSent();
+                Assert.True(student.Match(Encoding.ASCII.GetBytes("CK0601")));
+                Assert.True(clicker.Match(Encoding.ASCII.GetBytes("CK0601")));
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<BindAdapterModel>)manager);
+                K12AdapterLibrary.DataCache.CacheDataFactory.StudentList.Remove(clicker);
+                CustomerSettingManager.SetUsageType(usage);
+                CacheDataFactory.Type = type;
+            }
+        }
+
+        [Fact]
+        public void AWork61GoesToTheBaseIsAnswered98AndResentOnCmd1AndAnEmptyOneIsAnswered99()
+        {
+            _teacher.Send("{\"cmd\":0,\"data\":{\"cmd\":0,\"name\":\"Q1\",\"questions\":[]}}", "61");
+            var error = Reply("61");
+            Assert.Equal(99, (int)error["cmd"]);
+            Assert.Equal("没有题目", (string)error["msg"]);
+
+            _teacher.Send("{\"cmd\":0,\"data\":{\"cmd\":2,\"name\":\"W61\",\"course\":1,\"questions\":[{\"type\":0,\"bnum\":1,\"snum\":1,\"uuid\":\"q1\"}]}}", "61");
+            Assert.Equal(98, (int)Reply("61")["cmd"]);
+            var sent = FramesToTheBase().Where(f => f[9] == ConstantManager.CMD_ID_WKDL).ToList();
+            Assert.NotEmpty(sent);
+            Assert.Equal(Encoding.ASCII.GetBytes("W61"), sent[0].Skip(11).Take(3));
+
+            _teacher.Send("{\"cmd\":1,\"data\":{}}", "61");
+            var again = FramesToTheBase();
+            Assert.NotEmpty(again);
+            Assert.All(again, f => Assert.Equal(sent[0], f));
+            _teacher.AssertNothingElseWasSent();
+        }
+
+        [Fact]
+        public void AQuestion62IsShownOnThePresenterAndClosedOnCmd4()
+        {
+            var folder = NginxConfig.BasicFileFolder;
+            NginxConfig.BasicFileFolder = Path.Combine(Path.GetTempPath(), "i13-" + Guid.NewGuid().ToString("N"));
+            var main = MainContext();
+            // MainForm's AnswerAdapterManager, made on the UI thread and pointed at this test's form.
+            var manager = (AnswerAdapterManager)main.Invoke(new Func<AnswerAdapterManager>(() => new AnswerAdapterManager()));
+            typeof(BasePageManager).GetField("_mainContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, main);
+            EventBusManager.Instance.Subscribe((IEventHandler<AnswerAdpaterQuestionDisplayModel>)manager);
+            try
+            {
+                File.WriteAllText(Path.Combine(K12FilePathConstants.UploadFilePath, "q62.html"), "<p>1 + 1 = ?</p>");
+                _teacher.Send("{\"cmd\":1,\"data\":{\"FileName\":\"q62.html\"}}", "62");
+                var presenter = Visible<FrmHtmlPresenter>();
+                _teacher.Send("{\"cmd\":4}", "62");
+                Closed(presenter);
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<AnswerAdpaterQuestionDisplayModel>)manager);
+                Directory.Delete(NginxConfig.BasicFileFolder, true);
+                NginxConfig.BasicFileFolder = folder;
+            }
+        }
+    }
+}
