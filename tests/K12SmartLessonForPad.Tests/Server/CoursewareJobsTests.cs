@@ -4,102 +4,108 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using K12SmartLesson.Common.Helpers;
+using System.Windows.Forms.DataVisualization.Charting;
 using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.EventBus;
 using K12SmartLessonForPad.Forms.FrmPage;
 using K12SmartLessonForPad.Forms.Manager;
-using K12SmartLessonForPad.Forms.SuperSocket;
+using K12SmartLessonForPad.Forms.UForms;
 using K12SmartLessonForPad.Forms.Utility;
-using SuperSocket.SocketBase;
-using SuperSocket.SocketEngine;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
     /// Courseware jobs of issue 11 through the command server started as MainForm starts it, a
-    /// teacher pad on loopback marked logged in as LoginCommandHandler's callback marks it (the
-    /// store does not run under Mono), and the managers subscribed as MainForm subscribes them.
+    /// teacher pad marked logged in (the store does not run under Mono), and the managers made on
+    /// a UI thread and subscribed as MainForm makes and subscribes them.
     /// </summary>
-    public class CoursewareJobsTests : IDisposable
+    public class CoursewareJobsTests : PadServer
     {
-        private readonly K12SocketServer _server;
-        private readonly int _configuredPort;
-        private readonly string _teacherKid;
-        private readonly TcpClient _client;
-        private readonly NetworkStream _stream;
-        private readonly K12SocketSession _session;
+        private readonly string _teacherKid = CacheDataFactory.TeacherKid;
+        private readonly K12SmartLessonForPad.Forms.Models.Constants.DocumentType _documentType = K12SmartLessonForPad.Forms.Models.Constants.CurrentDocumentType;
+        private readonly Pad _teacher;
+        private ImageOperateManager _images;
 
         public CoursewareJobsTests()
         {
-            var bootstrap = BootstrapFactory.CreateBootstrap();
-            Assert.True(bootstrap.Initialize());
-            _server = (K12SocketServer)bootstrap.AppServers.Single(p => p.Name == "mySocketServer");
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            _configuredPort = _server.Config.Port;
-            _server.Config.Port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            var connected = new ManualResetEventSlim();
-            K12SocketSession session = null;
-            _server.NewSessionConnected += s => { session = s; connected.Set(); };
-            Assert.Equal(StartResult.Success, bootstrap.Start());
-            _client = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
-            _client.Connect(IPAddress.Loopback, _server.Config.Port);
-            _stream = _client.GetStream();
-            Assert.True(connected.Wait(5000));
-            _session = session;
-            _session.IsLoggedIn = true;
-            _session.Kid = "t11";
-            _session.Type = "T";
-            _session.HeartBeatTime = DateTime.Now;
-            _teacherKid = CacheDataFactory.TeacherKid;
+            StartMain();
+            _teacher = LoggedIn("T", "t11");
             CacheDataFactory.TeacherKid = "t11";
-            K12SessionFactory.AddNewClient("t11", _session);
+            // The singletons keep the context of whichever form was open when they were first used.
+            Manager(() => CoursewarePagesManager.Instance);
+            Manager(() => AnnotationManager.Instance);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            _client.Close();
-            K12SessionFactory.RemoveClient("t11");
-            K12SessionFactory.RemoveClient(_session);
+            if (_images != null)
+                Leave(_images);
+            EventBusManager.Instance.Unsubscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
             CacheDataFactory.TeacherKid = _teacherKid;
-            _server.Stop();
-            _server.Config.Port = _configuredPort;
+            base.Dispose();
+            K12SmartLessonForPad.Forms.Models.Constants.CurrentDocumentType = _documentType;
         }
 
-        private void Send(string body, string key)
+        private void SubscribeImages()
         {
-            var data = PackageHelper.MessageToBytes(body, key);
-            _stream.Write(data, 0, data.Length);
+            _images = Manager(() => new ImageOperateManager());
+            EventBusManager.Instance.Subscribe((IEventHandler<ImageOperate>)_images);
         }
 
-        private byte[] ReadBytes(int count)
+        private static T OnForm<T>(Form form, Func<T> read)
         {
-            var data = new byte[count];
-            for (int read = 0, n; read < count; read += n)
+            T value = default(T);
+            form.Invoke(new Action(() => value = read()));
+            return value;
+        }
+
+        private static Chart ChartOf(Form form) =>
+            (Chart)form.GetType().GetField("chart1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+
+        private static string Picture(string path, int width = 40, int height = 30, Color? color = null)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var bitmap = new Bitmap(width, height))
             {
-                n = _stream.Read(data, read, count - read);
-                if (n == 0)
-                    throw new EndOfStreamException();
+                using (var g = Graphics.FromImage(bitmap))
+                    g.Clear(color ?? Color.White);
+                bitmap.Save(path, ImageFormat.Jpeg);
             }
-            return data;
+            return path;
         }
 
-        private Tuple<string, string> ReadReply()
+        // Page 1 of a slide deck as the "09"/"24" pre-render leaves it.
+        private static string SlidePage(string deck) =>
+            Picture(Path.Combine(K12FilePathConstants.DocumentImageFilePath, FileOperaterHelper.GetDocumentFileName(deck, ""), "1.jpg"), 400, 300, Color.Blue);
+
+        // Opens page 1 of a deck on FrmImage ("15" types 1) and draws a red stroke down its left quarter ("17").
+        private FrmImage SlideWithStroke(string deck)
         {
-            var header = ReadBytes(14);
-            var body = ReadBytes(BitConverter.ToInt32(header, 2));
-            return Tuple.Create(Encoding.UTF8.GetString(header, 0, 2), Encoding.UTF8.GetString(body));
+            var page = SlidePage(deck);
+            SubscribeImages();
+            _teacher.Send("{\"cmd\":0,\"types\":1,\"name\":\"1.jpg\",\"fileName\":\"" + deck + "\"}", "15");
+            Assert.Equal("15", _teacher.ReadReply().Item1);
+            var image = Shown<FrmImage>(f => f.Fullname == page);
+            Assert.NotNull(image);
+            // A stroke comes in pieces under one id.
+            _teacher.Send("{\"cmd\":0,\"flag\":0,\"id\":1,\"width\":10,\"Color\":\"#ff0000\",\"points\":[{\"x\":100,\"y\":0},{\"x\":100,\"y\":150}]}", "17");
+            _teacher.Send("{\"cmd\":0,\"flag\":0,\"id\":1,\"width\":10,\"Color\":\"#ff0000\",\"points\":[{\"x\":100,\"y\":300}]}", "17");
+            for (int i = 0; i < 50 && OnForm(image, () => ChartOf(image).Series.Sum(s => s.Points.Count)) < 3; i++)
+                Thread.Sleep(100);
+            return image;
         }
+
+        private static Color At(Bitmap bitmap, double x, double y) => bitmap.GetPixel((int)(bitmap.Width * x), (int)(bitmap.Height * y));
+
+        private static bool IsRed(Color c) => c.R > 200 && c.G < 80 && c.B < 80;
+        private static bool IsBlue(Color c) => c.B > 200 && c.R < 80 && c.G < 80;
 
         [Fact]
         public void AFileInTheUploadFolderIsFoundAndANameOutsideItIsNot()
@@ -108,11 +114,11 @@ namespace K12SmartLessonForPad.Tests.Server
             var outside = Path.Combine(Path.GetDirectoryName(K12FilePathConstants.UploadFilePath), "outside11.txt");
             File.WriteAllText(outside, "x");
 
-            Send("{\"FileName\":\"lesson11.txt\"}", "09");
-            Assert.Equal(Tuple.Create("09", "{\"Result\":\"True\",\"FileName\":\"lesson11.txt\"}"), ReadReply());
+            _teacher.Send("{\"FileName\":\"lesson11.txt\"}", "09");
+            Assert.Equal(Tuple.Create("09", "{\"Result\":\"True\",\"FileName\":\"lesson11.txt\"}"), _teacher.ReadReply());
 
-            Send("{\"FileName\":\"../outside11.txt\"}", "09");
-            Assert.Equal(Tuple.Create("09", "{\"Result\":\"False\",\"FileName\":\"../outside11.txt\"}"), ReadReply());
+            _teacher.Send("{\"FileName\":\"../outside11.txt\"}", "09");
+            Assert.Equal(Tuple.Create("09", "{\"Result\":\"False\",\"FileName\":\"../outside11.txt\"}"), _teacher.ReadReply());
         }
 
         [Fact]
@@ -123,28 +129,17 @@ namespace K12SmartLessonForPad.Tests.Server
             var pages = Path.Combine(K12FilePathConstants.DocumentImageFilePath, FileOperaterHelper.GetDocumentFileName(path, ""));
             if (Directory.Exists(pages))
                 Directory.Delete(pages, true);
-            using (var mainForm = new Form())
-            {
-                mainForm.Show();
-                // Subscribed as MainForm subscribes it.
-                EventBusManager.Instance.Subscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
-            }
-            try
-            {
-                Send("{\"FileName\":\"deck11.pdf\"}", "09");
-                Assert.Equal(Tuple.Create("09", "{\"Result\":\"True\",\"FileName\":\"deck11.pdf\"}"), ReadReply());
+            EventBusManager.Instance.Subscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
 
-                var progress = ReadReply();
-                Assert.Equal("23", progress.Item1);
-                Assert.Contains("\"TotalCount\":1,", progress.Item2);
-                Assert.Contains("\"CurrentCount\":1,", progress.Item2);
-                using (var page = Image.FromFile(Path.Combine(pages, "1.jpg")))
-                    Assert.Equal(ImageFormat.Jpeg, page.RawFormat);
-            }
-            finally
-            {
-                EventBusManager.Instance.Unsubscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
-            }
+            _teacher.Send("{\"FileName\":\"deck11.pdf\"}", "09");
+            Assert.Equal(Tuple.Create("09", "{\"Result\":\"True\",\"FileName\":\"deck11.pdf\"}"), _teacher.ReadReply());
+
+            var progress = _teacher.ReadReply();
+            Assert.Equal("23", progress.Item1);
+            Assert.Contains("\"TotalCount\":1,", progress.Item2);
+            Assert.Contains("\"CurrentCount\":1,", progress.Item2);
+            using (var page = Image.FromFile(Path.Combine(pages, "1.jpg")))
+                Assert.Equal(ImageFormat.Jpeg, page.RawFormat);
         }
 
         [Fact]
@@ -160,30 +155,20 @@ namespace K12SmartLessonForPad.Tests.Server
                 Path.Combine(K12FilePathConstants.UploadFilePath, "notes11.pdf"), ".docx"));
             if (Directory.Exists(pages))
                 Directory.Delete(pages, true);
-            using (var mainForm = new Form())
-            {
-                mainForm.Show();
-                EventBusManager.Instance.Subscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
-            }
-            try
-            {
-                Send("{\"FileName\":\"notes11.docx\"}", "09");
-                Assert.Equal("09", ReadReply().Item1);
+            EventBusManager.Instance.Subscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
 
-                Tuple<string, string> progress;
-                do
-                {
-                    progress = ReadReply();
-                    Assert.Equal("23", progress.Item1);
-                    Assert.Contains("\"TotalCount\":2,", progress.Item2);
-                } while (!progress.Item2.Contains("\"CurrentCount\":2,"));
-                Assert.True(File.Exists(Path.Combine(pages, "1.jpg")));
-                Assert.True(File.Exists(Path.Combine(pages, "2.jpg")));
-            }
-            finally
+            _teacher.Send("{\"FileName\":\"notes11.docx\"}", "09");
+            Assert.Equal("09", _teacher.ReadReply().Item1);
+
+            Tuple<string, string> progress;
+            do
             {
-                EventBusManager.Instance.Unsubscribe((IEventHandler<AskFileExistInfo>)CoursewarePagesManager.Instance);
-            }
+                progress = _teacher.ReadReply();
+                Assert.Equal("23", progress.Item1);
+                Assert.Contains("\"TotalCount\":2,", progress.Item2);
+            } while (!progress.Item2.Contains("\"CurrentCount\":2,"));
+            Assert.True(File.Exists(Path.Combine(pages, "1.jpg")));
+            Assert.True(File.Exists(Path.Combine(pages, "2.jpg")));
         }
 
         // A one-page PDF (a filled square) with a correct cross-reference table.
@@ -212,34 +197,167 @@ namespace K12SmartLessonForPad.Tests.Server
         }
 
         [Fact]
-        public void OpeningAnUploadedImageAnswers15Once()
+        public void OpeningAnUploadedImageShowsItOnFrmImageAndAnswers15Once()
         {
-            var name = "picture11.png";
-            using (var bitmap = new Bitmap(40, 30))
-                bitmap.Save(Path.Combine(K12FilePathConstants.UploadFilePath, name), ImageFormat.Png);
-            using (var mainForm = new Form())
-            {
-                mainForm.Show();
-                // Made and subscribed as MainForm does; the manager takes the open form as its context.
-                var manager = new ImageOperateManager();
-                EventBusManager.Instance.Subscribe((IEventHandler<ImageOperate>)manager);
-                try
-                {
-                    Send("{\"cmd\":0,\"types\":0,\"name\":\"" + name + "\",\"fileName\":\"" + name + "\"}", "15");
-                    Assert.Equal(Tuple.Create("15", "{\"Result\":\"true\"}"), ReadReply());
+            var path = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "picture11.jpg"));
+            SubscribeImages();
 
-                    // FrmImage is not asserted: Mono's Chart (System.Windows.Forms.DataVisualization)
-                    // throws NotImplementedException from BeginInit, so FrmImage cannot be made here.
-                    // A heartbeat answered next shows that "15" came only once.
-                    Send("", "02");
-                    Assert.Equal(Tuple.Create("02", ""), ReadReply());
-                }
-                finally
+            _teacher.Send("{\"cmd\":0,\"types\":0,\"name\":\"picture11.jpg\",\"fileName\":\"picture11.jpg\",\"studentName\":\"s1\"}", "15");
+            Assert.Equal(Tuple.Create("15", "{\"Result\":\"true\"}"), _teacher.ReadReply());
+
+            Assert.NotNull(Shown<FrmImage>(f => f.Fullname == path));
+            _teacher.AssertNothingElseWasSent();
+        }
+
+        [Fact]
+        public void DrawingOnASlidePageShowsTheStrokeOverThePage()
+        {
+            var image = SlideWithStroke("deck17.pptx");
+
+            using (var shot = OnForm(image, () =>
+            {
+                var chart = ChartOf(image);
+                var bitmap = new Bitmap(chart.Width, chart.Height);
+                chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+                return bitmap;
+            }))
+            {
+                Assert.True(IsRed(At(shot, 0.25, 0.5)));
+                Assert.True(IsBlue(At(shot, 0.75, 0.5)));
+            }
+        }
+
+        [Fact]
+        public void DocumentControlShowsAndHidesTheToolPanelOfAnOpenPage()
+        {
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
+            var before = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            CacheStatus.PCDocumentToolPanelDisplayStatus = false;
+            try
+            {
+                SlideWithStroke("deck26p.pptx");
+                // ShowFrmSlide has applied the setting (off) before the page showed.
+                Assert.False(OnForm(Main, () => Application.OpenForms.OfType<FrmSlideControl>().Any(f => f.Visible)));
+
+                _teacher.Send("{\"cmd\":1,\"data\":{\"Flag\":true}}", "26");
+                var panel = Shown<FrmSlideControl>();
+                Assert.NotNull(panel);
+
+                _teacher.Send("{\"cmd\":1,\"data\":{\"Flag\":false}}", "26");
+                _teacher.AssertNothingElseWasSent();
+                for (int i = 0; i < 50 && OnForm(panel, () => panel.Visible); i++)
+                    Thread.Sleep(100);
+                Assert.False(OnForm(panel, () => panel.Visible));
+            }
+            finally
+            {
+                CacheStatus.PCDocumentToolPanelDisplayStatus = false;
+                if (before != null)
+                    File.WriteAllBytes(file, before);
+                else if (File.Exists(file))
+                    File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void DocumentControlReportsAndRepliesTheStrokesAndExportsThePage()
+        {
+            SlideWithStroke("deck26.pptx");
+
+            _teacher.Send("{\"cmd\":5,\"data\":{\"name\":\"deck26.pptx\"}}", "26");
+            var report = _teacher.ReadReply();
+            Assert.Equal("26", report.Item1);
+            Assert.True((bool)JObject.Parse(report.Item2)["data"]["hasDraw"]);
+
+            _teacher.Send("{\"cmd\":3,\"data\":{\"name\":\"deck26.pptx\",\"page\":1}}", "26");
+            var reply = _teacher.ReadReply();
+            Assert.Equal("26", reply.Item1);
+            var stroke = JObject.Parse(reply.Item2)["data"]["points"].Single();
+            Assert.Equal(new[] { 0f, 150f, 300f }, stroke["points"].Select(p => (float)p["y"]).ToArray());
+
+            var desktop = Path.Combine(Path.GetTempPath(), "desktop26");
+            if (Directory.Exists(desktop))
+                Directory.Delete(desktop, true);
+            var before = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            try
+            {
+                _teacher.Send("{\"cmd\":4,\"data\":{\"displayName\":\"Deck\",\"fileName\":\"deck26.pptx\"}}", "26");
+                _teacher.AssertNothingElseWasSent();
+                var exported = Directory.GetFiles(desktop, "pptx_Deck_1.jpg", SearchOption.AllDirectories).Single();
+                using (var page = new Bitmap(exported))
                 {
-                    EventBusManager.Instance.Unsubscribe((IEventHandler<ImageOperate>)manager);
-                    foreach (var form in Application.OpenForms.OfType<Form>().Where(f => f != mainForm).ToList())
-                        form.Dispose();
+                    Assert.True(IsRed(At(page, 0.25, 0.5)));
+                    Assert.True(IsBlue(At(page, 0.75, 0.5)));
                 }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", before);
+            }
+        }
+
+        [Fact]
+        public void ZoomDoublesTheShownImage()
+        {
+            var path = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "zoom18.jpg"));
+            SubscribeImages();
+            _teacher.Send("{\"cmd\":0,\"types\":0,\"name\":\"zoom18.jpg\",\"fileName\":\"zoom18.jpg\"}", "15");
+            _teacher.ReadReply();
+            var image = Shown<FrmImage>(f => f.Fullname == path);
+            var fitted = OnForm(image, () => ChartOf(image).Size);
+
+            _teacher.Send("{\"cmd\":0,\"multiple\":2,\"x\":0,\"y\":0}", "18");
+            _teacher.AssertNothingElseWasSent();
+
+            Assert.Equal(new Size(fitted.Width * 2, fitted.Height * 2), OnForm(image, () => ChartOf(image).Size));
+        }
+
+        [Fact]
+        public void AQuestionImageFromTheUploadFolderReplacesTheShownOneAndANameOutsideItIsIgnored()
+        {
+            var path = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "open19.jpg"));
+            var question = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "question19.jpg"), 100, 400);
+            Picture(Path.Combine(Path.GetDirectoryName(K12FilePathConstants.UploadFilePath), "outside19.jpg"));
+            SubscribeImages();
+            _teacher.Send("{\"cmd\":0,\"types\":0,\"name\":\"open19.jpg\",\"fileName\":\"open19.jpg\"}", "15");
+            _teacher.ReadReply();
+            var image = Shown<FrmImage>(f => f.Fullname == path);
+
+            _teacher.Send("{\"cmd\":0,\"name\":\"../outside19.jpg\"}", "19");
+            _teacher.Send("{\"cmd\":0,\"name\":\"question19.jpg\"}", "19");
+            _teacher.AssertNothingElseWasSent();
+
+            Assert.NotNull(Shown<FrmImage>(f => f.Fullname == question));
+            // The question image fills the form's width.
+            Assert.Equal(OnForm(image, () => image.Width), OnForm(image, () => ChartOf(image).Width));
+        }
+
+        [Fact]
+        public void SudokuShowsTheStudentsImagesInAGridAndClosesIt()
+        {
+            var names = new[] { "sudoku16a.jpg", "sudoku16b.jpg", "sudoku16c.jpg" };
+            foreach (var name in names)
+                Picture(Path.Combine(K12FilePathConstants.UploadFilePath, name));
+            var sudoku = Manager(() => new ImageSudokuManager());
+            typeof(ImageSudokuManager).GetField("mContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(sudoku, Main);
+            EventBusManager.Instance.Subscribe((IEventHandler<ImageSudoku>)sudoku);
+            try
+            {
+                _teacher.Send("{\"cmd\":0,\"names\":[\"" + string.Join("\",\"", names) + "\"],\"stdentName\":[\"s1\",\"s2\",\"s3\"]}", "16");
+                var grid = Shown<FrmSudoku>();
+                Assert.NotNull(grid);
+                Assert.Equal(3, OnForm(grid, () => grid.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<PictureBox>().Count()));
+
+                _teacher.Send("{\"cmd\":1}", "16");
+                _teacher.AssertNothingElseWasSent();
+                for (int i = 0; i < 50 && !grid.IsDisposed; i++)
+                    Thread.Sleep(100);
+                Assert.True(grid.IsDisposed);
+            }
+            finally
+            {
+                Leave(sudoku);
             }
         }
     }

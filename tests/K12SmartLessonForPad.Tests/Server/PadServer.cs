@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using K12SmartLesson.Common.Helpers;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
@@ -44,8 +46,69 @@ namespace K12SmartLessonForPad.Tests.Server
             CacheDataFactory.StudentList.Clear();
         }
 
+        /// <summary>A form run on a UI thread, the main context of the managers (as MainForm is).</summary>
+        protected Form Main { get; private set; }
+        private Thread _ui;
+
+        protected void StartMain()
+        {
+            var shown = new ManualResetEventSlim();
+            _ui = new Thread(() =>
+            {
+                Main = new Form();
+                Main.Shown += (s, e) => shown.Set();
+                Application.Run(Main);
+            });
+            _ui.SetApartmentState(ApartmentState.STA);
+            _ui.Start();
+            Assert.True(shown.Wait(10000));
+        }
+
+        /// <summary>A manager made on the UI thread as MainForm makes it. In the program its
+        /// context is MainForm; here another test's form may come first in Application.OpenForms,
+        /// so it is pointed at Main.</summary>
+        protected T Manager<T>(Func<T> create)
+        {
+            T manager = default(T);
+            Main.Invoke(new Action(() => manager = create()));
+            if (manager is K12SmartLessonForPad.Forms.Manager.BasePageManager)
+                typeof(K12SmartLessonForPad.Forms.Manager.BasePageManager).GetField("_mainContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, Main);
+            return manager;
+        }
+
+        /// <summary>Takes a manager off the bus for every event it handles, so later tests' events do not reach it.</summary>
+        protected static void Leave(object manager)
+        {
+            var off = typeof(K12SmartLessonForPad.EventBus.EventBusManager).GetMethod("Unsubscribe");
+            foreach (var i in manager.GetType().GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(K12SmartLessonForPad.EventBus.IEventHandler<>)))
+                for (int n = 0; n < 3; n++)
+                    off.MakeGenericMethod(i.GetGenericArguments()).Invoke(K12SmartLessonForPad.EventBus.EventBusManager.Instance, new[] { manager });
+        }
+
+        /// <summary>The visible form of type T, waited for up to 10 s.</summary>
+        protected T Shown<T>(Func<T, bool> where = null) where T : Form
+        {
+            T found = null;
+            for (int i = 0; i < 100 && found == null; i++)
+            {
+                Thread.Sleep(100);
+                Main.Invoke(new Action(() => found = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (where == null || where(f)))));
+            }
+            return found;
+        }
+
         public virtual void Dispose()
         {
+            if (Main != null)
+            {
+                Main.Invoke(new Action(() =>
+                {
+                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != Main).ToList())
+                        form.Close();
+                    Application.ExitThread();
+                }));
+                _ui.Join(5000);
+            }
             foreach (var pad in _pads)
             {
                 // Off the lists before closing, so no disconnect handler runs for the test's pads.

@@ -28,28 +28,12 @@ namespace K12SmartLessonForPad.Tests.Tools
     /// </summary>
     public class ToolsJobsTests : PadServer
     {
-        private readonly Form _main;
-        private readonly Thread _ui;
         private readonly ToolsPagesManager _manager;
 
         public ToolsJobsTests()
         {
-            var shown = new ManualResetEventSlim();
-            Form main = null;
-            var ui = _ui = new Thread(() =>
-            {
-                main = new Form();
-                main.Shown += (s, e) => shown.Set();
-                Application.Run(main);
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(shown.Wait(10000));
-            _main = main;
-            _manager = new ToolsPagesManager();
-            // In the program the context is MainForm; here another test's form may come first in
-            // Application.OpenForms, so the manager is pointed at the form this test runs.
-            typeof(BasePageManager).GetField("_mainContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(_manager, _main);
+            StartMain();
+            _manager = Manager(() => new ToolsPagesManager());
             EventBusManager.Instance.Subscribe((IEventHandler<RandomAnwserInfo>)_manager);
             EventBusManager.Instance.Subscribe((IEventHandler<TimerControlInfo>)_manager);
 
@@ -61,24 +45,6 @@ namespace K12SmartLessonForPad.Tests.Tools
             EventBusManager.Instance.Unsubscribe((IEventHandler<RandomAnwserInfo>)_manager);
             EventBusManager.Instance.Unsubscribe((IEventHandler<TimerControlInfo>)_manager);
             base.Dispose();
-            _main.Invoke(new Action(() =>
-            {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
-                    form.Close();
-                Application.ExitThread();
-            }));
-            _ui.Join(5000);
-        }
-
-        private T Shown<T>() where T : Form
-        {
-            T found = null;
-            for (int i = 0; i < 100 && found == null; i++)
-            {
-                Thread.Sleep(100);
-                _main.Invoke(new Action(() => found = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)));
-            }
-            return found;
         }
 
         [Fact]
@@ -100,7 +66,7 @@ namespace K12SmartLessonForPad.Tests.Tools
             var timer = Shown<FrmTimerControl>();
             Assert.NotNull(timer);
             Thread.Sleep(1500);
-            _main.Invoke(new Action(() => Assert.True(timer.Seconds >= 1)));
+            Main.Invoke(new Action(() => Assert.True(timer.Seconds >= 1)));
 
             teacher.Client.Close();
 
