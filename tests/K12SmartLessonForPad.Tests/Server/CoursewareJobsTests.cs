@@ -340,7 +340,6 @@ namespace K12SmartLessonForPad.Tests.Server
             foreach (var name in names)
                 Picture(Path.Combine(K12FilePathConstants.UploadFilePath, name));
             var sudoku = Manager(() => new ImageSudokuManager());
-            typeof(ImageSudokuManager).GetField("mContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(sudoku, Main);
             EventBusManager.Instance.Subscribe((IEventHandler<ImageSudoku>)sudoku);
             try
             {
@@ -358,6 +357,117 @@ namespace K12SmartLessonForPad.Tests.Server
             finally
             {
                 Leave(sudoku);
+            }
+        }
+    
+        private static int RedPixels(Form form) => OnForm(form, () =>
+        {
+            var chart = ChartOf(form);
+            using (var bitmap = new Bitmap(chart.Width, chart.Height))
+            {
+                chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+                int red = 0;
+                for (int x = 0; x < bitmap.Width; x += 4)
+                    for (int y = 0; y < bitmap.Height; y += 4)
+                        if (IsRed(bitmap.GetPixel(x, y)))
+                            red++;
+                return red;
+            }
+        });
+
+        [Fact]
+        public void WhiteboardShowsTheBoardAndGivesEachBoardItsOwnStrokesBack()
+        {
+            var first = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "board30a.jpg"), 400, 300);
+            var second = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "board30b.jpg"), 400, 300);
+            var boards = Manager(() => new WhiteBoardManager());
+            EventBusManager.Instance.Subscribe((IEventHandler<WhiteBoardOperate>)boards);
+            try
+            {
+                Func<string, string, string> open = (name, id) =>
+                    "{\"cmd\":0,\"ImageOpenModel\":{\"cmd\":0,\"types\":0,\"name\":\"" + name + "\",\"fileName\":\"" + name + "\",\"boardID\":\"" + id + "\"}}";
+                _teacher.Send(open("board30a.jpg", "b1"), "30");
+                var board = Shown<FrmImage>(f => f.Fullname == first);
+                Assert.NotNull(board);
+                _teacher.Send("{\"cmd\":2,\"ImageDrawModel\":{\"cmd\":0,\"flag\":0,\"id\":1,\"width\":10,\"Color\":\"#ff0000\",\"points\":[{\"x\":100,\"y\":0},{\"x\":100,\"y\":300}]}}", "30");
+                _teacher.AssertNothingElseWasSent();
+                Assert.NotNull(Shown<FrmImage>(f => RedPixels(f) > 0));
+
+                _teacher.Send(open("board30b.jpg", "b2"), "30");
+                Assert.NotNull(Shown<FrmImage>(f => f.Fullname == second && RedPixels(f) == 0));
+
+                _teacher.Send(open("board30a.jpg", "b1"), "30");
+                Assert.NotNull(Shown<FrmImage>(f => f.Fullname == first && RedPixels(f) > 0));
+            }
+            finally
+            {
+                Leave(boards);
+            }
+        }
+
+        // A deck of the given slide texts, as the viewer reads a .pptx.
+        private static void Deck(string path, params string[] texts)
+        {
+            File.Delete(path);
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+                for (int i = 0; i < texts.Length; i++)
+                    using (var writer = new StreamWriter(zip.CreateEntry("ppt/slides/slide" + (i + 1) + ".xml").Open()))
+                        writer.Write("<p:sld xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\" xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><a:t>"
+                            + texts[i] + "</a:t></p:sld>");
+        }
+
+        [Fact]
+        public void ASlideShowInTheViewerOpensPagesAndReportsThePageAndIgnoresAPagePastTheLast()
+        {
+            var setting = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(setting));
+            var before = File.Exists(setting) ? File.ReadAllBytes(setting) : null;
+            Deck(Path.Combine(K12FilePathConstants.UploadFilePath, "deck24.pptx"), "one", "two", "three");
+            PowerPointManager slides = null;
+            try
+            {
+                // Office type 3: the viewer control in FrmPowerPoint.
+                CustomerSettingManager.SetOfficeUsageType(3);
+                slides = Manager(() => new PowerPointManager());
+                // The page the show is on, sent back on "24": after a page change twice, once from the
+                // show's slide event and once from the page command.
+                Action<int, int> AssertPage = (page, times) =>
+                {
+                    for (int i = 0; i < times; i++)
+                        Assert.Equal(Tuple.Create("24", "{\"Flag\":5,\"FileName\":\"deck24.pptx\",\"Number\":" + page + ",\"Result\":0}"), _teacher.ReadReply());
+                };
+
+                _teacher.Send("{\"Flag\":1,\"FileName\":\"deck24.pptx\"}", "24");
+                AssertPage(1, 1);
+                Assert.NotNull(Shown<FrmPowerPoint>(f => f.FileName == "deck24.pptx"));
+                Assert.NotNull(Shown<FrmBoard>());
+
+                _teacher.Send("{\"Flag\":5,\"FileName\":\"deck24.pptx\",\"Number\":3}", "24");
+                AssertPage(3, 2);
+
+                _teacher.Send("{\"Flag\":5,\"FileName\":\"deck24.pptx\",\"Number\":9}", "24");
+                _teacher.AssertNothingElseWasSent();
+
+                _teacher.Send("{\"Flag\":4,\"FileName\":\"deck24.pptx\"}", "24");
+                AssertPage(2, 2);
+
+                _teacher.Send("{\"Flag\":2,\"FileName\":\"deck24.pptx\"}", "24");
+                _teacher.AssertNothingElseWasSent();
+                Func<bool> open = () => OnForm(Main, () => Application.OpenForms.OfType<FrmPowerPoint>().Any());
+                for (int i = 0; i < 50 && open(); i++)
+                    Thread.Sleep(100);
+                Assert.False(open());
+            }
+            finally
+            {
+                if (slides != null)
+                {
+                    Leave(slides);
+                }
+                if (before != null)
+                    File.WriteAllBytes(setting, before);
+                else
+                    File.Delete(setting);
             }
         }
     }

@@ -70,19 +70,36 @@ namespace K12SmartLessonForPad.Tests.Server
         protected T Manager<T>(Func<T> create)
         {
             T manager = default(T);
-            Main.Invoke(new Action(() => manager = create()));
+            // The manager takes its context in its constructor from Application.OpenForms (MainForm,
+            // else the first form): forms left by other tests are set aside meanwhile, so it is Main.
+            var forms = (System.Collections.ArrayList)typeof(System.Collections.ReadOnlyCollectionBase)
+                .GetProperty("InnerList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Application.OpenForms);
+            Main.Invoke(new Action(() =>
+            {
+                var others = forms.Cast<Form>().Where(f => f != Main).ToList();
+                others.ForEach(forms.Remove);
+                try { manager = create(); }
+                finally { forms.InsertRange(0, others); }
+            }));
             if (manager is K12SmartLessonForPad.Forms.Manager.BasePageManager)
                 typeof(K12SmartLessonForPad.Forms.Manager.BasePageManager).GetField("_mainContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, Main);
             return manager;
         }
 
-        /// <summary>Takes a manager off the bus for every event it handles, so later tests' events do not reach it.</summary>
-        protected static void Leave(object manager)
+        /// <summary>Takes a manager off the bus for every event it handles, and the forms and
+        /// controllers it holds that subscribed themselves (a toolbar and its page panel), so later
+        /// tests' events do not reach them.</summary>
+        protected static void Leave(object manager, int depth = 2)
         {
             var off = typeof(K12SmartLessonForPad.EventBus.EventBusManager).GetMethod("Unsubscribe");
             foreach (var i in manager.GetType().GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(K12SmartLessonForPad.EventBus.IEventHandler<>)))
                 for (int n = 0; n < 3; n++)
                     off.MakeGenericMethod(i.GetGenericArguments()).Invoke(K12SmartLessonForPad.EventBus.EventBusManager.Instance, new[] { manager });
+            if (depth > 0)
+                for (var type = manager.GetType(); type != null && type.Namespace.StartsWith("K12SmartLessonForPad"); type = type.BaseType)
+                    foreach (var field in type.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+                        if (field.GetValue(manager) is object held && held.GetType().Namespace?.StartsWith("K12SmartLessonForPad") == true)
+                            Leave(held, depth - 1);
         }
 
         /// <summary>The visible form of type T, waited for up to 10 s.</summary>
@@ -103,8 +120,11 @@ namespace K12SmartLessonForPad.Tests.Server
             {
                 Main.Invoke(new Action(() =>
                 {
-                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != Main).ToList())
+                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != Main && !f.InvokeRequired).ToList())
+                    {
                         form.Close();
+                        form.Dispose();
+                    }
                     Application.ExitThread();
                 }));
                 _ui.Join(5000);
