@@ -470,5 +470,30 @@ namespace K12SmartLessonForPad.Tests.Server
                     File.Delete(setting);
             }
         }
+    
+        [Fact]
+        public void FlashOpensAnUploadedMovieAndClosesItAndRefusesANameOutsideTheUploadFolder()
+        {
+            File.WriteAllBytes(Path.Combine(K12FilePathConstants.UploadFilePath, "movie20.swf"), new byte[] { 0x46, 0x57, 0x53 });
+            EventBusManager.Instance.Subscribe((IEventHandler<FlashControlInfo>)CoursewarePagesManager.Instance);
+            try
+            {
+                _teacher.Send("{\"Flag\":1,\"FileName\":\"movie20.swf\"}", "20");
+                Assert.Equal(Tuple.Create("20", "{\"Result\":\"Success\"}"), _teacher.ReadReply());
+                var player = Shown<FrmFlashPlayer>(f => f.FileName == "movie20.swf");
+                Assert.NotNull(player);
+
+                _teacher.Send("{\"Flag\":2,\"FileName\":\"movie20.swf\"}", "20");
+                Assert.Equal(Tuple.Create("20", "{\"Result\":\"Success\"}"), _teacher.ReadReply());
+                Assert.True(player.IsDisposed);
+
+                _teacher.Send("{\"Flag\":1,\"FileName\":\"../movie20.swf\"}", "20");
+                Assert.Equal(Tuple.Create("20", "{\"Result\":\"Error\"}"), _teacher.ReadReply());
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe((IEventHandler<FlashControlInfo>)CoursewarePagesManager.Instance);
+            }
+        }
     }
 }
