@@ -52,6 +52,13 @@ namespace K12SmartLessonForPad.Tests.Server
 
         protected void StartMain()
         {
+            // Forms that other tests left on the bus (toolbars, page panels) belong to threads that
+            // no longer pump messages: an event that reaches them would wait on them for ever.
+            var handlers = (System.Collections.Generic.Dictionary<Type, List<object>>)typeof(K12SmartLessonForPad.EventBus.EventBusManager)
+                .GetField("_dicEventHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            lock (typeof(K12SmartLessonForPad.EventBus.EventBusManager).GetField("_syncObject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(K12SmartLessonForPad.EventBus.EventBusManager.Instance))
+                foreach (var list in handlers.Values.Where(l => l != null))
+                    list.RemoveAll(h => h is Control);
             var shown = new ManualResetEventSlim();
             _ui = new Thread(() =>
             {
