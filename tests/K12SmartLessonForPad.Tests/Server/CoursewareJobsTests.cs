@@ -310,7 +310,11 @@ namespace K12SmartLessonForPad.Tests.Server
             _teacher.Send("{\"cmd\":0,\"multiple\":2,\"x\":0,\"y\":0}", "18");
             _teacher.AssertNothingElseWasSent();
 
-            Assert.Equal(new Size(fitted.Width * 2, fitted.Height * 2), OnForm(image, () => ChartOf(image).Size));
+            // The manager zooms on the UI thread after the command is handled.
+            var zoomed = new Size(fitted.Width * 2, fitted.Height * 2);
+            for (int i = 0; i < 50 && OnForm(image, () => ChartOf(image).Size) != zoomed; i++)
+                Thread.Sleep(100);
+            Assert.Equal(zoomed, OnForm(image, () => ChartOf(image).Size));
         }
 
         [Fact]
