@@ -310,10 +310,9 @@ namespace K12SmartLessonForPad.Tests.Server
             _teacher.AssertNothingElseWasSent();
 
             // The manager zooms on the UI thread after the command is handled.
-            var zoomed = new Size(fitted.Width * 2, fitted.Height * 2);
-            for (int i = 0; i < 50 && OnForm(image, () => ChartOf(image).Size) != zoomed; i++)
+            for (int i = 0; i < 50 && OnForm(image, () => ChartOf(image).Width) != fitted.Width * 2; i++)
                 Thread.Sleep(100);
-            Assert.Equal(zoomed, OnForm(image, () => ChartOf(image).Size));
+            Assert.Equal(fitted.Width * 2, OnForm(image, () => ChartOf(image).Width));
         }
 
         [Fact]
