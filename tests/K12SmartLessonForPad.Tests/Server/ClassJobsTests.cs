@@ -185,14 +185,8 @@ namespace K12SmartLessonForPad.Tests.Server
         private LoginPageManager LoginPages()
         {
             var manager = Manager(() => new LoginPageManager());
-            // Its constructor subscribes these itself.
-            _undo.Add(() =>
-            {
-                EventBusManager.Instance.Unsubscribe<K12SmartLessonForPad.Data.Dto.Models.StudentList.OtherClassroomStudentLogin>(manager);
-                EventBusManager.Instance.Unsubscribe<DeviceOnOfflineStatusChanged>(manager);
-                EventBusManager.Instance.Unsubscribe<CloudRoomStatusChanged>(manager);
-                EventBusManager.Instance.Unsubscribe<CloudRoomStudentList>(manager);
-            });
+            // Its constructor subscribes some events itself: all it handles are left at the end.
+            _undo.Add(() => Leave(manager, 0));
             Subscribe((IEventHandler<LoginInfo>)manager);
             Subscribe((IEventHandler<StudentLoginVisibleInfo>)manager);
             Subscribe((IEventHandler<DisconnectionReasonModel>)manager);

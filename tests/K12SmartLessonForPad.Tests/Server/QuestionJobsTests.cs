@@ -230,13 +230,8 @@ namespace K12SmartLessonForPad.Tests.Server
         private AnswerQuestionManager AnswerBoards()
         {
             var manager = Manager(() => new AnswerQuestionManager());
-            // Its constructor subscribes the cloud-classroom events itself.
-            _undo.Add(() =>
-            {
-                EventBusManager.Instance.Unsubscribe<CloudRoomStudentSubmitAnswer>(manager);
-                EventBusManager.Instance.Unsubscribe<CloudRoomStudentList>(manager);
-                EventBusManager.Instance.Unsubscribe<CloudRoomStatusChanged>(manager);
-            });
+            // Its constructor subscribes some events itself: all it handles are left at the end.
+            _undo.Add(() => Leave(manager, 0));
             Subscribe((IEventHandler<StudentHandJsonInfo>)manager);
             Subscribe((IEventHandler<AnswerQuestionControlInfo>)manager);
             Subscribe((IEventHandler<MutilAswerAccuracyInfo>)manager);
