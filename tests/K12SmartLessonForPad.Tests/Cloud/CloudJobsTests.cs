@@ -37,7 +37,6 @@ namespace K12SmartLessonForPad.Tests.Cloud
         private readonly BlockingCollection<JObject> _fromPc = new BlockingCollection<JObject>();
         private readonly CloudManager _manager;
         private readonly List<Classroom> _classrooms = new List<Classroom>();
-        private readonly List<Action> _undo = new List<Action>();
         private readonly Pad _teacher;
 
         public CloudJobsTests()
@@ -76,7 +75,6 @@ namespace K12SmartLessonForPad.Tests.Cloud
             }
             foreach (var handler in typeof(CloudManager).GetInterfaces())
                 typeof(EventBusManager).GetMethod("Unsubscribe").MakeGenericMethod(handler.GetGenericArguments()).Invoke(EventBusManager.Instance, new object[] { _manager });
-            _undo.ForEach(p => p());
             CacheCloudClassroom.IsConnectCloud = CacheCloudClassroom.IsAttendClass = CacheCloudClassroom.IsMainClassroom = false;
             CacheCloudClassroom.CurrentRoomId = null;
             CacheDataFactory.RoomInfoList.Clear();
@@ -166,22 +164,6 @@ namespace K12SmartLessonForPad.Tests.Cloud
             return NextOf(_fromPc, 2);
         }
 
-        private static void Eventually(Func<bool> condition)
-        {
-            for (int i = 0; i < 50 && !condition(); i++)
-                Thread.Sleep(100);
-            Assert.True(condition());
-        }
-
-        private List<T> Seen<T>() where T : class, IEventData
-        {
-            var seen = new List<T>();
-            Action<T> add = e => { lock (seen) seen.Add(e); };
-            EventBusManager.Instance.Subscribe(add);
-            _undo.Add(() => EventBusManager.Instance.Unsubscribe(new ActionDelegatedEventHandler<T>(add)));
-            return seen;
-        }
-
         [Fact]
         public void LoginJoinsTheRoomAndAnotherClassroomsArrivalReachesTheTeacher()
         {
@@ -196,7 +178,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
             Assert.True((bool)status["isConnect"]);
             Assert.Equal(other.Key, (string)status["roomKey"]);
             Assert.Equal("初二(2)班", (string)status["className"]);
-            Eventually(() => CacheDataFactory.RoomInfoList.ToList().Any(p => p.key == other.Key && p.schoolName == "二中"));
+            WaitFor(() => CacheDataFactory.RoomInfoList.ToList().Any(p => p.key == other.Key && p.schoolName == "二中"));
         }
 
         [Fact]
@@ -224,7 +206,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
             var main = Join(true);
             Assert.True((bool)Reply(3)["isMain"]);
             // The main room's arrival is recorded for the store (a store error under Mono).
-            Eventually(() => records.Any(p => !p.isSelf && p.classRoomName == "云教室B" && p.classRoomID == "7"));
+            WaitFor(() => records.Any(p => !p.isSelf && p.classRoomName == "云教室B" && p.classRoomID == "7"));
 
             Teacher(new { cmd = 5, data = new { roomId = "12", isAttendClass = true } });
 
@@ -258,7 +240,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
             Assert.True((bool)attend["isAttendClass"]);
             // Once in the room the attend is given again, and this room's own attend is recorded.
             Assert.Equal(7, (int)NextOf(_fromPc, 6)["roomId"]);
-            Eventually(() => records.Any(p => p.isSelf));
+            WaitFor(() => records.Any(p => p.isSelf));
         }
 
         [Fact]
@@ -312,7 +294,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
 
             Teacher(new { cmd = 16 });
 
-            Eventually(() => requests.Count == 1);
+            WaitFor(() => requests.Count == 1);
             _teacher.AssertNothingElseWasSent();
         }
 
