@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
@@ -32,9 +33,13 @@ namespace K12SmartLessonForPad.Data.Platform
             return _set.AsNoTracking();
         }
 
-        public IQueryable<T> Get(Expression<Func<T, bool>> predicate)
+        /// <summary>
+        /// The matching rows, read from the store at once: what the caller goes on with (ordering,
+        /// grouping) runs on them in memory and keeps their order.
+        /// </summary>
+        public IEnumerable<T> Get(Expression<Func<T, bool>> predicate)
         {
-            return _set.Where(predicate);
+            return _set.Where(predicate).ToList();
         }
 
         public IQueryable<T> Find(Expression<Func<T, bool>> predicate)
