@@ -24,7 +24,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
     /// created as MainForm creates it, WebSocketManager pointed at the cloud room stand-in on
     /// loopback, and the object-storage stand-in at the OssEndpoint setting. The other classrooms
     /// of the room are WebSocket clients of the stand-in. The attend records go to the store, which
-    /// answers a store error under Mono: the tests see them published and no further.
+    /// is not registered in the tests' domain: the tests see them published and no further.
     /// </summary>
     public class CloudJobsTests : PadServer
     {
@@ -205,7 +205,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
             LogIn(false);
             var main = Join(true);
             Assert.True((bool)Reply(3)["isMain"]);
-            // The main room's arrival is recorded for the store (a store error under Mono).
+            // The main room's arrival is recorded for the store (none in the tests' domain).
             WaitFor(() => records.Any(p => !p.isSelf && p.classRoomName == "云教室B" && p.classRoomID == "7"));
 
             Teacher(new { cmd = 5, data = new { roomId = "12", isAttendClass = true } });

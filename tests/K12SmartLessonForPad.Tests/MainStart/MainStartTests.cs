@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -82,25 +83,11 @@ namespace K12SmartLessonForPad.Tests.MainStart
             }
 
             /// <summary>
-            /// Marks the session of a pad connected from the given port as LoginService and
-            /// LoginCommandHandler do on a successful login (the store that answers a login does
-            /// not run under Mono).
+            /// The types of the program's open windows.
             /// </summary>
-            public bool LogIn(int clientPort, string type, string kid)
+            public string[] Windows()
             {
-                var session = K12SessionFactory.Clients.LastOrDefault(p => p.RemoteEndPoint != null && p.RemoteEndPoint.Port == clientPort);
-                if (session == null)
-                    return false;
-                session.IsLoggedIn = true;
-                session.Kid = kid;
-                session.Type = type;
-                session.HeartBeatTime = DateTime.Now;
-                if (type == "T")
-                    CacheDataFactory.TeacherKid = kid;
-                else
-                    CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid });
-                K12SessionFactory.AddNewClient(kid, session);
-                return true;
+                return (string[])_form.Invoke((Func<string[]>)(() => Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name).ToArray()));
             }
 
             /// <summary>
@@ -239,25 +226,31 @@ namespace K12SmartLessonForPad.Tests.MainStart
             return data;
         }
 
-        /// <summary>
-        /// The replies a pad reads until none comes for the socket's receive timeout.
-        /// </summary>
-        private static List<string> ReadReplies(TcpClient pad)
+        private static void Send(TcpClient pad, string key, string json)
         {
-            var keys = new List<string>();
+            var package = PackageHelper.MessageToBytes(json, key);
+            pad.GetStream().Write(package, 0, package.Length);
+        }
+
+        /// <summary>
+        /// The replies ("key body") a pad reads until one with the key asked for has come, or none
+        /// comes for the socket's receive timeout.
+        /// </summary>
+        private static List<string> ReadReplies(TcpClient pad, string until = null)
+        {
+            var replies = new List<string>();
             try
             {
-                while (true)
+                while (until == null || !replies.Any(r => r.StartsWith(until + " ")))
                 {
                     var header = ReadBytes(pad.GetStream(), 14);
-                    ReadBytes(pad.GetStream(), BitConverter.ToInt32(header, 2));
-                    keys.Add(Encoding.UTF8.GetString(header, 0, 2));
+                    replies.Add(Encoding.UTF8.GetString(header, 0, 2) + " " + Encoding.UTF8.GetString(ReadBytes(pad.GetStream(), BitConverter.ToInt32(header, 2))));
                 }
             }
             catch (IOException)
             {
-                return keys;
             }
+            return replies;
         }
 
         [Fact]
@@ -283,6 +276,41 @@ namespace K12SmartLessonForPad.Tests.MainStart
             Assert.Equal(IPAddress.Loopback, from.Address);
             Assert.Equal(_commandPort, (int)datagram["Port"]);
             Assert.Equal(ClassName, (string)datagram["Name"]);
+        }
+
+        /// <summary>
+        /// "01" in the started program: the store that the start migrated answers through the bus
+        /// that RegisterEventBus.xml set up. A teacher gets the config ("00") and the class bar
+        /// opens; a student of the roster gets "01" with the group and is stored under the
+        /// teacher; one outside the roster gets no answer and is not stored.
+        /// </summary>
+        [Fact]
+        public void PadsLogInThroughTheStoreOfTheStartedProgram()
+        {
+            using (var teacher = Pad(_commandPort))
+            using (var student = Pad(_commandPort))
+            using (var stranger = Pad(_commandPort))
+            {
+                teacher.ReceiveTimeout = 30000;
+                Send(teacher, "01", "{\"Type\":\"T\",\"Kid\":\"t1\",\"Name\":\"Wang\",\"ClassId\":3,\"ClassName\":\"Class 8\"}");
+                Assert.Equal("00 {\"data\":{\"DocumentToolPanelDisplayStatus\":false},\"cmd\":1}", ReadReplies(teacher, "00").First());
+                Send(teacher, "03", "{\"cmd\":1,\"data\":{\"Students\":[{\"Kid\":\"s1\",\"Name\":\"Li\"}]}}");
+                ReadReplies(teacher, "04");
+
+                student.ReceiveTimeout = 30000;
+                Send(student, "01", "{\"Type\":\"S\",\"Kid\":\"s1\",\"Name\":\"Li\",\"ClassId\":3}");
+                Assert.Equal("01 {\"Result\":\"Sucess\",\"GroupNo\":\"0\"}", ReadReplies(student, "01").Last());
+                Send(stranger, "01", "{\"Type\":\"S\",\"Kid\":\"s9\",\"Name\":\"Zhao\",\"ClassId\":3}");
+                Assert.DoesNotContain(ReadReplies(stranger), r => r.StartsWith("01 "));
+                Assert.Contains("FrmClassAttend", _program.Windows());
+            }
+            using (var store = new SQLiteConnection("Data Source=" + Path.Combine(_app, "db", "SmartLessonForPad.db")))
+            {
+                store.Open();
+                Assert.Equal("t1 Wang", new SQLiteCommand("SELECT Kid || ' ' || TeacherName FROM tbTeacher", store).ExecuteScalar());
+                Assert.Equal("s1 Li t1", new SQLiteCommand("SELECT group_concat(StudentKid || ' ' || StudentName || ' ' || TeacherKid) FROM tbStudent", store).ExecuteScalar());
+            }
+            SQLiteConnection.ClearAllPools();
         }
     }
 }

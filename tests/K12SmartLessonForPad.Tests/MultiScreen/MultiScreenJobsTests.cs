@@ -32,8 +32,8 @@ namespace K12SmartLessonForPad.Tests.MultiScreen
     /// and the group PCs' screenshots ("ab") through the command server, with MultiScreenManager
     /// and LivingManager as MainForm creates them and the aid application's path read from the
     /// registry as MainForm reads it (its stand-in MultiScreenAid.exe beside the tests). The group
-    /// PCs and the aid application are marked logged in as pads are (the store that answers a
-    /// login does not run under Mono).
+    /// PCs and the aid application are marked logged in as pads are (no store answers a login in
+    /// the tests' domain).
     /// </summary>
     public class MultiScreenJobsTests : BoardServer
     {

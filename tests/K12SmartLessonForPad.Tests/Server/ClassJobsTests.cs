@@ -213,8 +213,8 @@ namespace K12SmartLessonForPad.Tests.Server
         }
 
         /// <summary>
-        /// A teacher's login opens the class bar (the store that would answer first does not run
-        /// here, so the login goes no further); class over closes it.
+        /// A teacher's login opens the class bar (no store answers in the tests' domain, so the
+        /// login goes no further); class over closes it.
         /// </summary>
         [Fact]
         public void ATeachersLoginOpensTheClassBarAndClassOverClosesIt()

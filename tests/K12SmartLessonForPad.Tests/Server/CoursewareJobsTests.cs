@@ -23,7 +23,7 @@ namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
     /// Courseware jobs of issue 11 through the command server started as MainForm starts it, a
-    /// teacher pad marked logged in (the store does not run under Mono), and the managers made on
+    /// teacher pad marked logged in (the tests' domain has no store), and the managers made on
     /// a UI thread and subscribed as MainForm makes and subscribes them.
     /// </summary>
     public class CoursewareJobsTests : BoardServer

@@ -22,8 +22,9 @@ namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
     /// The command server started as MainForm starts it (on a free port), with pads on loopback that
-    /// frame their requests as pads do. The store does not run under Mono, so no login succeeds: a
-    /// pad is marked logged in the way LoginCommandHandler's callback marks it.
+    /// frame their requests as pads do. The tests' domain has no store (logins through the store are
+    /// tested in the started program, MainStartTests), so a pad is marked logged in the way
+    /// LoginCommandHandler's callback marks it.
     /// </summary>
     public abstract class PadServer : IDisposable
     {

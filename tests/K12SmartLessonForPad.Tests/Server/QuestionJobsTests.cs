@@ -32,8 +32,8 @@ namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
     /// Issue 12's question jobs ("40", "41", "43", "48") through the running command server with a
-    /// teacher pad and two student pads on loopback. Login answers DBError under Mono (the store
-    /// can't run), so each session is given what LoginCommandHandler's success callback sets on it
+    /// teacher pad and two student pads on loopback. The tests' domain has no store to answer a
+    /// login, so each session is given what LoginCommandHandler's success callback sets on it
     /// (IsLoggedIn, Kid, Type, Name, K12SessionFactory.AddNewClient) and the roster the store would
     /// have loaded is put in CacheDataFactory.StudentList.
     /// </summary>
@@ -299,7 +299,7 @@ namespace K12SmartLessonForPad.Tests.Server
 
         /// <summary>
         /// "46" flag 0 opens a batch share, a student's upload ("44") is locked and handed to the
-        /// store (StudentShareService, which can't run under Mono), any other flag stops the share
+        /// store (StudentShareService, not registered in the tests' domain), any other flag stops the share
         /// and locks all pads.
         /// </summary>
         [Fact]
@@ -343,7 +343,7 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Empty(uploads);
         }
 
-        /// <summary>The share history is asked of the store for this teacher and class; the store gives no answer under Mono, so no "47" comes back.</summary>
+        /// <summary>The share history is asked of the store for this teacher and class; no store answers in the tests' domain, so no "47" comes back.</summary>
         [Fact]
         public void ShareHistoryIsAskedForTheTeachersClass()
         {

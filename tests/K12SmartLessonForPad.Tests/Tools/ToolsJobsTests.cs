@@ -32,7 +32,7 @@ namespace K12SmartLessonForPad.Tests.Tools
     /// The classroom tools (issue 10) through the command server started as MainForm starts it and
     /// a ToolsPagesManager created and subscribed as MainForm does, with a form running on a UI
     /// thread as the main context. A pad is marked logged in the way LoginCommandHandler's callback
-    /// marks it (the store does not run under Mono).
+    /// marks it (the tests' domain has no store).
     /// </summary>
     public class ToolsJobsTests : BoardServer
     {
