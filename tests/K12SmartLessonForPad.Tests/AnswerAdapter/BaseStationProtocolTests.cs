@@ -70,7 +70,7 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         /// Hands the base station one clicker event line on its loopback port and returns its reply;
         /// a question the PC has just broadcast may still be on its way to the base.
         /// </summary>
-        static string Hand(string line)
+        internal static string Hand(string line)
         {
             int port = int.Parse(ConfigurationManager.AppSettings["AnswerAdapterDevicePort"]);
             var deadline = DateTime.Now.AddSeconds(5);

@@ -127,6 +127,26 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
             _teacher.AssertNothingElseWasSent();
         }
 
+        /// <summary>
+        /// A clicker that wakes up has the work it slept through sent again, through the
+        /// ToolsPagesManager that MainForm subscribes to the wake-up.
+        /// </summary>
+        [Fact]
+        public void AWokenClickerHasTheCurrentWorkSentAgain()
+        {
+            Subscribe((IEventHandler<WakeupEventData>)Manager(() => new ToolsPagesManager()));
+            _teacher.Send("{\"cmd\":0,\"data\":{\"cmd\":2,\"name\":\"W25\",\"course\":1,\"questions\":[{\"type\":0,\"bnum\":1,\"snum\":1,\"uuid\":\"q1\"}]}}", "61");
+            Assert.Equal(98, (int)Reply("61")["cmd"]);
+            Assert.Contains(FramesToTheBase(), f => f[9] == ConstantManager.CMD_ID_WKDL);
+
+            Assert.Equal("ok", BaseStationProtocolTests.Hand("wakeup CK2501"));
+            var resent = FramesToTheBase().Where(f => f[9] == ConstantManager.CMD_ID_RSCM).ToList();
+            Assert.NotEmpty(resent);
+            // The resend carries the work's own command and name.
+            Assert.Equal(ConstantManager.CMD_ID_WKDL, resent[0][10]);
+            Assert.Equal(Encoding.ASCII.GetBytes("W25"), resent[0].Skip(12).Take(3));
+        }
+
         [Fact]
         public void AQuestion62IsShownOnThePresenterAndClosedOnCmd4()
         {
