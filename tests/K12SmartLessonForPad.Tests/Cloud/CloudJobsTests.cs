@@ -92,14 +92,14 @@ namespace K12SmartLessonForPad.Tests.Cloud
         }
 
         /// <summary>Another classroom of the cloud lesson, logged in to the room with its info (cmd 2).</summary>
-        private class Classroom : IDisposable
+        internal class Classroom : IDisposable
         {
             private readonly WebSocket4Net.WebSocket _socket;
             private readonly BlockingCollection<JObject> _received = new BlockingCollection<JObject>();
             private readonly ManualResetEventSlim _closed = new ManualResetEventSlim();
             public readonly string Key = "r9s9" + "2";
 
-            public Classroom(int port, string room, bool isMain)
+            public Classroom(int port, string room, bool isMain, int? deviceMode = null)
             {
                 var opened = new ManualResetEventSlim();
                 _socket = new WebSocket4Net.WebSocket("ws://127.0.0.1:" + port + "?id=" + room);
@@ -111,7 +111,7 @@ namespace K12SmartLessonForPad.Tests.Cloud
                 Send(2, new
                 {
                     regionId = "r9", schoolId = "s9", classId = "2", schoolName = "二中", className = "初二(2)班", isMain,
-                    deviceMode = (int)CacheDataFactory.Type, subject = CacheDataFactory.Subject, roomId = 12, roomName = "云教室B", teacherName = "李老师"
+                    deviceMode = deviceMode ?? (int)CacheDataFactory.Type, subject = CacheDataFactory.Subject, roomId = 12, roomName = "云教室B", teacherName = "李老师"
                 });
             }
 

@@ -189,6 +189,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         }
 
         internal Program Main => _program;
+        internal AppDomain Domain => _domain;
         internal int CommandPort => _commandPort;
         internal int HttpPort => _httpPort;
         internal int MailPort => _mailPort;
@@ -207,7 +208,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
             }
         }
 
-        private static TcpClient Pad(int port)
+        internal static TcpClient Pad(int port)
         {
             var pad = new TcpClient { NoDelay = true, ReceiveTimeout = 5000 };
             pad.Connect(IPAddress.Loopback, port);
@@ -226,7 +227,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
             return data;
         }
 
-        private static void Send(TcpClient pad, string key, string json)
+        internal static void Send(TcpClient pad, string key, string json)
         {
             var package = PackageHelper.MessageToBytes(json, key);
             pad.GetStream().Write(package, 0, package.Length);
@@ -236,7 +237,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         /// The replies ("key body") a pad reads until one with the key asked for has come, or none
         /// comes for the socket's receive timeout.
         /// </summary>
-        private static List<string> ReadReplies(TcpClient pad, string until = null)
+        internal static List<string> ReadReplies(TcpClient pad, string until = null)
         {
             var replies = new List<string>();
             try

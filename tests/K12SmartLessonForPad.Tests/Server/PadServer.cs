@@ -82,7 +82,7 @@ namespace K12SmartLessonForPad.Tests.Server
             return seen;
         }
 
-        protected static void WaitFor(Func<bool> condition)
+        protected internal static void WaitFor(Func<bool> condition)
         {
             for (var i = 0; i < 100 && !condition(); i++)
                 Thread.Sleep(50);

@@ -63,7 +63,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
                         K12SessionFactory.AddNewClient(loginInfo.Kid, session);
 
                         //获取分组信息
-                        EventBusManager.Instance.Publish(new StudentGroupInfo() { Cmd = 2, Kid = loginInfo.Kid.ToString() });
+                        EventBusManager.Instance.Publish(new StudentGroupInfo() { Cmd = 2, Kid = loginInfo.Kid.ToString(), ClassId = loginInfo.ClassId.ToString() });
 
                         //发送教师登录成功响应
                         byte[] sendMessage;
