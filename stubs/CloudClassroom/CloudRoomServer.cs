@@ -153,8 +153,13 @@ namespace K12CloudClassroom.StandIn
             string data = (string)envelope["data"];
             if (cmd == 2)
             {
-                var others = Others(from);
-                from.Info = JObject.Parse(data);
+                // Read and set under one lock, so two classrooms logging in at once see each other.
+                List<Classroom> others;
+                lock (_classrooms)
+                {
+                    others = Others(from);
+                    from.Info = JObject.Parse(data);
+                }
                 others.ForEach(p => p.Send(3, Status(from.Info, true)));
                 others.ForEach(p => from.Send(3, Status(p.Info, true)));
                 return;
