@@ -89,7 +89,7 @@ namespace K12AdapterLibrary.AnswerAdapter
             QuestionCache.CurrentQuestion.WorkName = model.name;
             QuestionCache.CurrentQuestion.Mode = mode;
             QuestionCache.CurrentQuestion.Course = course;
-            QuestionCache.CurrentQuestion.CourseName = getCourseName(course);
+            QuestionCache.CurrentQuestion.CourseName = getCourseName(model.course);
             QuestionCache.CurrentQuestion.QuestionList.Add(question);
 
             // Month, day and hour text, e.g. "031409" for 14 March 09:xx.
@@ -148,7 +148,7 @@ namespace K12AdapterLibrary.AnswerAdapter
             QuestionCache.CurrentQuestion.WorkName = model.name;
             QuestionCache.CurrentQuestion.Mode = 0;
             QuestionCache.CurrentQuestion.Course = course;
-            QuestionCache.CurrentQuestion.CourseName = getCourseName(course);
+            QuestionCache.CurrentQuestion.CourseName = getCourseName(model.course);
             QuestionCache.CurrentQuestion.QuestionList.AddRange(model.questions);
 
             var command = BulidCommond.Bulid_CMD_WKDL_NEW_NEW(out BulidCmdStatus msg, ConstantManager.Baddress, course, model.name, queCount.Value, availList.ToArray());
@@ -194,7 +194,7 @@ namespace K12AdapterLibrary.AnswerAdapter
             QuestionCache.CurrentQuestion.WorkName = model.name;
             QuestionCache.CurrentQuestion.Mode = 1;
             QuestionCache.CurrentQuestion.Course = course;
-            QuestionCache.CurrentQuestion.CourseName = getCourseName(course);
+            QuestionCache.CurrentQuestion.CourseName = getCourseName(model.course);
             QuestionCache.CurrentQuestion.QuestionList.AddRange(model.questions);
             var command = BulidCommond.Bulid_CMD_GDDL_NEW_NEW(out BulidCmdStatus msg, ConstantManager.Baddress, course, model.name, queCount.Value, availList.ToArray());
             response = K12DeviceManager.Instance.Send(msg, command, true);
@@ -510,8 +510,7 @@ namespace K12AdapterLibrary.AnswerAdapter
         }
 
         /// <summary>
-        /// Called with the mapped value but switches on QuestionCourse values, so a differing
-        /// mapped value falls back to "其他".
+        /// The name of a QuestionCourse value (the course as the teacher sent it).
         /// </summary>
         protected virtual string getCourseName(int course)
         {

@@ -128,6 +128,30 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         }
 
         [Fact]
+        public void ATip61Cmd2PutsTheCourseAndWorkOnTheAnswerBoardAndSendsTheBaseNothing()
+        {
+            var current = K12AdapterLibrary.DataCache.QuestionCache.CurrentQuestion;
+            _undo.Add(() => K12AdapterLibrary.DataCache.QuestionCache.CurrentQuestion = current);
+            // MainForm's AnswerQuestionManager, with the answer board open.
+            var manager = Manager(() => new AnswerQuestionManager());
+            _undo.Add(() => Leave(manager, 0));
+            Subscribe((IEventHandler<K12SmartLessonForPad.Data.Dto.Models.QuestionModels.AnswerQuestionControlInfo>)manager);
+            Subscribe((IEventHandler<TipMessageModel>)manager);
+            _teacher.Send("{\"Type\":1,\"FormType\":0}", "42");
+            var board = Shown<FrmStudentListAnswer>();
+            Assert.NotNull(board);
+            // A geography (7) work on the clickers.
+            _teacher.Send("{\"cmd\":0,\"data\":{\"cmd\":2,\"name\":\"W61\",\"course\":7,\"questions\":[{\"type\":0,\"bnum\":1,\"snum\":1,\"uuid\":\"q1\"}]}}", "61");
+            Assert.Equal(98, (int)Reply("61")["cmd"]);
+            Assert.NotEmpty(FramesToTheBase());
+
+            _teacher.Send("{\"cmd\":2,\"data\":{\"flag\":1}}", "61");
+            WaitFor(() => OnUi(() => board.Controls.Find("headerClassNameLabel", true).Single().Text).Contains("\"地理 W61\""));
+            Assert.Empty(FramesToTheBase());
+            _teacher.AssertNothingElseWasSent();
+        }
+
+        [Fact]
         public void AQuestion62IsShownOnThePresenterAndClosedOnCmd4()
         {
             var folder = NginxConfig.BasicFileFolder;
