@@ -261,6 +261,23 @@ namespace K12SmartLessonForPad.Tests.Server
         }
 
         [Fact]
+        public void UpTo20AccuraciesOpenTheChartWithAColouredBarEachAndFlag0ClosesIt()
+        {
+            AnswerBoards();
+
+            _pads["t1"].Send("{\"Flag\":1,\"Type\":1,\"QuestionName\":\"Q\",\"questionAccuracy\":[{\"QNumber\":1,\"Accur\":0.5},{\"QNumber\":2,\"Accur\":0.75},{\"QNumber\":3,\"Accur\":1}]}", "45");
+            var form = Shown<FrmMutilAnswerAccuracy>();
+            Assert.NotNull(form);
+            var chart = (System.Windows.Forms.DataVisualization.Charting.Chart)OnUi(() => form.Controls.Find("chartMutiQuestion", true).Single());
+            Assert.Equal("Q答题正确率统计", OnUi(() => chart.Titles.Single().Text));
+            Assert.Equal(new[] { "1 0.5 Red", "2 0.75 ffff9500", "3 1 ff4cd964" },
+                OnUi(() => chart.Series[0].Points.Select(p => p.AxisLabel + " " + p.YValues[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.Color.Name).ToArray()));
+
+            _pads["t1"].Send("{\"Flag\":0}", "45");
+            WaitFor(() => form.IsDisposed);
+        }
+
+        [Fact]
         public void MoreThan20AccuraciesOpenTheTableAndFlag0ClosesIt()
         {
             AnswerBoards();
