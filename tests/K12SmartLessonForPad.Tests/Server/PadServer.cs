@@ -76,7 +76,9 @@ namespace K12SmartLessonForPad.Tests.Server
         protected List<T> Seen<T>() where T : class, IEventData
         {
             var seen = new List<T>();
-            Action<T> add = e => { lock (seen) seen.Add(e); };
+            // Insert stores the event before the count grows (Add grows the count first), so a
+            // test that sees the count has the event.
+            Action<T> add = e => { lock (seen) seen.Insert(seen.Count, e); };
             EventBusManager.Instance.Subscribe(add);
             _undo.Add(() => EventBusManager.Instance.Unsubscribe(new ActionDelegatedEventHandler<T>(add)));
             return seen;

@@ -149,7 +149,7 @@ namespace K12SmartLessonForPad.Tests.Server
             var paper = JObject.Parse(toTeacher.Item2)["data"];
             Assert.Equal("s1", paper["oNumber"].ToString());
             Assert.EndsWith("c2.zip", paper["url"].ToString());
-            WaitFor(() => completed.Count == 1);
+            WaitFor(() => { lock (completed) return completed.Count == 1; });
             Assert.Equal(Tuple.Create("s2", "s1"), Tuple.Create(completed[0].kid, completed[0].oKid));
 
             _pads["t1"].Send("{\"cmd\":3,\"data\":{\"flag\":2,\"id\":\"q1\"}}", "48");
