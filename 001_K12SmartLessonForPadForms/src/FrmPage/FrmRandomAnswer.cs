@@ -20,7 +20,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
     public class FrmRandomAnswer : BaseCommandForm, IEventHandler<StudentListChangedModel>, IEventHandler<SingleListEnabledChanged>, IEventHandler<SingleListContentChanged>
     {
         private bool isLaunched = false;
-        private List<int> lstRandomNumber = new List<int>();
+        public List<int> lstRandomNumber = new List<int>();
         private int[] arrayRandom;
         /// <summary>
         /// weigthRandom[i] belongs to tile number i + 1. It starts at 100, is halved per pick and

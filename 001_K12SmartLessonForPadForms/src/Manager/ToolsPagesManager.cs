@@ -30,23 +30,48 @@ namespace K12SmartLessonForPad.Forms.Manager
         IEventHandler<WakeupEventData>, IEventHandler<WritingPadRushAnswerModel>
     {
         private FrmRandomAnswer _frmRandomAnswer;
+        private int _randomStudentCount;
         private FrmTimerControl _frmTimerControl;
         private FrmExhibitionLiving _frmExhibitionLiving;
         private FrmRushtoStudent _frmRushtoStudent;
         private readonly List<string> _rushKids = new List<string>();
         private int _rushNumber;
 
+        /// <summary>
+        /// The random pick: "S" opens the grid (or reuses it) and draws Number students, "E" stops on
+        /// the current pick, lowers their weight and sends their Kids to the teacher, "C" closes it.
+        /// </summary>
         public RandomAnwserInfo EventHandle(RandomAnwserInfo evt)
         {
             _mainContext.Invoke(new Action(() =>
             {
-                if (_frmRandomAnswer == null || _frmRandomAnswer.IsDisposed)
+                bool open = _frmRandomAnswer != null && !_frmRandomAnswer.IsDisposed;
+                if (evt.Flag == "S")
                 {
-                    var students = CacheDataFactory.StudentList.ToList();
-                    _frmRandomAnswer = new FrmRandomAnswer(students, "") { RandomNumber = Math.Min(1, students.Count) };
+                    if (!open)
+                    {
+                        var students = CacheDataFactory.StudentList.ToList();
+                        _randomStudentCount = students.Count;
+                        _frmRandomAnswer = new FrmRandomAnswer(students, "");
+                    }
+                    _frmRandomAnswer.RandomNumber = Math.Min(Math.Max(1, evt.Number), _randomStudentCount);
+                    _frmRandomAnswer.Show();
+                    _frmRandomAnswer.Activate();
+                    _frmRandomAnswer.timer1.Start();
                 }
-                _frmRandomAnswer.Show();
-                _frmRandomAnswer.Activate();
+                else if (evt.Flag == "E" && open && _frmRandomAnswer.timer1.Enabled)
+                {
+                    _frmRandomAnswer.timer1.Stop();
+                    _frmRandomAnswer.UpdataWeight();
+                    // A tile's Name is its number, its AccessibleName the student's Kid.
+                    var kids = _frmRandomAnswer.lstRandomNumber.Select(n => _frmRandomAnswer.Controls.Find(n.ToString(), true)[0].AccessibleName);
+                    var result = new RandomAnwserInfo { Flag = "E", Number = _frmRandomAnswer.RandomNumber, Kids = string.Join(",", kids) };
+                    K12SessionFactory.SendMessageToTeacher(PackageHelper.MessageToBytes(JsonConvert.SerializeObject(result), "51"));
+                }
+                else if (evt.Flag == "C" && open)
+                {
+                    _frmRandomAnswer.Close();
+                }
             }));
             return evt;
         }

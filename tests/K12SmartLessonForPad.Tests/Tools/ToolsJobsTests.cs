@@ -68,13 +68,45 @@ namespace K12SmartLessonForPad.Tests.Tools
         }
 
         [Fact]
-        public void RandomPick51ShowsTheStudentsGrid()
+        public void RandomPick51DrawsStopsOnThePickTellsTheTeacherAndCloses()
         {
-            CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "s1", Name = "s1", SNumber = "1" });
-            CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "s2", Name = "s2", SNumber = "2" });
-            LoggedIn("T", "t1").Send("{}", "51");
+            var roster = new[] { "s1", "s2", "s3" };
+            foreach (var kid in roster)
+                CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid, SNumber = kid.Substring(1) });
+            var teacher = LoggedIn("T", "t1");
 
-            Assert.NotNull(Shown<FrmRandomAnswer>());
+            teacher.Send("{\"Flag\":\"S\",\"Number\":2}", "51");
+            var random = Shown<FrmRandomAnswer>();
+            Assert.NotNull(random);
+            Thread.Sleep(1000);
+            teacher.Send("{\"Flag\":\"E\"}", "51");
+            var kids = ((string)Reply(teacher, "51")["Kids"]).Split(',');
+            Assert.Equal(2, kids.Distinct().Count());
+            Assert.Subset(roster.ToHashSet(), kids.ToHashSet());
+            // The picked tiles stay highlighted.
+            Func<string[]> highlighted = () => OnUi(() => random.Controls.Find("panelBody", true).Single().Controls[0].Controls.OfType<Button>()
+                .Where(b => b.BackColor == Color.FromArgb(98, 180, 251)).Select(b => b.AccessibleName).OrderBy(k => k).ToArray());
+            Assert.Equal(kids.OrderBy(k => k), highlighted());
+            Thread.Sleep(1000);
+            Assert.Equal(kids.OrderBy(k => k), highlighted());
+
+            // The same window draws again, no more than the class holds.
+            teacher.Send("{\"Flag\":\"S\",\"Number\":9}", "51");
+            Thread.Sleep(1000);
+            teacher.Send("{\"Flag\":\"E\"}", "51");
+            Assert.Equal(roster, ((string)Reply(teacher, "51")["Kids"]).Split(',').OrderBy(k => k));
+            Assert.Same(random, Shown<FrmRandomAnswer>());
+
+            teacher.Send("{\"Flag\":\"C\"}", "51");
+            for (int i = 0; i < 50 && !random.IsDisposed; i++)
+                Thread.Sleep(100);
+            Assert.True(random.IsDisposed);
+
+            // A body with no flag opens nothing: the listing sent after it comes back with none open.
+            teacher.Send("{}", "51");
+            teacher.Send("{\"Path\":\"\"}", "53");
+            Reply(teacher, "53");
+            Assert.False(OnUi(() => Application.OpenForms.OfType<FrmRandomAnswer>().Any(f => !f.InvokeRequired)));
         }
 
         [Fact]
