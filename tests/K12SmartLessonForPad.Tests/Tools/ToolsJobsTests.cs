@@ -70,7 +70,7 @@ namespace K12SmartLessonForPad.Tests.Tools
         [Fact]
         public void RandomPick51DrawsStopsOnThePickTellsTheTeacherAndCloses()
         {
-            var roster = new[] { "s1", "s2", "s3" };
+            var roster = new[] { "s1", "s2", "s3", "s4", "s5" };
             foreach (var kid in roster)
                 CacheDataFactory.StudentList.Add(new StudentInfo { Kid = kid, Name = kid, SNumber = kid.Substring(1) });
             var teacher = LoggedIn("T", "t1");
