@@ -332,10 +332,12 @@ namespace K12SmartLessonForPad.Forms.Manager
 				http.Method = "GET";
 				http.ContentType = "application/x-www-form-urlencoded";
 
-				var stream = http.GetResponse().GetResponseStream();
-				var reader = new StreamReader(stream);
-				var jsonResult = reader.ReadToEnd();
-				return JsonConvert.DeserializeObject<PlatformInfoModel<PlatformUpdateInfoModel>>(jsonResult);
+				using (var response = http.GetResponse())
+				using (var reader = new StreamReader(response.GetResponseStream()))
+				{
+					var jsonResult = reader.ReadToEnd();
+					return JsonConvert.DeserializeObject<PlatformInfoModel<PlatformUpdateInfoModel>>(jsonResult);
+				}
 			}
 			catch (Exception)
 			{

@@ -52,15 +52,23 @@ namespace K12SmartLessonForPad.Tests.Menu
                 listener.Start();
                 Task.Run(() =>
                 {
-                    var ctx = listener.GetContext();
-                    lock (requests) requests.Add(ctx.Request.Url.PathAndQuery);
-                    var body = Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"no version\",\"data\":null}");
-                    ctx.Response.OutputStream.Write(body, 0, body.Length);
-                    ctx.Response.Close();
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext ctx;
+                        try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
+                        lock (requests) requests.Add(ctx.Request.Url.PathAndQuery);
+                        var body = Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"no version\",\"data\":null}");
+                        ctx.Response.ContentLength64 = body.Length;
+                        ctx.Response.OutputStream.Write(body, 0, body.Length);
+                        ctx.Response.Close();
+                    }
                 });
-                UpdateManager.Instance.CheckUpgrade();
+                // The check at start and two from the menu, in a row, to a service that keeps its
+                // connections open (two to a host are allowed): each reaches the service.
+                for (var i = 0; i < 3; i++)
+                    UpdateManager.Instance.CheckUpgrade();
                 Assert.Equal(0, seen.Count);
-                lock (requests) Assert.Contains(requests, r => r.StartsWith("/v1/general/version_last?id=16"));
+                lock (requests) Assert.Equal(3, requests.Count(r => r.StartsWith("/v1/general/version_last?id=16")));
             }
             finally
             {
