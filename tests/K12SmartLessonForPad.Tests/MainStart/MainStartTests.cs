@@ -63,13 +63,15 @@ namespace K12SmartLessonForPad.Tests.MainStart
                     // The start's modal notices that no setting turns off (the firewall rules fail
                     // without Windows' firewall, no nginx runs) are closed as a user closes them;
                     // a dialog of the menu (Menu) gets the answer asked for. Each is noted by its
-                    // type and header. The loading screen closes itself.
+                    // type and header, and its version where it shows one. The loading screen
+                    // closes itself.
                     var user = new System.Windows.Forms.Timer { Interval = 300 };
                     user.Tick += (s, e) =>
                     {
                         foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is FrmLoading)).ToList())
                         {
-                            lock (_seen) _seen.Add(f.GetType().Name + " " + f.Controls.Find("lbHeader", true).FirstOrDefault()?.Text);
+                            lock (_seen) _seen.Add(f.GetType().Name + " " + f.Controls.Find("lbHeader", true).FirstOrDefault()?.Text
+                                + (f.Controls.Find("lbVersion", true).FirstOrDefault() is Control version ? " " + version.Text : ""));
                             f.DialogResult = _answer;
                             f.Close();
                         }
@@ -168,11 +170,11 @@ namespace K12SmartLessonForPad.Tests.MainStart
             // The program's own config, on free ports.
             var config = XDocument.Load(Path.Combine(shipped, "K12SmartLessonForPad.Forms.exe.config"));
             config.Root.Descendants("server").Single(s => (string)s.Attribute("name") == "mySocketServer").SetAttributeValue("port", _commandPort);
-            config.Root.Element("configSections").AddAfterSelf(new XElement("appSettings",
+            config.Root.Element("appSettings").Add(
                 new XElement("add", new XAttribute("key", "HttpServerPort"), new XAttribute("value", _httpPort)),
                 new XElement("add", new XAttribute("key", "MailServerPort"), new XAttribute("value", _mailPort)),
                 new XElement("add", new XAttribute("key", "UDP-Broadcast-Port"), new XAttribute("value", _udpPort)),
-                new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort()))));
+                new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort())));
             config.Save(Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config"));
 
             var loopback = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback);

@@ -136,7 +136,7 @@ namespace K12SmartLessonForPad.Tests.Menu
         [Fact]
         public void AboutOpensItsScreenAndExitAsksThenStopsTheServers()
         {
-            Assert.Equal(new[] { "FrmAboutUs 关于我们" }, _main.Main.Menu(MorePopupList.OperationEnum.About, DialogResult.Cancel));
+            Assert.Equal(new[] { "FrmAboutUs 关于我们 版本号：1" }, _main.Main.Menu(MorePopupList.OperationEnum.About, DialogResult.Cancel));
 
             Assert.Equal(new[] { "FrmMessageBox 确认要关闭软件吗?" }, _main.Main.Menu(MorePopupList.OperationEnum.Exit, DialogResult.Cancel));
             Assert.False(_main.Main.Closed);
