@@ -84,6 +84,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         /// <param name="password">发送邮箱的密码</param>
         private bool SendEmail(string address, string subject, string body, string attachFileName, string username, string password)
         {
+            MailMessage message = new MailMessage();
             try
             {
                 // Sender and recipient are both built from address; username is used only for the
@@ -91,7 +92,6 @@ namespace K12SmartLessonForPad.Forms.Manager
                 var fromAddress = new MailAddress(address, "错误日志");
                 var toAddress = new MailAddress(address, "");
 
-                MailMessage message = new MailMessage();
                 message.From = fromAddress;
                 message.To.Add(toAddress);
                 message.Subject = subject;
@@ -132,6 +132,12 @@ namespace K12SmartLessonForPad.Forms.Manager
             }
             catch (Exception)
             {
+                // A failed send disposes the attachments too, or the zip stays open and the next
+                // send cannot write it again.
+                foreach (Attachment at in message.Attachments)
+                {
+                    at.Dispose();
+                }
                 return false;
             }
             return true;

@@ -20,8 +20,8 @@ namespace K12SmartLessonForPad.Tests.Menu
     /// The main window's More menu, picked as MainForm wires it, in the program started as
     /// MainStartTests starts it: MailError mails the zipped log folder to the mail server of the
     /// settings (MailServerAddress/MailServerPort, on this machine) three times a day and then
-    /// refuses; About opens FrmAboutUs; Exit asks first, and confirmed closes the window and stops
-    /// its servers.
+    /// refuses (a failed send is not counted); About opens FrmAboutUs with the shipped version;
+    /// Exit asks first, and confirmed closes the window and stops its servers.
     /// </summary>
     public class MainMenuTests : IDisposable
     {
@@ -111,6 +111,8 @@ namespace K12SmartLessonForPad.Tests.Menu
             if (recordBefore != null) File.Delete(record);
             try
             {
+                // With no mail server the send fails, and is not counted; once the server is up the next is sent.
+                Assert.Equal(new[] { "FrmMessageBox 日志发送失败" }, _main.Main.Menu(MorePopupList.OperationEnum.MailError, DialogResult.OK));
                 using (var server = new MailServer(_main.MailPort))
                 {
                     _main.Main.Trust(server.Certificate.GetCertHashString());
