@@ -1,6 +1,7 @@
 // Stand-in for SuperSocket 1.6 (SuperSocket.SocketBase), which is not served: one accepted TCP
 // connection. It reads on its own thread, frames the bytes with the server's receive filter and
-// hands each request to the server; sends are whole and one at a time.
+// hands each request to the server; sends are whole and one at a time. As in SuperSocket, the
+// server's SessionClosed comes from that thread once its receive has ended, not from Close.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -25,8 +26,10 @@ namespace SuperSocket.SocketBase
         where TRequestInfo : BinaryRequestInfo
     {
         private readonly object _sendLock = new object();
+        private readonly object _closeLock = new object();
         private AppServer<TAppSession, TRequestInfo> _server;
         private Socket _socket;
+        // 0 while open, then the first close reason + 1.
         private int _closed;
 
         public string SessionID { get; private set; }
@@ -45,12 +48,25 @@ namespace SuperSocket.SocketBase
         }
 
         /// <summary>
-        /// Runs on the session's own thread until the connection ends.
+        /// Runs on the session's own thread until the connection ends, then raises the server's
+        /// SessionClosed once, with the first close reason, after that Close has returned.
         /// </summary>
         internal void Run(IReceiveFilter<TRequestInfo> filter)
         {
             OnSessionStarted();
             _server.OnNewSessionConnected((TAppSession)this);
+            Receive(filter);
+            CloseReason reason;
+            lock (_closeLock)
+                reason = (CloseReason)(_closed - 1);
+            _server.OnSessionClosed((TAppSession)this, reason);
+        }
+
+        /// <summary>
+        /// Reads and runs requests until the session is closed.
+        /// </summary>
+        private void Receive(IReceiveFilter<TRequestInfo> filter)
+        {
             var buffer = new byte[8192];
             while (true)
             {
@@ -141,21 +157,24 @@ namespace SuperSocket.SocketBase
         }
 
         /// <summary>
-        /// Closes the connection; the server's SessionClosed is raised once, with the first reason.
+        /// Closes the connection; the first reason is kept for the server's SessionClosed, which
+        /// the session's own thread raises when its receive ends (see Run).
         /// </summary>
         public virtual void Close(CloseReason reason)
         {
-            if (Interlocked.Exchange(ref _closed, 1) != 0)
-                return;
-            try
+            lock (_closeLock)
             {
-                _socket.Shutdown(SocketShutdown.Both);
+                if (Interlocked.CompareExchange(ref _closed, (int)reason + 1, 0) != 0)
+                    return;
+                try
+                {
+                    _socket.Shutdown(SocketShutdown.Both);
+                }
+                catch (SocketException)
+                {
+                }
+                _socket.Close();
             }
-            catch (SocketException)
-            {
-            }
-            _socket.Close();
-            _server.OnSessionClosed((TAppSession)this, reason);
         }
 
         /// <summary>

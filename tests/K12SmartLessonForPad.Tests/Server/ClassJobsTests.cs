@@ -162,6 +162,8 @@ namespace K12SmartLessonForPad.Tests.Server
             }
             try
             {
+                // Wired as MainForm wires it: the teacher's closed event must not have told the students first.
+                _server.SessionClosed += K12SessionFactory.ClientDisconnectHandler;
                 var teacher = LoggedIn("T", "t1");
                 var student = LoggedIn("S", "s1");
 
