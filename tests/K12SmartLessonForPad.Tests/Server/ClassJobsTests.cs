@@ -273,6 +273,25 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal(expected, pad.ReadReply());
         }
 
+        /// <summary>A new install keeps no version yet (Config/Update.xml is shipped empty): a pad's "08" gets empty course fields.</summary>
+        [Fact]
+        public void APadAskingBeforeAnyVersionIsKeptGetsEmptyCourseFields()
+        {
+            var updateXml = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "Update.xml");
+            var saved = File.ReadAllText(updateXml);
+            _undo.Add(() => File.WriteAllText(updateXml, saved));
+            File.WriteAllText(updateXml, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<Update />");
+            var pad = LoggedIn("S", "s1");
+
+            pad.Send("{\"ClientType\":1}", "08");
+
+            var reply = pad.ReadReply();
+            Assert.Equal("08", reply.Item1);
+            var body = JObject.Parse(reply.Item2);
+            Assert.Equal("", body["course_id"].ToString());
+            Assert.Equal("", body["course_name"].ToString());
+        }
+
         /// <summary>"03" cmd 3: a "single list" batch is recorded, saved to StudentList.csv and announced.</summary>
         [Fact]
         public void ASingleListBatchIsRecordedSavedAndAnnounced()

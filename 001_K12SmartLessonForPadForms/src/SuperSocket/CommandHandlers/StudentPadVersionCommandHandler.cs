@@ -108,8 +108,10 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
             string version_id = string.Empty;
             string version_name = string.Empty;
 
-            var eInfo = mStudentPadVersionService.GetVersion(StudentPadVersionInfo.GetEmpty()).DicVersion[(ClientTypes)clientType];
-            // When eInfo is null, course_id and course_name are sent as empty strings.
+            // With no kept version (GetVersion gives null) or no entry for this client type, eInfo
+            // stays null and course_id and course_name are sent as empty strings.
+            PadVersionDetailInfo eInfo = null;
+            mStudentPadVersionService.GetVersion(StudentPadVersionInfo.GetEmpty())?.DicVersion.TryGetValue((ClientTypes)clientType, out eInfo);
             if (eInfo != null)
             {
                 version_id = eInfo.course_id;
