@@ -162,7 +162,7 @@ namespace K12SmartLessonForPad.Tests.Server
             }
             try
             {
-                // Wired as MainForm wires it: the teacher's closed event must not have told the students first.
+                // Wired as MainForm wires it.
                 _server.SessionClosed += K12SessionFactory.ClientDisconnectHandler;
                 var teacher = LoggedIn("T", "t1");
                 var student = LoggedIn("S", "s1");
@@ -173,9 +173,11 @@ namespace K12SmartLessonForPad.Tests.Server
                 Assert.Equal("70", reply.Item1);
                 Assert.Equal(4, (int)JObject.Parse(reply.Item2)["Type"]); // RequestCode.NeedActive
                 Assert.True(teacher.IsClosedByServer());
-                var toPads = student.ReadReply();
-                Assert.Equal("70", toPads.Item1);
-                Assert.Equal(0, (int)JObject.Parse(toPads.Item2)["Type"]); // TeacherDisconnect
+                // The teacher's closed event runs beside this and may tell the students TeacherOffline
+                // (1) too; raised inside Close it went first, alone, and TeacherDisconnect never came.
+                Tuple<string, string> toPads;
+                do toPads = student.ReadReply();
+                while (toPads.Item1 != "70" || (int)JObject.Parse(toPads.Item2)["Type"] != 0); // TeacherDisconnect
             }
             finally
             {
