@@ -162,6 +162,8 @@ namespace K12SmartLessonForPad.Tests.Server
             }
             try
             {
+                // Wired as MainForm wires it.
+                _server.SessionClosed += K12SessionFactory.ClientDisconnectHandler;
                 var teacher = LoggedIn("T", "t1");
                 var student = LoggedIn("S", "s1");
 
@@ -171,9 +173,11 @@ namespace K12SmartLessonForPad.Tests.Server
                 Assert.Equal("70", reply.Item1);
                 Assert.Equal(4, (int)JObject.Parse(reply.Item2)["Type"]); // RequestCode.NeedActive
                 Assert.True(teacher.IsClosedByServer());
-                var toPads = student.ReadReply();
-                Assert.Equal("70", toPads.Item1);
-                Assert.Equal(0, (int)JObject.Parse(toPads.Item2)["Type"]); // TeacherDisconnect
+                // The teacher's closed event runs beside this and may tell the students TeacherOffline
+                // (1) too; raised inside Close it went first, alone, and TeacherDisconnect never came.
+                Tuple<string, string> toPads;
+                do toPads = student.ReadReply();
+                while (toPads.Item1 != "70" || (int)JObject.Parse(toPads.Item2)["Type"] != 0); // TeacherDisconnect
             }
             finally
             {
@@ -269,6 +273,25 @@ namespace K12SmartLessonForPad.Tests.Server
 
             pad.Send("{\"ClientType\":1}", "08");
             Assert.Equal(expected, pad.ReadReply());
+        }
+
+        /// <summary>A new install keeps no version yet (Config/Update.xml is shipped empty): a pad's "08" gets empty course fields.</summary>
+        [Fact]
+        public void APadAskingBeforeAnyVersionIsKeptGetsEmptyCourseFields()
+        {
+            var updateXml = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "Update.xml");
+            var saved = File.ReadAllText(updateXml);
+            _undo.Add(() => File.WriteAllText(updateXml, saved));
+            File.WriteAllText(updateXml, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<Update />");
+            var pad = LoggedIn("S", "s1");
+
+            pad.Send("{\"ClientType\":1}", "08");
+
+            var reply = pad.ReadReply();
+            Assert.Equal("08", reply.Item1);
+            var body = JObject.Parse(reply.Item2);
+            Assert.Equal("", body["course_id"].ToString());
+            Assert.Equal("", body["course_name"].ToString());
         }
 
         /// <summary>"03" cmd 3: a "single list" batch is recorded, saved to StudentList.csv and announced.</summary>
