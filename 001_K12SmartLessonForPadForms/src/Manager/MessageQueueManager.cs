@@ -37,7 +37,8 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         public void AddItem(T model)
         {
-            mCache.Enqueue(model);
+            lock (_lock)
+                mCache.Enqueue(model);
 
             StartNewTask();
         }
@@ -55,7 +56,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         {
             while (isStart)
             {
-                while (mCache.Count > 0)
+                while (Count > 0)
                 {
                     SendMessage();
                     System.Threading.Thread.Sleep(20);
@@ -67,16 +68,24 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         private void SendMessage()
         {
-            if (mCache.Count <= 0)
-                return;
-
-            var model = mCache.Dequeue();
+            T model;
+            lock (_lock)
+            {
+                if (mCache.Count <= 0)
+                    return;
+                model = mCache.Dequeue();
+            }
 
             K12SessionFactory.SendMessageToTeacher(
                 PackageHelper.MessageToBytes(JsonConvert.SerializeObject(model), this.Command));
 
             // Raised after the send, on the worker thread.
             onMessageSend?.Invoke(model);
+        }
+
+        private int Count
+        {
+            get { lock (_lock) return mCache.Count; }
         }
 
         private void StartNewTask()
