@@ -167,7 +167,7 @@ namespace K12BaseStation.StandIn
                 graded = words[0];
                 words = words.Skip(1).ToArray();
             }
-            var types = question[0] == EXDL ? new List<int> { question[2] } : QuestionTypes();
+            var types = question[0] == EXDL ? new List<int> { question[1] } : QuestionTypes();
             if (words.Length == 0 || words.Length > types.Count)
                 return "give 1 to " + types.Count + " answers";
             var answers = new byte[types.Count];
