@@ -20,9 +20,6 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         {
             public bool Run()
             {
-                var font = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gbk.dzk");
-                if (!File.Exists(font))
-                    File.WriteAllBytes(font, new byte[0]);
                 var form = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
                 form.AnswerAdapterInitial();
                 // The library asks an arrived base for its info; the answer marks it connected.

@@ -33,10 +33,6 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         /// <summary>The one base-station fixture of the process; the clicker server jobs open it here too.</summary>
         internal static K12DeviceManager OpenDevice()
         {
-            // The character bitmaps the driver loads beside the program; none are needed here.
-            var font = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gbk.dzk");
-            if (!File.Exists(font))
-                File.WriteAllBytes(font, new byte[0]);
             var manager = K12DeviceManager.Instance;
             if (!joined)
             {
