@@ -99,7 +99,7 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
             }
         }
 
-        static StudentInfo Student(string name, string kid, string number, string clicker)
+        internal static StudentInfo Student(string name, string kid, string number, string clicker)
         {
             // The roster gives a clicker's serial; its characters after the seventh are the address.
             var student = new StudentInfo { Name = name, Kid = kid, SNumber = number };

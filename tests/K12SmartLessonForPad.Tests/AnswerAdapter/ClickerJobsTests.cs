@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
 using K12SmartLessonForPad.Data.Dto;
@@ -168,6 +169,35 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
             _teacher.Send("{\"cmd\":2,\"data\":{\"flag\":1}}", "61");
             WaitFor(() => OnUi(() => board.Controls.Find("headerClassNameLabel", true).Single().Text).Contains("\"地理 W61\""));
             Assert.Empty(FramesToTheBase());
+            _teacher.AssertNothingElseWasSent();
+        }
+
+        /// <summary>
+        /// Issue 25: single questions in a row, each answered by eight signed-in clickers at once;
+        /// every answer reaches the teacher once, through the answer sender's queue.
+        /// </summary>
+        [Fact]
+        public void EightClickersAnsweringSingleQuestionsInARowAtOnceEachReachTheTeacherOnce()
+        {
+            Subscribe((IEventHandler<ReceiveAnswerEventData>)_devices);
+            var clickers = Enumerable.Range(1, 8).Select(i => "CK25" + i.ToString("00")).ToArray();
+            foreach (var clicker in clickers)
+            {
+                BaseStationProtocolTests.Student(clicker, "kid-" + clicker, "0025" + clicker.Substring(4), clicker);
+                Assert.Equal("ok", BaseStationProtocolTests.Hand("heartbeat " + clicker));
+                WaitFor(() => K12AdapterLibrary.AnswerAdapter.K12AnwerAdapterSessionFactory.GetSessions().ToArray().Any(s => s.Match(Encoding.ASCII.GetBytes(clicker))));
+            }
+            foreach (var answer in new[] { "B", "C" })
+            {
+                // The last question's broadcast has ended; this one has reached the base.
+                FramesToTheBase();
+                _teacher.Send("{\"cmd\":0,\"data\":{\"cmd\":0,\"name\":\"Q25\",\"course\":1,\"questions\":[{\"type\":0,\"snum\":1,\"uuid\":\"q" + answer + "\"}]}}", "61");
+                Assert.NotNull(BaseStationProtocolTests.Next(BaseStationProtocolTests.Written, f => f[9] == ConstantManager.CMD_ID_EXDL));
+                var lines = Task.WhenAll(clickers.Select(c => Task.Run(() => BaseStationProtocolTests.Hand("answer " + c + " " + answer)))).Result;
+                Assert.All(lines, line => Assert.Equal("ok", line));
+                var reached = clickers.Select(c => Reply("61")).Select(r => r["kid"] + " " + r["answer"].Single()["uuid"] + " " + r["answer"].Single()["option"]);
+                Assert.Equal(clickers.Select(c => "kid-" + c + " q" + answer + " " + answer), reached.OrderBy(r => r));
+            }
             _teacher.AssertNothingElseWasSent();
         }
 

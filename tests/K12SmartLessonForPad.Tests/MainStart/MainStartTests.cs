@@ -26,7 +26,8 @@ namespace K12SmartLessonForPad.Tests.MainStart
 {
     /// <summary>
     /// The program's start in an application domain of its own whose folder is a temp copy of the
-    /// test output: the program's config with free ports, and Config/CustomerSetting.xml with the
+    /// test output: the program's config with free ports and the base station's stand-in set
+    /// (AnswerAdapterDevice), and Config/CustomerSetting.xml with the
     /// loopback card saved, a class name, and the Intel media SDK and activation notices turned
     /// off as a user turns them off. Bootstrap's steps run as Program runs them, except the
     /// nginx ones (BootNginx and the window's close end every process named nginx on the machine).
@@ -172,7 +173,9 @@ namespace K12SmartLessonForPad.Tests.MainStart
                 new XElement("add", new XAttribute("key", "HttpServerPort"), new XAttribute("value", _httpPort)),
                 new XElement("add", new XAttribute("key", "MailServerPort"), new XAttribute("value", _mailPort)),
                 new XElement("add", new XAttribute("key", "UDP-Broadcast-Port"), new XAttribute("value", _udpPort)),
-                new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort()))));
+                new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort())),
+                new XElement("add", new XAttribute("key", "AnswerAdapterDevice"), new XAttribute("value", "K12BaseStation.StandIn.BaseStationStream, K12BaseStation.StandIn")),
+                new XElement("add", new XAttribute("key", "AnswerAdapterDevicePort"), new XAttribute("value", FreePort()))));
             config.Save(Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config"));
 
             var loopback = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback);
@@ -277,6 +280,25 @@ namespace K12SmartLessonForPad.Tests.MainStart
             Assert.Equal(IPAddress.Loopback, from.Address);
             Assert.Equal(_commandPort, (int)datagram["Port"]);
             Assert.Equal(ClassName, (string)datagram["Name"]);
+        }
+
+        /// <summary>
+        /// Issue 25: the started program opens the base station (its font ships beside it), and
+        /// "60" cmd 1 tells a teacher so.
+        /// </summary>
+        [Fact]
+        public void TheStartedProgramOpensTheBaseStation()
+        {
+            using (var teacher = Pad(_commandPort))
+            {
+                teacher.ReceiveTimeout = 30000;
+                Send(teacher, "01", "{\"Type\":\"T\",\"Kid\":\"t1\",\"Name\":\"Wang\",\"ClassId\":3,\"ClassName\":\"Class 8\"}");
+                ReadReplies(teacher, "00");
+                Send(teacher, "60", "{\"cmd\":1}");
+                Send(teacher, "02", "");
+                var status = ReadReplies(teacher, "02").Where(r => r.StartsWith("60 ")).Select(r => JObject.Parse(r.Substring(3))).Single(r => (int)r["cmd"] == 1);
+                Assert.True((bool)status["data"]["BaseStatus"]);
+            }
         }
 
         /// <summary>
