@@ -177,7 +177,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
                 new XElement("add", new XAttribute("key", "UDP-Broadcast-Port"), new XAttribute("value", _udpPort)),
                 new XElement("add", new XAttribute("key", "UDP-MultiScreen-Broadcast-Port"), new XAttribute("value", FreePort())),
                 new XElement("add", new XAttribute("key", "AnswerAdapterDevice"), new XAttribute("value", "K12BaseStation.StandIn.BaseStationStream, K12BaseStation.StandIn")),
-                new XElement("add", new XAttribute("key", "AnswerAdapterDevicePort"), new XAttribute("value", FreePort()))));
+                new XElement("add", new XAttribute("key", "AnswerAdapterDevicePort"), new XAttribute("value", FreePort())));
             config.Save(Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config"));
 
             var loopback = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback);
