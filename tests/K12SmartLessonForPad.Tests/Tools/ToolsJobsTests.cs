@@ -38,6 +38,7 @@ namespace K12SmartLessonForPad.Tests.Tools
     {
         private readonly ToolsPagesManager _manager;
         private readonly string _teacherKid = CacheDataFactory.TeacherKid;
+        private readonly ManualResetEventSlim _teacherGone = new ManualResetEventSlim();
 
         public ToolsJobsTests()
         {
@@ -49,7 +50,13 @@ namespace K12SmartLessonForPad.Tests.Tools
             Subscribe((IEventHandler<FlashDiskInfo>)_manager);
             Subscribe((IEventHandler<FlashDiskShare>)_manager);
 
-            _server.SessionClosed += K12SessionFactory.ClientDisconnectHandler;
+            _server.SessionClosed += (session, reason) =>
+            {
+                var teacher = session.Type == "T";
+                K12SessionFactory.ClientDisconnectHandler(session, reason);
+                if (teacher)
+                    _teacherGone.Set();
+            };
             // The teacher's kid, as the teacher's login caches it; replies to the teacher look it up.
             CacheDataFactory.TeacherKid = "t1";
         }
@@ -122,6 +129,9 @@ namespace K12SmartLessonForPad.Tests.Tools
 
             teacher.Client.Close();
 
+            // The teacher's disconnect handling ends here, before the next test's pads log in: its
+            // last step takes every logged-in student off the lists.
+            Assert.True(_teacherGone.Wait(10000));
             for (int i = 0; i < 100 && !timer.IsDisposed; i++)
                 Thread.Sleep(100);
             Assert.True(timer.IsDisposed);
