@@ -142,7 +142,8 @@ namespace K12SmartLessonForPad.Tests.MultiScreen
                 _aid.Send("{\"cmd\":5,\"data\":{\"IsStart\":false}}", "aa");
                 Assert.Equal(Reply("ab", 5, "{\"IsStart\":false}"), Read(_pc));
             }
-            Assert.False(LivingManager.Instance.IsMultiScreenStart);
+            // The PCs are told before the bus stops the broadcast.
+            WaitFor(() => !LivingManager.Instance.IsMultiScreenStart);
 
             _aid.Send("{\"cmd\":6}", "aa");
             Assert.Equal(Reply("83", 6, "{}"), Read(_teacher));
