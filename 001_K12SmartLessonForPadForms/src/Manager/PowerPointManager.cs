@@ -503,23 +503,26 @@ namespace K12SmartLessonForPad.Forms.Manager
             if (evt == null || evt.ImageDisplayModel == null) return evt;
             if (frmBoard == null || frmBoard.IsDisposed) return evt;
             // The lock is static, so it serialises show and hide across all manager instances.
-            // Showing also puts the board on top and activates it.
-            lock (_whiteBroadLock)
+            // Showing also puts the board on top and activates it. The form work runs on the UI thread.
+            _mainContext.Invoke(new Action(() =>
             {
-                if (evt.ImageDisplayModel.flag == (int)ImageDrawCmd.Open)
+                lock (_whiteBroadLock)
                 {
-                    frmBoard.TopMost = true;
-                    frmBoard.Show();
-                    frmBoard.Activate();
+                    if (evt.ImageDisplayModel.flag == (int)ImageDrawCmd.Open)
+                    {
+                        frmBoard.TopMost = true;
+                        frmBoard.Show();
+                        frmBoard.Activate();
 
-                }
-                else
-                {
-                    frmBoard.TopMost = false;
-                    frmBoard.Hide();
+                    }
+                    else
+                    {
+                        frmBoard.TopMost = false;
+                        frmBoard.Hide();
 
+                    }
                 }
-            }
+            }));
             return evt;
         }
 

@@ -442,10 +442,15 @@ namespace K12SmartLessonForPad.Tests.Server
                 _teacher.Send("{\"Flag\":1,\"FileName\":\"deck24.pptx\"}", "24");
                 AssertPage(1, 1);
                 Assert.NotNull(Shown<FrmPowerPoint>(f => f.FileName == "deck24.pptx"));
-                Assert.NotNull(Shown<FrmBoard>());
+                var board = Shown<FrmBoard>();
+                Assert.NotNull(board);
 
+                // "30" cmd 3 hides the slide board and shows it again; the pad's next command is answered.
+                _teacher.Send("{\"cmd\":3,\"ImageDisplayModel\":{\"flag\":0}}", "30");
+                _teacher.Send("{\"cmd\":3,\"ImageDisplayModel\":{\"flag\":1}}", "30");
                 _teacher.Send("{\"Flag\":5,\"FileName\":\"deck24.pptx\",\"Number\":3}", "24");
                 AssertPage(3, 2);
+                Assert.True(OnUi(() => board.Visible));
 
                 _teacher.Send("{\"Flag\":5,\"FileName\":\"deck24.pptx\",\"Number\":9}", "24");
                 _teacher.AssertNothingElseWasSent();
