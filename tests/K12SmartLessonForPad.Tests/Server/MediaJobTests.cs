@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using K12SmartLessonForPad.Data.Dto.Constants;
 using K12SmartLessonForPad.Data.Dto.DataCache;
@@ -46,7 +47,7 @@ namespace K12SmartLessonForPad.Tests.Server
         public void AnUploadedClipPlaysWithItsTotalTimeAndClosesAndANameOutsideTheUploadFolderPlaysNothing()
         {
             var clip = Path.Combine(K12FilePathConstants.UploadFilePath, "clip21.mp4");
-            var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-y -loglevel error -f lavfi -i testsrc=duration=2:size=160x120:rate=10 -c:v mpeg4 \"" + clip + "\"") { UseShellExecute = false });
+            var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-y -loglevel error -f lavfi -i color=c=red:duration=2:size=160x120:rate=10 -c:v mpeg4 \"" + clip + "\"") { UseShellExecute = false });
             ffmpeg.WaitForExit();
             Assert.Equal(0, ffmpeg.ExitCode);
 
@@ -55,6 +56,18 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal(clip, (string)open["FilePath"]);
             var player = Shown<FrmMediaPlayer>(f => f.MediaInfo?.FileName == "clip21.mp4");
             Assert.NotNull(player);
+            // libvlc draws the clip's red into the player's window: read from the screen.
+            var middle = OnUi(() => player.PointToScreen(new Point(player.ClientSize.Width / 2, player.ClientSize.Height / 2)));
+            WaitFor(() =>
+            {
+                using (var shot = new Bitmap(1, 1))
+                {
+                    using (var g = Graphics.FromImage(shot))
+                        g.CopyFromScreen(middle, Point.Empty, shot.Size);
+                    var color = shot.GetPixel(0, 0);
+                    return color.R > 200 && color.G < 60 && color.B < 60;
+                }
+            });
 
             Media("{\"Flag\":2}");
             WaitFor(() => player.IsDisposed);
