@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using K12AdapterLibrary.Models.EventModel;
 using K12AnswerAdapter;
 using K12SmartLessonForPad.Data.Dto;
@@ -178,12 +179,23 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
             NginxConfig.BasicFileFolder = Path.Combine(Path.GetTempPath(), "i13-" + Guid.NewGuid().ToString("N"));
             // MainForm's AnswerAdapterManager, made on the UI thread and pointed at this test's form.
             Subscribe((IEventHandler<AnswerAdpaterQuestionDisplayModel>)Manager(() => new AnswerAdapterManager()));
+            // The page goes into the folder Assert beside the program (here the test runner), a copy of the one the build ships.
+            var assert = Path.Combine(Application.StartupPath, "Assert");
+            if (!Directory.Exists(assert))
+            {
+                _undo.Add(() => Directory.Delete(assert, true));
+                Directory.CreateDirectory(assert);
+                foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assert")))
+                    File.Copy(file, Path.Combine(assert, Path.GetFileName(file)));
+            }
             try
             {
                 File.WriteAllText(Path.Combine(K12FilePathConstants.UploadFilePath, "q62.html"), "<p>1 + 1 = ?</p>");
                 _teacher.Send("{\"cmd\":1,\"data\":{\"FileName\":\"q62.html\"}}", "62");
                 var presenter = Shown<FrmHtmlPresenter>();
                 Assert.NotNull(presenter);
+                Assert.Contains("<body><p>1 + 1 = ?</p>", File.ReadAllText(Path.Combine(assert, "q62.html")));
+                Assert.Equal(Screen.PrimaryScreen.WorkingArea.Size, OnUi(() => presenter.Size));
                 _teacher.Send("{\"cmd\":4}", "62");
                 for (int i = 0; i < 50 && !presenter.IsDisposed; i++)
                     Thread.Sleep(100);

@@ -1,0 +1,1 @@
+/* Blank placeholder: the script the question pages of "62" (FrmHtmlPresenter) run after their body. */
