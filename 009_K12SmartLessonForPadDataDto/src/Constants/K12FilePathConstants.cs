@@ -171,6 +171,7 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
                     }
                 // Returns the folder link alone with a trailing slash and ignores fileName.
                 case FileNames.DocumentImagesFiles:
+                case FileNames.UploadFilePath:
                     //NGNIX
                     location = CacheDataFactory.TeacherKid + "/" + FileNames.DocumentImagesFiles.ToString() + "/";
                     return "http://" + CacheSetupData.CurrentIp + ":" + NginxConfig.NginxPort + "/" + location;
@@ -180,6 +181,7 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
                         break;
                     }
                 case FileNames.StorageFiles:
+                case FileNames.UPLOADFILENAME:
                     {
                         location = FileStorageRelativeLocation();
                         break;
@@ -236,8 +238,10 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
         CaptureRecordFiles,
         CloudFiles,
         StorageFiles,
-        // Link kinds named by the callers: installers (APK) lie in GlobalFiles, the others in
-        // the teacher's upload folder (the default branch of GetFileUrlAddress).
+        // Link kinds named by the callers: installers (APK) lie in GlobalFiles, a correcting paper
+        // (UPLOADFILENAME) in StorageFiles, the page pictures' folder (UploadFilePath) in
+        // DocumentImagesFiles, the others in the teacher's upload folder (the default branch of
+        // GetFileUrlAddress).
         APK,
         Upload,
         UploadFile,

@@ -137,6 +137,8 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal("23", progress.Item1);
             Assert.Contains("\"TotalCount\":1,", progress.Item2);
             Assert.Contains("\"CurrentCount\":1,", progress.Item2);
+            // Issue 22: the Url is the link of the pages' folder.
+            Assert.True(File.Exists(Path.Combine(FileOf((string)JObject.Parse(progress.Item2)["Url"]), "1.jpg")));
             using (var page = Image.FromFile(Path.Combine(pages, "1.jpg")))
                 Assert.Equal(ImageFormat.Jpeg, page.RawFormat);
         }

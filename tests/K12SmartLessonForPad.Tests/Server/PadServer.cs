@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using K12SmartLesson.Common.Helpers;
+using K12SmartLessonForPad.Data.Dto;
 using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.EventBus;
@@ -83,6 +84,9 @@ namespace K12SmartLessonForPad.Tests.Server
             _undo.Add(() => EventBusManager.Instance.Unsubscribe(new ActionDelegatedEventHandler<T>(add)));
             return seen;
         }
+
+        /// <summary>The file under the nginx folder that a link of K12FilePathConstants names.</summary>
+        protected static string FileOf(string link) => Path.Combine(NginxConfig.BasicFileFolder, link.Substring(link.IndexOf('/', "http://".Length) + 1));
 
         protected internal static void WaitFor(Func<bool> condition)
         {

@@ -157,6 +157,35 @@ namespace K12SmartLessonForPad.Tests.Server
             var change = Assert.Single(changed);
             Assert.Equal(Tuple.Create(2, "q1"), Tuple.Create(change.flag, change.id));
         }
+        /// <summary>
+        /// Issue 22: a paper handed in as one file is kept with its question in StorageFiles when
+        /// answering ends; correcting it ("48" cmd 3 flag 1) sends the student a link to that file.
+        /// </summary>
+        [Fact]
+        public void ACorrectingPaperOfOneFileIsLinkedWhereItIsKept()
+        {
+            var manager = Manager(() => new StudentCorrectingManager());
+            _undo.Add(() => Leave(manager, 0));
+            var paper = Path.Combine(K12FilePathConstants.UploadFilePath, "a22.png");
+            File.WriteAllText(paper, "22");
+            _undo.Add(() => { File.Delete(paper); Directory.Delete(Path.Combine(K12FilePathConstants.UploadStorageFilePath, "q22"), true); });
+
+            _pads["t1"].Send("{\"cmd\":0,\"classType\":\"1\"}", "40");
+            Assert.Equal("40", _pads["s1"].ReadReply().Item1);
+            _pads["s1"].Send("{\"kid\":\"s1\",\"version\":\"v1\",\"zipPackageName\":\"a22.png\",\"answer\":[]}", "41");
+            Assert.Equal("05", _pads["s1"].ReadReply().Item1);
+            Assert.Equal("41", _pads["t1"].ReadReply().Item1);
+            _pads["t1"].Send("{\"cmd\":0,\"EndSecond\":0,\"Id\":\"q22\"}", "43");
+            Assert.Equal("43", _pads["s1"].ReadReply().Item1);
+            Assert.Equal("05", _pads["s1"].ReadReply().Item1);
+
+            _pads["t1"].Send("{\"cmd\":3,\"data\":{\"flag\":1,\"id\":\"q22\"}}", "48");
+            Tuple<string, string> reply;
+            do reply = _pads["s1"].ReadReply(); while (reply.Item1 != "48");
+            var link = (string)Assert.Single(JObject.Parse(reply.Item2)["data"]["address"]);
+            Assert.Equal("22", File.ReadAllText(FileOf(link)));
+        }
+
         /// <summary>HistoryPackageManager made and subscribed as MainForm does; its caches and re-send tasks are static, so they are ended after the test.</summary>
         private void SubscribeHistory()
         {

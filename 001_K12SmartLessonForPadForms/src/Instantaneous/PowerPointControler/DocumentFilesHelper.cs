@@ -31,7 +31,7 @@ namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
 
         public static void SendDocumentInformation(int totalCount, int currentCount, string file)
         {
-            // The URL is the upload base address with the document folder name appended.
+            // The URL is the page pictures' folder link with the document folder name appended.
             var address = K12FilePathConstants.GetFileUrlAddress("", FileNames.UploadFilePath) + file;
             // The TotalCount key appears twice in this message.
             var doc =
