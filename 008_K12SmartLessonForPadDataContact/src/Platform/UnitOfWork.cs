@@ -1,3 +1,5 @@
+using System.Data.Entity;
+using System.Linq;
 using K12SmartLessonForPad.Data.Contact;
 
 namespace K12SmartLessonForPad.Data.Platform
@@ -19,9 +21,24 @@ namespace K12SmartLessonForPad.Data.Platform
             return new Repository<T>(_context);
         }
 
+        /// <summary>
+        /// Saves the pending changes; when that fails they are dropped (the entities let go) and
+        /// the error is thrown on, so the context stays fit for the next commit.
+        /// </summary>
         public int Commit()
         {
-            return _context.SaveChanges();
+            try
+            {
+                return _context.SaveChanges();
+            }
+            catch
+            {
+                foreach (var entry in _context.ChangeTracker.Entries().Where(e => e.State != EntityState.Unchanged).ToList())
+                {
+                    entry.State = EntityState.Detached;
+                }
+                throw;
+            }
         }
     }
 }
