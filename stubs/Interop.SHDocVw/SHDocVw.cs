@@ -1,7 +1,7 @@
 // Stand-in for the Internet Explorer browser COM types (namespace SHDocVw, not served): written from
 // this project's callers only. The browser is a host of Windows; under Mono a WinForms WebBrowser has
-// no Internet Explorer behind it, so nothing implements this interface and a caller that asks the
-// control for it gets none.
+// no Internet Explorer behind it, so nothing implements this interface and the control refuses a
+// caller that asks for it (NotSupportedException).
 namespace SHDocVw
 {
     public enum OLECMDID

@@ -223,8 +223,12 @@ namespace K12SmartLessonForPad.Forms.FrmPage {
 				lock (_lock) {
 					var count = (int)(model.Scale * 100) - (int)value;
 					value = (int)value + count;
-					var axIw = this.webBrowser.ActiveXInstance as SHDocVw.WebBrowser;
-					axIw.ExecWB(SHDocVw.OLECMDID.OLECMDID_OPTICAL_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref value, ref obj);
+					try {
+						var axIw = this.webBrowser.ActiveXInstance as SHDocVw.WebBrowser;
+						axIw.ExecWB(SHDocVw.OLECMDID.OLECMDID_OPTICAL_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref value, ref obj);
+					} catch (NotSupportedException) {
+						// Mono's WebBrowser has no ActiveX browser (Internet Explorer) to zoom: the page keeps its size.
+					}
 					this.webBrowser.Document.Window.ScrollTo(this.currentX, this.currentY);
 					this.SendZoomModel(false);
 					Console.WriteLine(scale);

@@ -226,6 +226,15 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
                 Assert.NotNull(presenter);
                 Assert.Contains("<body><p>1 + 1 = ?</p>", File.ReadAllText(Path.Combine(assert, "q62.html")));
                 Assert.Equal(Screen.PrimaryScreen.WorkingArea.Size, OnUi(() => presenter.Size));
+                // The loaded page (Mono's WebBrowser on the engine stand-in, MONO_BROWSER_ENGINE=webkit) is zoomed and
+                // answers its zoom, then the initial one; each zoom after answers too.
+                var loaded = new[] { Reply("62"), Reply("62") };
+                Assert.All(loaded, r => Assert.Equal(2, (int)r["Cmd"]));
+                Assert.Equal(new[] { false, true }, loaded.Select(r => (bool)r["ZoomModel"]["IsInitial"]));
+                _teacher.Send("{\"cmd\":2,\"data\":{\"Scale\":2}}", "62");
+                var zoomed = Reply("62")["ZoomModel"];
+                Assert.Equal(2, (float)zoomed["Scale"]);
+                Assert.False((bool)zoomed["IsInitial"]);
                 _teacher.Send("{\"cmd\":4}", "62");
                 for (int i = 0; i < 50 && !presenter.IsDisposed; i++)
                     Thread.Sleep(100);
