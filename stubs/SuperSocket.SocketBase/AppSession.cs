@@ -26,7 +26,6 @@ namespace SuperSocket.SocketBase
         where TRequestInfo : BinaryRequestInfo
     {
         private readonly object _sendLock = new object();
-        private readonly object _closeLock = new object();
         private AppServer<TAppSession, TRequestInfo> _server;
         private Socket _socket;
         // 0 while open, then the first close reason + 1.
@@ -56,10 +55,7 @@ namespace SuperSocket.SocketBase
             OnSessionStarted();
             _server.OnNewSessionConnected((TAppSession)this);
             Receive(filter);
-            CloseReason reason;
-            lock (_closeLock)
-                reason = (CloseReason)(_closed - 1);
-            _server.OnSessionClosed((TAppSession)this, reason);
+            _server.OnSessionClosed((TAppSession)this, (CloseReason)(Volatile.Read(ref _closed) - 1));
         }
 
         /// <summary>
@@ -162,19 +158,16 @@ namespace SuperSocket.SocketBase
         /// </summary>
         public virtual void Close(CloseReason reason)
         {
-            lock (_closeLock)
+            if (Interlocked.CompareExchange(ref _closed, (int)reason + 1, 0) != 0)
+                return;
+            try
             {
-                if (Interlocked.CompareExchange(ref _closed, (int)reason + 1, 0) != 0)
-                    return;
-                try
-                {
-                    _socket.Shutdown(SocketShutdown.Both);
-                }
-                catch (SocketException)
-                {
-                }
-                _socket.Close();
+                _socket.Shutdown(SocketShutdown.Both);
             }
+            catch (SocketException)
+            {
+            }
+            _socket.Close();
         }
 
         /// <summary>

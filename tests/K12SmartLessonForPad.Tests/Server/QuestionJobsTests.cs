@@ -157,6 +157,7 @@ namespace K12SmartLessonForPad.Tests.Server
             var change = Assert.Single(changed);
             Assert.Equal(Tuple.Create(2, "q1"), Tuple.Create(change.flag, change.id));
         }
+
         /// <summary>
         /// Issue 22: a paper handed in as one file is kept with its question in StorageFiles when
         /// answering ends; correcting it ("48" cmd 3 flag 1) sends the student a link to that file.

@@ -105,9 +105,7 @@ namespace K12SmartLessonForPad.Tests.Tools
             Assert.Same(random, Shown<FrmRandomAnswer>());
 
             teacher.Send("{\"Flag\":\"C\"}", "51");
-            for (int i = 0; i < 50 && !random.IsDisposed; i++)
-                Thread.Sleep(100);
-            Assert.True(random.IsDisposed);
+            WaitFor(() => random.IsDisposed);
 
             // A body with no flag opens nothing: the listing sent after it comes back with none open.
             teacher.Send("{}", "51");
