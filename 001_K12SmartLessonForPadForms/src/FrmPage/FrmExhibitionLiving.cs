@@ -60,7 +60,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                 {
 
                     livingImage.LiveTime = e.ReceivedImageFrameTime;
-                    var bm = Image.FromStream(stream);
+                    using (var bm = Image.FromStream(stream))
                     if (bm.Width == width && bm.Height == height)
                     {
                         //用于移除因释放刷新时图片损坏的现象
