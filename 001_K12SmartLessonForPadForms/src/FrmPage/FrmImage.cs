@@ -126,7 +126,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             imageDraw.cmd = (int)ImageDrawCodeEnum.Draw;
             imageDraw.Color = ColorHelper.GetColorHex(mLastPaintPen.Color);
             imageDraw.flag = 0;
-            imageDraw.id = this.chart1.Series.Count;
+            imageDraw.id = currentPenId;
             // The whole stroke collected since MouseDown goes to the teacher as one Draw message.
             // The points are in unrotated image coordinates with the rotation code attached.
             imageDraw.points = this.tempTrailList.ToArray();
@@ -468,7 +468,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                 image.Dispose();
                 image = null;
                 //重新显示新上传的图片无轨迹
-                if (flag == 1)
+                if (flag == 1 || flag == 2)
                 {
                     backImagePath = path;
                     imageWidth = initImageWidth;
@@ -1383,6 +1383,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
 
                 if (image.cmd == (int)ImageZoomCodeEnum.Playback)//局部还原
                 {
+                    ZoomImage(1);
                     RotateFlip(RotateFlipType.RotateNoneFlipNone);
                     return;
                 }
@@ -1450,6 +1451,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                         return;
                     }
                     Fullname = filepath;
+                    rotateType = RotateFlipType.RotateNoneFlipNone;
                     SetBackImage(filepath, 2);
                     return;
                 }
@@ -1510,11 +1512,12 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                 }
                 // This removes the series named by the count, which is the newest stroke when ids
                 // run 1 to n.
-                RemoSeriesLine(this.chart1.Series.Count);//清除最后一根轨迹
+                int removeId = this.chart1.Series.Count;
+                RemoSeriesLine(removeId);//清除最后一根轨迹
 
                 var drawModel = new DocumentImageDrawModel(new ImageDraw()
                 {
-                    id = this.chart1.Series.Count,
+                    id = removeId,
                     cmd = (int)ImageDrawCodeEnum.EraseLine
                 }, RotateFlipTypeToInt(rotateType));
                 AnnotationManager.Instance.AddImageDraw(drawModel, RotateFlipTypeToInt(rotateType));
