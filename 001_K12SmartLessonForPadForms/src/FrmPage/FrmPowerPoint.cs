@@ -23,8 +23,10 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                 InitializeComponent();
                 WindowState = FormWindowState.Maximized;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LoggerManager.LogInstance.Error(e);
+                throw;
             }
             // Subscriptions made here are removed in FormClosing, so a closed form no longer
             // receives events.
