@@ -27,8 +27,8 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             InitializeComponent();
             ///窗口关闭事件
             FormClosed += FrmRushtoAnswer_FormClosed;
-            // Each construction appends 50 more entries to the shared StudentList, so the row
-            // count grows with every new instance.
+            // Only when the shared StudentList is empty does construction fill it with 50 entries.
+            if (CacheDataFactory.StudentList.Count() == 0)
             for (int i = 0; i < 50; i++)
             {
                 StudentInfo info = new StudentInfo() { ClassId = i + 1, IsLogin = true, Kid = (i + 2).ToString(), Name = "学生" + i };
@@ -120,10 +120,13 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             this.WindowState = FormWindowState.Maximized;
             // The class and teacher values must be set before BuildTableStudent, because the title
             // tile reads ClassName.
-            CacheDataFactory.ClassId = 1;
-            CacheDataFactory.ClassName = "班级01";
-            CacheDataFactory.TeacherKid = "1";
-            CacheDataFactory.TeacherName = "老师01";
+            if (string.IsNullOrEmpty(CacheDataFactory.ClassName))
+            {
+                CacheDataFactory.ClassId = 1;
+                CacheDataFactory.ClassName = "班级01";
+                CacheDataFactory.TeacherKid = "1";
+                CacheDataFactory.TeacherName = "老师01";
+            }
             BuildTableStudent();
             StartAnswerQuestions();
         }
@@ -302,7 +305,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             number.FlatAppearance.MouseDownBackColor = Color.FromArgb(255, 240, 240, 240);
             number.FlatAppearance.MouseOverBackColor = Color.FromArgb(255, 240, 240, 240);
             number.SizeChanged += Button_SizeChanged;
-            layoutPanel.Controls.Add(number, 5, 0);
+            layoutPanel.Controls.Add(number, 6, 0);
 
 
 
