@@ -234,8 +234,12 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         }
         private void BtnOk_Click(object sender, EventArgs e)
         {
-            CustomerSettingManager.SetOfficeUsageType(int.Parse((this.officeComboBox.SelectedItem as ComboxItem).Value));
-            CustomerSettingManager.SetWordDefinitionType(int.Parse((this.wordComboBox.SelectedItem as ComboxItem).Value));
+            ComboxItem officeItem = this.officeComboBox.SelectedItem as ComboxItem;
+            if (officeItem != null)
+                CustomerSettingManager.SetOfficeUsageType(int.Parse(officeItem.Value));
+            ComboxItem wordItem = this.wordComboBox.SelectedItem as ComboxItem;
+            if (wordItem != null)
+                CustomerSettingManager.SetWordDefinitionType(int.Parse(wordItem.Value));
             this.Close();
         }
 
