@@ -297,6 +297,12 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         public StudentListChangedModel EventHandle (StudentListChangedModel evt)
         {
             Console.WriteLine ("Answer:学生名单发送变化");
+            try
+            {
+            if (IsDisposed)
+            {
+                return evt;
+            }
             this.Invoke (new Action (() =>
             {
                 try
@@ -325,6 +331,11 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                     Forms.Manager.LoggerManager.LogInstance.Error (ex);
                 }
             }));
+            }
+            catch (Exception)
+            {
+                //不能渲染 窗体已释放
+            }
             return evt;
         }
 
