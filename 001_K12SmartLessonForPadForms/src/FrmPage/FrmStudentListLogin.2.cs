@@ -255,7 +255,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                         studentListBox.InitStudentList();
                         foreach (var item in studentIdList)
                         {
-                            SetStatus(item, true);
+                            SetStatus(item, StudentStatusManager.GetAllConnectStudentKid.Contains(item));
                         }
                     }
                 }
