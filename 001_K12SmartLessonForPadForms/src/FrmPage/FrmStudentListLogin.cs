@@ -233,9 +233,9 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                     }
                     else
                     {
-                        // The grid is rebuilt, and then every student in the cache is marked with
-                        // status true.
-                        var kids = CacheDataFactory.StudentList.Select(p => p.Kid).ToList();
+                        // The grid is rebuilt, and then every logged-in student in the cache is
+                        // marked with status true.
+                        var kids = CacheDataFactory.StudentList.Where(p => p.IsLogin == true).Select(p => p.Kid).ToList();
                         mainStudentListBox.InitStudentList();
                         foreach (var sid in kids)
                         {
