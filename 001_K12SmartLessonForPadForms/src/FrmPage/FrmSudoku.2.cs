@@ -36,7 +36,18 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         {
             // Images from the previous set are released before their boxes are removed by Clear.
             DisposeResource();
+            var oldControls = tableLayoutPanel1.Controls.Cast<Control>().ToArray();
             tableLayoutPanel1.Controls.Clear();
+            foreach (var old in oldControls)
+            {
+                foreach (var label in old.Controls.OfType<System.Windows.Forms.Label>().ToArray())
+                {
+                    var font = label.Font;
+                    label.Dispose();
+                    font.Dispose();
+                }
+                old.Dispose();
+            }
             // Counts from 1 to 9 choose a grid. For example, 5 gives 3 columns by 2 rows, leaving
             // one cell empty. Any other count keeps the current row and column counts.
             if (count == 1)
