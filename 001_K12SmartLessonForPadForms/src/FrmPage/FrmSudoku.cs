@@ -114,6 +114,10 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             // Fills cells row by row from image index m, and stops after the last image, so 5
             // images on a 3x2 grid leave the last cell empty.
             int m = 0;
+            if (evt.names.Count() == 0)
+            {
+                return;
+            }
             for (int i = 0; i < tableLayoutPanel1.RowCount; i++)
             {
                 for (int j = 0; j < tableLayoutPanel1.ColumnCount; j++)
