@@ -238,6 +238,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.LocalAdapterBind
                     _sourceItems.Remove(model);
                 }
             });
+            mListBox.LayoutContent();
             lbDeleteAll.Visible = false;
             // This raises CheckBox_CheckedChanged. It unchecks any remaining rows, or takes the
             // empty-list path if no rows are left.
