@@ -135,8 +135,6 @@ namespace K12SmartLessonForPad.Forms.FrmPage.WritingPad
             {
                 isStart = false;
                 isEnd = false;
-                i = 0;
-                j = 0;
                 LoggerManager.LogInstance.Debug("开始重新绘制手写板点");
                 // isStart is cleared first so the running loop exits at its next check. The canvas
                 // is then cleared and drawing starts again from stroke 0, point 0.
@@ -149,6 +147,8 @@ namespace K12SmartLessonForPad.Forms.FrmPage.WritingPad
                             await Task.Delay(100);
                         }
                     }
+                    i = 0;
+                    j = 0;
                     canvas.Clear();
                     await Task.Delay(100);
                     isStart = true;
@@ -163,7 +163,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.WritingPad
             // AddPointEnd so the next stroke does not join it. Example with 10 points and rank 3:
             // batches 0-2, 3-5, 6-8; at j=9, 9+3 is not below 10, so the tail loop draws point 9
             // and the stroke ends.
-            mTask = Task.Factory.StartNew(async () =>
+            mTask = Task.Run(async () =>
             {
                 isEnd = false;
                 while (i < _track.points.Count)
