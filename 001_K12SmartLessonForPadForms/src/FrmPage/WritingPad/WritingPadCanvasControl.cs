@@ -98,6 +98,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.WritingPad
                 // catch logs the error.
                 this.Invoke(new Action(() =>
                 {
+                    g?.Dispose();
                     g = CreateGraphics();
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     g.DrawLine(curPen, lastPoint, currentPoint);
