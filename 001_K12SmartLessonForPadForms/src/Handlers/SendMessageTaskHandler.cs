@@ -23,6 +23,8 @@ namespace K12SmartLessonForPad.Forms.Handlers
 
         private List<string> mPassKids;
 
+        private readonly object mLock = new object();
+
         /// <summary>
         /// 开启任务
         /// </summary>
@@ -62,9 +64,12 @@ namespace K12SmartLessonForPad.Forms.Handlers
         /// </summary>
         public void RemoveKid(string kid)
         {
-            if (mKids != null && mKids.Contains(kid))
+            lock (mLock)
             {
-                mKids.Remove(kid);
+                if (mKids != null && mKids.Contains(kid))
+                {
+                    mKids.Remove(kid);
+                }
             }
         }
 
@@ -73,13 +78,16 @@ namespace K12SmartLessonForPad.Forms.Handlers
         /// </summary>
         public void AddPassKid(string kid)
         {
-            if (mPassKids == null)
+            lock (mLock)
             {
-                mPassKids = new List<string>();
-            }
-            if (!mPassKids.Contains(kid))
-            {
-                mPassKids.Add(kid);
+                if (mPassKids == null)
+                {
+                    mPassKids = new List<string>();
+                }
+                if (!mPassKids.Contains(kid))
+                {
+                    mPassKids.Add(kid);
+                }
             }
         }
 
@@ -93,6 +101,11 @@ namespace K12SmartLessonForPad.Forms.Handlers
                 while (mIsStart)
                 {
                     Thread.Sleep(10000);
+                    // A loop replaced by a later StartQuestion ends here.
+                    if (mTask == null || Task.CurrentId != mTask.Id)
+                    {
+                        return;
+                    }
                     // The task ends on its own once every kid has been removed.
                     if (mKids == null || mKids.Count <= 0)
                     {
@@ -105,20 +118,23 @@ namespace K12SmartLessonForPad.Forms.Handlers
                     {
                         return;
                     }
-                    foreach (string mKid in mKids)
+                    lock (mLock)
                     {
-                        if (mPassKids == null || !mPassKids.Contains(mKid))
+                        foreach (string mKid in mKids)
                         {
-                            K12SessionFactory.SendMessageByKid(mKid, mPackage);
+                            if (mPassKids == null || !mPassKids.Contains(mKid))
+                            {
+                                K12SessionFactory.SendMessageByKid(mKid, mPackage);
+                            }
                         }
+                        if (mPassKids != null)
+                        {
+                            // Confirmations count for one round only; a student must confirm again or
+                            // be resent next round.
+                            mPassKids.Clear();
+                        }
+                        LoggerManager.LogInstance.Debug("定时发送数据给Kid:" + string.Join(",", mKids));
                     }
-                    if (mPassKids != null)
-                    {
-                        // Confirmations count for one round only; a student must confirm again or
-                        // be resent next round.
-                        mPassKids.Clear();
-                    }
-                    LoggerManager.LogInstance.Debug("定时发送数据给Kid:" + string.Join(",", mKids));
                 }
             }
             catch (Exception ex)
