@@ -117,7 +117,7 @@ namespace K12SmartLessonForPad.Forms.Instantaneous.PowerPointControler
             {
                 slideIndex = slide.SlideIndex;
                 
-                    if (slideIndex > slidescount)
+                    if (slideIndex >= slidescount)
                     {
                         pptApplication.SlideShowWindows[1].View.Next();
                        
