@@ -453,9 +453,6 @@ namespace K12SmartLessonForPad.Forms.Instantaneous
             {
                 if ((libvlc_instance != IntPtr.Zero) && (libvlc_media_player != IntPtr.Zero))
                 {
-                    // This passes the instance handle where libvlc_media_parse expects a media
-                    // handle.
-                    VLCMediaPlayerClass.SafeNativeMethods.libvlc_media_parse(libvlc_instance);
                     // get_media adds a reference to the media that is never released here.
                     // GetMedia and GetDisplayedPictures do the same.
                     IntPtr single_media_playerpointer = VLCMediaPlayerClass.SafeNativeMethods.libvlc_media_player_get_media(libvlc_media_player);
@@ -465,6 +462,8 @@ namespace K12SmartLessonForPad.Forms.Instantaneous
                     }
                     else
                     {
+                        // The media is parsed before its duration is read.
+                        VLCMediaPlayerClass.SafeNativeMethods.libvlc_media_parse(single_media_playerpointer);
                         single_media_duration = VLCMediaPlayerClass.SafeNativeMethods.libvlc_media_get_duration(single_media_playerpointer) / 1000.0;
                     }
 
@@ -552,7 +551,7 @@ namespace K12SmartLessonForPad.Forms.Instantaneous
                 imagepath = path + "\\" + name;
                 // A UTF-16 char array is passed where libVLC reads a narrow C string. Width and
                 // height of 0 keep the video's own size.
-                int i = VLCMediaPlayerClass.SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, imagepath.ToCharArray(), 0, 0);
+                int i = VLCMediaPlayerClass.SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, (imagepath + "\0").ToCharArray(), 0, 0);
                 if (i == 0)
                 {
                     return true;
