@@ -130,7 +130,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 for (int i = 0; i < sheet.LastRowNum - 1; i++)
                 {
                     IRow row = sheet.GetRow(i + 2);
-                    if (row.Cells.Count >= 2)
+                    if (row != null && row.Cells.Count >= 2)
                     {
                         // Forcing both cells to string lets numeric cells, such as a typed student
                         // number or a 13-digit SN, be read through StringCellValue.
