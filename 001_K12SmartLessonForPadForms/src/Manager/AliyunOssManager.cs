@@ -89,10 +89,12 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 LoggerManager.LogInstance.ErrorFormat("Failed with error code: {0}; Error info: {1}. \nRequestID:{2}\tHostID:{3}",
                     ex.ErrorCode, ex.Message, ex.RequestId, ex.HostId);
+                throw;
             }
             catch (Exception ex)
             {
                 LoggerManager.LogInstance.Error(ex);
+                throw;
             }
         }
     }
