@@ -154,8 +154,11 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 // One stroke id can span several entries, so undo removes every entry that shares
                 // the highest id.
-                var maxId = points.Max(p => p.id);
-                points.RemoveAll(p => p.id == maxId);
+                if (points.Count > 0)
+                {
+                    var maxId = points.Max(p => p.id);
+                    points.RemoveAll(p => p.id == maxId);
+                }
             }
             else if (imageDraw.cmd == 3 || imageDraw.cmd == 4)
             {
