@@ -501,11 +501,28 @@ namespace K12SmartLessonForPad.Forms.Manager
         }
 
         /// <summary>
-        /// References are only dropped. The next show request builds new windows from the current
-        /// student lists.
+        /// Open main and remote class windows are closed and disposed, then their references are
+        /// dropped. The next show request builds new windows from the current student lists.
         /// </summary>
         public DisconnectionReasonModel EventHandle(DisconnectionReasonModel evt)
         {
+            if (_mainContext != null)
+                _mainContext.Invoke(() =>
+                {
+                    if (mFrmStudentListAnswer != null && !mFrmStudentListAnswer.IsDisposed)
+                    {
+                        mFrmStudentListAnswer.Close();
+                        mFrmStudentListAnswer.Dispose();
+                    }
+                    foreach (var item in _frmSubStudentListAnswer)
+                    {
+                        if (item.Value != null && !item.Value.IsDisposed)
+                        {
+                            item.Value.Close();
+                            item.Value.Dispose();
+                        }
+                    }
+                });
             mFrmStudentListAnswer = null;
             _frmSubStudentListAnswer.Clear();
             return evt;
