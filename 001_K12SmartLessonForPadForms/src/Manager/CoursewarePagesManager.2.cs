@@ -56,6 +56,11 @@ namespace K12SmartLessonForPad.Forms.Manager
         private static readonly Object _mediaLock = new Object();
 
         /// <summary>
+        ///  介绍：媒体播放次数，用于判断排队的关闭是否已过期
+        /// </summary>
+        private int _mediaPlayCount;
+
+        /// <summary>
         /// 初始化
         /// </summary>
         public CoursewarePagesManager()
@@ -189,6 +194,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                                 // A new media file always replaces a running SWF. The existing
                                 // player form is reused unless it was disposed.
                                 CloseFlash(new FlashControlInfo());
+                                _mediaPlayCount++;
                                 if (_mediaPlayerFrm == null || _mediaPlayerFrm.IsDisposed)
                                 {
                                     _mediaPlayerFrm = new FrmMediaPlayer();
@@ -264,6 +270,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         /// <param name="mediaControlInfo"></param>
         private void CloseMedia(MediaControlInfo mediaControlInfo)
         {
+            var playCount = _mediaPlayCount;
             Task.Factory.StartNew(() =>
             {
                 try
@@ -286,6 +293,11 @@ namespace K12SmartLessonForPad.Forms.Manager
                             // on the other.
                             _mainContext.BeginInvoke(new Action(() =>
                             {
+                                // Skip if an earlier close already ran or newer media has started.
+                                if (!VerifyMediaPlayerFrm() || playCount != _mediaPlayCount)
+                                {
+                                    return;
+                                }
                                 _mediaPlayerFrm.Stop();
                                 _mediaPlayerFrm.Close();
                                 _mediaPlayerFrm.Dispose();
