@@ -37,6 +37,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         /// Static, so the lock is shared by every instance.
         /// </summary>
         private static object _mediaLock = new object();
+        private int _mediaOpenVersion;
 
         private static CoursewarePagesManager _instance;
         public static CoursewarePagesManager Instance
@@ -124,6 +125,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         public MediaControlInfo EventHandle(MediaControlInfo mediaControlInfo)
         {
             // All media commands run on the UI thread under _mediaLock.
+            bool failed = false;
             _mainContext.Invoke(new Action(() =>
             {
                 lock (_mediaLock)
@@ -136,6 +138,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                                 DocumentHelper.DocumentCheck(mediaControlInfo.FileName);
                                 // Opening media closes any Flash window first.
                                 CloseFlash(new FlashControlInfo());
+                                Interlocked.Increment(ref _mediaOpenVersion);
                                 // The existing window is reused unless it has been disposed.
                                 if (_mediaPlayerFrm == null || _mediaPlayerFrm.IsDisposed)
                                 {
@@ -182,12 +185,13 @@ namespace K12SmartLessonForPad.Forms.Manager
                     }
                     catch (System.Exception ex)
                     {
+                        failed = true;
                         LoggerManager.LogInstance.Error($"{GetType().Name}:MediaControlInfo", ex);
                     }
                 }
             }));
-            // Success is reported even when a command above failed and was only logged.
-            mediaControlInfo.Result = ResultType.Success;
+            // Error is reported when a command above failed.
+            mediaControlInfo.Result = failed ? ResultType.Error : ResultType.Success;
             return mediaControlInfo;
         }
 
@@ -205,6 +209,7 @@ namespace K12SmartLessonForPad.Forms.Manager
             // Runs on a worker and queues the close with BeginInvoke. The media handler holds
             // _mediaLock on the UI thread while calling this, so a synchronous Invoke here would
             // leave each side waiting on the other.
+            var version = Volatile.Read(ref _mediaOpenVersion);
             Task.Factory.StartNew(() =>
             {
                 try
@@ -212,12 +217,13 @@ namespace K12SmartLessonForPad.Forms.Manager
                     lock (_mediaLock)
                     {
                         // Only an empty FileName closes anything. Every caller here passes a fresh
-                        // MediaControlInfo, so a close always targets the current window.
+                        // MediaControlInfo, so a close targets the window current at call time and
+                        // is skipped if media was opened again meanwhile.
                         if (string.IsNullOrWhiteSpace(mediaControlInfo.FileName))
                         {
                             _mainContext.BeginInvoke(new Action(() =>
                             {
-                                if(_mediaPlayerFrm == null)
+                                if(_mediaPlayerFrm == null || version != Volatile.Read(ref _mediaOpenVersion))
                                 {
                                     return;
                                 }
