@@ -330,6 +330,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 // existing one.
                 if (!File.Exists(CustomerSettingFullname))
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(CustomerSettingFullname));
                     XmlElement xmlElement1 = xmlDocument.CreateElement("config");
                     xmlDocument.AppendChild(xmlElement1);
                     xmlDocument.Save(CustomerSettingFullname);
