@@ -413,6 +413,7 @@ namespace K12SmartLessonForPad.Forms.Manager
             Image img = Image.FromFile(filePath);
             CacheImage.LImageWidth = img.Width;
             CacheImage.LImageHeight = img.Height;
+            img.Dispose();
 
             // This is true when height is the limiting side. For example, a 1920x1080 screen and a
             // 1600x1200 image give 1.2 > 0.9, so height is 1080, the scale is 0.9, and width is
