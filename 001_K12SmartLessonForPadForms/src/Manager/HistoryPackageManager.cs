@@ -317,6 +317,14 @@ namespace K12SmartLessonForPad.Forms.Manager
                     }
                 }
             }
+            else if (endqInfo != null && endqInfo.FailKids.Contains(kid))
+            {
+                packages.Add(endqInfo.Package);
+                if (mEndQuestionTask != null)
+                {
+                    mEndQuestionTask.RemoveKid(kid);
+                }
+            }
 
             // Control packages are sent to every reconnecting student, whether or not they missed
             // them, and are not removed afterwards.
