@@ -131,6 +131,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     myprocess.StartInfo.RedirectStandardError = true;
                     myprocess.StartInfo.CreateNoWindow = true;
                     myprocess.Start();
+                    myprocess.BeginErrorReadLine();
                     //切换当前工作目录
                     var name = directory.Substring(0, System.Windows.Forms.Application.StartupPath.IndexOf(':'));
                     myprocess.StandardInput.WriteLine(name + ":");
