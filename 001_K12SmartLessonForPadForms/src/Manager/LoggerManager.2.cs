@@ -57,14 +57,14 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         public void Error(object message)
         {
-            if (_logger != null && _logger.IsInfoEnabled)
+            if (_logger != null && _logger.IsErrorEnabled)
             {
                 _logger.Error(message);
             }
         }
         public void Error(object message, Exception exception)
         {
-            if (_logger != null && _logger.IsInfoEnabled)
+            if (_logger != null && _logger.IsErrorEnabled)
             {
                 _logger.Error(message, exception);
             }
@@ -72,7 +72,7 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         public void ErrorFormat(string format, params object[] args)
         {
-            if (_logger != null && _logger.IsInfoEnabled)
+            if (_logger != null && _logger.IsErrorEnabled)
             {
                 _logger.ErrorFormat(format, args);
             }
