@@ -116,20 +116,22 @@ namespace K12SmartLessonForPad.Forms.Manager
                         AttendClassHandler?.Invoke(ControlType.FrmAttendClassClose);
                         return evt;
                     }
-                    if (_frmClassAttend == null || _frmClassAttend.IsDisposed)
+                    // Invoke waits, so the form is assigned on the UI thread before
+                    // ReconnectEvent is called below.
+                    _mainContext.Invoke(new Action(() =>
                     {
-                        // BeginInvoke does not wait, so the form is assigned later on the UI
-                        // thread; on a first login _frmClassAttend may still be null when
-                        // ReconnectEvent is called below, and the catch then logs it.
-                        _mainContext.BeginInvoke(new Action(() =>
+                        if (_frmClassAttend == null || _frmClassAttend.IsDisposed)
                         {
                             _frmClassAttend = new FrmClassAttend();
                             _frmClassAttend.Show();
-                        }));
-                    }
+                        }
+                    }));
                     // Subscribers are told the window is open even when it already existed.
                     AttendClassHandler?.Invoke(ControlType.FrmAttendClassOpen);
-                    _frmClassAttend.ReconnectEvent();
+                    _mainContext.Invoke(new Action(() =>
+                    {
+                        _frmClassAttend.ReconnectEvent();
+                    }));
                 }
             }
             catch (Exception ex)
