@@ -133,7 +133,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     }
                     if (_frmClassAttend == null || _frmClassAttend.IsDisposed)
                     {
-                        _mainContext.BeginInvoke(new Action(() =>
+                        _mainContext.Invoke(new Action(() =>
                         {
                             _frmClassAttend = new FrmClassAttend();
                             _frmClassAttend.Show();
