@@ -33,12 +33,14 @@ namespace K12SmartLessonForPad.Forms.Manager
         public event Action<T> onMessageSend;
 
         /// <summary>
-        /// The Queue is not locked; adds and the background dequeues share it without
-        /// synchronisation.
+        /// The Queue is locked; adds and the background dequeues share it under _lock.
         /// </summary>
         public void AddItem(T model)
         {
-            mCache.Enqueue(model);
+            lock (this._lock)
+            {
+                mCache.Enqueue(model);
+            }
             StartNewTask();
         }
 
@@ -68,10 +70,14 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         private void SendMessage()
         {
-            if (mCache.Count <= 0)
-                return;
+            T item;
+            lock (this._lock)
+            {
+                if (mCache.Count <= 0)
+                    return;
 
-            T item = mCache.Dequeue();
+                item = mCache.Dequeue();
+            }
             K12SessionFactory.SendMessageToTeacher(PackageHelper.MessageToBytes(JsonConvert.SerializeObject(item), Command));
             onMessageSend?.Invoke(item);
         }
@@ -84,6 +90,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 // when none exists or the last has ended.
                 if (this.mTask == null || this.mTask.IsCanceled || this.mTask.IsCompleted)
                 {
+                    this.isStart = true;
                     this.mTask = new Task(this.TaskHandler);
                     this.mTask.Start();
                 }
