@@ -78,6 +78,7 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 return null;
             }
+            var failed = false;
             _mainContext.Invoke(new Action(() =>
             {
                 try
@@ -172,8 +173,13 @@ namespace K12SmartLessonForPad.Forms.Manager
                 catch (Exception ex)
                 {
                     LoggerManager.LogInstance.Error(GetType().Name + ":PowerPointControlInfo", ex);
+                    failed = true;
                 }
             }));
+            if (failed)
+            {
+                return null;
+            }
             powerPointInfo.Result = ResultType.Success;
             return powerPointInfo;
         }
@@ -799,7 +805,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         {
             // Only flag 1 strokes are drawn, the same ones recorded in the ImageOperate handler.
             // They are dropped when no board exists.
-            if (model.flag == 1 && frmBoard != null)
+            if (model.flag == 1 && frmBoard != null && !frmBoard.IsDisposed)
             {
                 this.frmBoard.Execute(model);
             }
