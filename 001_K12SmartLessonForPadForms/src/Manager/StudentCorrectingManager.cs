@@ -180,6 +180,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 {
                     // 终止批改
                     StopCorrect();
+                    allocateKids.Clear();
                     _mainContext.Invoke(new Action(() =>
                     {
                         if (this._frmStudentCorrectingListAnswer != null && !this._frmStudentCorrectingListAnswer.IsDisposed)
@@ -488,7 +489,7 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         public DeviceOnOfflineStatusChanged EventHandle(DeviceOnOfflineStatusChanged evt)
         {
-            if (!isAnswering)
+            if (!isAnswering && allocateKids.Count == 0)
             {
                 return evt;
             }
