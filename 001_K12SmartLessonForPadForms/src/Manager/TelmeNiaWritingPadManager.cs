@@ -90,7 +90,7 @@ namespace K12SmartLessonForPad.Forms.Manager
 
         private void Instance_OnDeviceInfo(TelmeNiaDeviceInfo obj)
         {
-            if (K12TelmeNiaWritingPadSessionFactory.GetSession(obj.mac) != null)
+            if (K12TelmeNiaWritingPadSessionFactory.GetSession(obj.mac) == null)
             {
                 K12TelmeNiaWritingPadSessionFactory.AddSession(obj);
             }
@@ -235,6 +235,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                         {
                             if (_writePadContainer != null)
                             {
+                                _writePadContainer.Close();
                                 _writePadContainer = null;
                             }
                             _writePadContainer = new FrmWritePadContainer(evt.kids);
