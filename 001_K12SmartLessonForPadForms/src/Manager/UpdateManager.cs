@@ -270,6 +270,7 @@ namespace K12SmartLessonForPad.Forms.Manager
 					File.Delete(filePath);
 				isDownLoading = true;
 				FileStream fs = new FileStream(filePath, FileMode.Create);
+				bool downloadCompleted = false;
 				try
 				{
 					var httpWebReqest = HttpWebRequest.Create(mCurrentPlatformUpdateInfo.download) as HttpWebRequest; 
@@ -286,6 +287,9 @@ namespace K12SmartLessonForPad.Forms.Manager
 						currentCount += readCount;
 						EventBusManager.Instance.Publish(new PCUpdateProgressInfo(httpWebResponse.ContentLength, currentCount));
 					}
+					if (httpWebResponse.ContentLength >= 0 && currentCount != httpWebResponse.ContentLength)
+						return;
+					downloadCompleted = true;
 
 					StudentPadVersionInfo paramer = new StudentPadVersionInfo()
 					{
@@ -311,7 +315,7 @@ namespace K12SmartLessonForPad.Forms.Manager
 				finally
 				{
 					fs.Close();
-					if (File.Exists(filePath))
+					if (downloadCompleted && File.Exists(filePath))
 					{
 						var destPath = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, apkName);
 						File.Copy(filePath, destPath, true);
