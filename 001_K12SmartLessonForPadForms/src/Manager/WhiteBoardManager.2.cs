@@ -224,6 +224,10 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 try
                 {
+                    if (frmImage == null || frmImage.IsDisposed)
+                    {
+                        frmImage = new FrmImage();
+                    }
                     if (evt.cmd == 0)//打开/关闭
                     {
                         LoggerManager.LogInstance.Info("->打开白板命令(0打开，1关闭):" + evt.ImageOpenModel.cmd);
@@ -268,6 +272,10 @@ namespace K12SmartLessonForPad.Forms.Manager
                 System.Threading.Thread.Sleep(100);
                 _mainContext.Invoke(new Action(() =>
                 {
+                    if (frmImage == null || frmImage.IsDisposed)
+                    {
+                        return;
+                    }
                     frmImage.Hide();
                 }));
             }
