@@ -239,6 +239,10 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 try
                 {
+                    if (frmImage == null || frmImage.IsDisposed)
+                    {
+                        frmImage = new FrmImage();
+                    }
                     if (evt.cmd == 0)
                     {
 
