@@ -165,11 +165,12 @@ namespace K12SmartLessonForPad.Forms.Models
                     // int.TryParse rejects counts as 0.
                     int.TryParse(Model["EndSecond"].ToString(), out question_sec);
 
-                    // Writes back into Model itself. Example: EndSecond 60 read 12.5 s after
+                    // Writes into a copy of Model, so Model keeps the value first received. Example: EndSecond 60 read 12.5 s after
                     // arrival gives 47.5. The result never drops below 0.
-                    Model["EndSecond"] = Math.Max((question_sec - costSecond), 0);
+                    var sendModel = (Newtonsoft.Json.Linq.JObject)Model.DeepClone();
+                    sendModel["EndSecond"] = Math.Max((question_sec - costSecond), 0);
                     // Repacked under CommandKey from the updated JSON.
-                    return K12SmartLesson.Common.Helpers.PackageHelper.MessageToBytes(Newtonsoft.Json.JsonConvert.SerializeObject(Model), CommandKey);
+                    return K12SmartLesson.Common.Helpers.PackageHelper.MessageToBytes(Newtonsoft.Json.JsonConvert.SerializeObject(sendModel), CommandKey);
                     
                 }
                 catch (Exception)
