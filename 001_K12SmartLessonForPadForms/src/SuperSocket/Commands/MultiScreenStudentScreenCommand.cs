@@ -14,6 +14,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
     {
         private static object _lock = new object();
         private List<byte> dicData;
+        private static readonly Dictionary<string, List<byte>> _sessionData = new Dictionary<string, List<byte>>();
         public override string Name
         {
             get { return "ab"; }
@@ -23,21 +24,30 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
         {
             // Block 1 must come first. It starts a new buffer, and every later block is appended
             // in arrival order.
+            string json = null;
+            lock (_lock)
+            {
             if (requestInfo.CurrentBlockNo == 1)
             {
                 dicData = new List<byte>();
+                _sessionData[session.SessionID] = dicData;
                 dicData.AddRange(requestInfo.Body);
             }
             else
             {
+                _sessionData.TryGetValue(session.SessionID, out dicData);
                 dicData.AddRange(requestInfo.Body);
             }
             // The handler runs once, on the last block, with all bodies joined. With
             // TotalBlockCount 3, blocks 1 and 2 only buffer and block 3 decodes and executes.
             if (requestInfo.CurrentBlockNo == requestInfo.TotalBlockCount)
             {
-                var json = Encoding.UTF8.GetString(dicData.ToArray());
-
+                json = Encoding.UTF8.GetString(dicData.ToArray());
+                _sessionData.Remove(session.SessionID);
+            }
+            }
+            if (json != null)
+            {
                 var multiScreenStudentScreenCommandHandler = new MultiScreenStudentScreenCommandHandler(session);
                 multiScreenStudentScreenCommandHandler.Execute(json);
             }
