@@ -3,6 +3,7 @@ using K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers;
 using K12SmartLessonForPad.Forms.SuperSocket.Filters;
 using SuperSocket.SocketBase.Command;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
 
@@ -16,6 +17,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
     public class ReceiveStudentCommand : CommandBase<K12SocketSession, K12RequestInfo>
     {
         List<byte> dicData;
+        private readonly ConcurrentDictionary<string, List<byte>> sessionData = new ConcurrentDictionary<string, List<byte>>();
         /// <summary>
         /// 名称
         /// </summary>
@@ -31,19 +33,24 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.Commands
         {
             try
             {
+                List<byte> data;
                 if (requestInfo.CurrentBlockNo == 1)
                 {
-                    dicData = new List<byte>();
-                    dicData.AddRange(requestInfo.Body);
+                    data = new List<byte>();
+                    sessionData[session.SessionID] = data;
+                    data.AddRange(requestInfo.Body);
                 }
                 else
                 {
-                    dicData.AddRange(requestInfo.Body);
+                    data = sessionData[session.SessionID];
+                    data.AddRange(requestInfo.Body);
                 }
                 //最后一个包
                 if (requestInfo.CurrentBlockNo == requestInfo.TotalBlockCount)
                 {
-                    var json = Encoding.UTF8.GetString(dicData.ToArray());
+                    List<byte> removed;
+                    sessionData.TryRemove(session.SessionID, out removed);
+                    var json = Encoding.UTF8.GetString(data.ToArray());
                     new ReceiveStudentCommandHandler(Name).Execute(json);
                 }
             }
