@@ -14,6 +14,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
         /// </summary>
         public const string MutliScreenApplication = "MutliScreenApplication";
         private static Dictionary<string, K12SocketSession> _sessions = new Dictionary<string, K12SocketSession>();
+        private static readonly object _sessionsLock = new object();
 
 
 
@@ -29,20 +30,23 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
                 return;
             }
 
-            if(_sessions.ContainsKey(applicationKey))
+            lock (_sessionsLock)
             {
-                var s = _sessions[applicationKey];
-                // The same session registering again is ignored, so it is not closed by its own
-                // login.
-                if (s == session)
-                    return;
-                s.Close();
+                if(_sessions.ContainsKey(applicationKey))
+                {
+                    var s = _sessions[applicationKey];
+                    // The same session registering again is ignored, so it is not closed by its own
+                    // login.
+                    if (s == session)
+                        return;
+                    s.Close();
 
-                _sessions[applicationKey] = session;
-            }
-            else
-            {
-                _sessions.Add(applicationKey,session);
+                    _sessions[applicationKey] = session;
+                }
+                else
+                {
+                    _sessions.Add(applicationKey,session);
+                }
             }
         }
 
@@ -51,9 +55,12 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
         /// </summary>
         public static void RemoveSession(K12SocketSession session)
         {
-            if (_sessions.ContainsKey(session.Kid))
+            lock (_sessionsLock)
             {
-                _sessions.Remove(session.Kid);
+                if (_sessions.ContainsKey(session.Kid))
+                {
+                    _sessions.Remove(session.Kid);
+                }
             }
         }
 
