@@ -46,7 +46,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
             {
                 TotalBlockCount = totalBlockCount,
                 CurrentBlockNo = currentBlockNo,
-                ContentLength = GetBodyLengthFromHeader(header.Array, 0, 4)
+                ContentLength = GetBodyLengthFromHeader(header.Array, header.Offset, 4)
             };
         }
     }
