@@ -438,10 +438,9 @@ namespace K12SmartLessonForPad.Forms.UserControls
                     if (CacheStatus.CurrentNetworkMode == CacheStatus.NetworkMode.Online)
                     {
                         // Online, students are ordered by SNumber read as an int. A null or
-                        // non-numeric SNumber throws here; the outer catch logs it and the grid
-                        // keeps its previous content.
-                        shouldCorrectList = studentDisplayModels.Where(p => p.IsSelected).OrderBy(p => int.Parse(p.SNumber)).ToList();
-                        notCorrectList = studentDisplayModels.Where(p => !p.IsSelected).OrderBy(p => int.Parse(p.SNumber)).ToList();
+                        // non-numeric SNumber sorts after all numeric ones.
+                        shouldCorrectList = studentDisplayModels.Where(p => p.IsSelected).OrderBy(p => SNumberOrder(p.SNumber)).ToList();
+                        notCorrectList = studentDisplayModels.Where(p => !p.IsSelected).OrderBy(p => SNumberOrder(p.SNumber)).ToList();
                     }
                     else
                     {
@@ -545,6 +544,12 @@ namespace K12SmartLessonForPad.Forms.UserControls
             {
                 LoggerManager.LogInstance.Error("RefreshControl", ex);
             }
+        }
+
+        private static int SNumberOrder(string sNumber)
+        {
+            int number;
+            return int.TryParse(sNumber, out number) ? number : int.MaxValue;
         }
 
         private void SetButtonContent(DSkinButton button, StudentDisplayModel model)
