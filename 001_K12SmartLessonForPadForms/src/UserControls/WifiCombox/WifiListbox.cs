@@ -176,9 +176,10 @@ namespace K12SmartLessonForPad.Forms.UserControls.WifiCombox
                     }
                 }
                 control.Tag = obj;
-                // Raised for the matching row whether or not it is checked. WifiCombox then takes
+                // Raised only when the matching row is checked. WifiCombox then takes
                 // it as SelectedItem, refreshes its label and collapses.
-                OnItemSelected?.Invoke(obj);
+                if (control == SelectedItem)
+                    OnItemSelected?.Invoke(obj);
             }
         }
     }
