@@ -75,7 +75,14 @@ namespace K12SmartLessonForPad.Forms.Utility
                 // 1.5 s.
                 while (_isStart)
                 {
-                    _udpClient.Send(_data, _data.Length, _broadcastEndpoint);
+                    try
+                    {
+                        _udpClient.Send(_data, _data.Length, _broadcastEndpoint);
+                    }
+                    catch (SocketException)
+                    {
+                        // Keep broadcasting; the next send may succeed once the network is back.
+                    }
 
                     await Task.Delay(1500);
                 }
