@@ -125,6 +125,7 @@ namespace K12SmartLessonForPad.Forms.Utility {
                 // Gives the encoder time to write out the file before any remaining process is
                 // killed.
                 Thread.Sleep(500);
+                SetConsoleCtrlHandler(IntPtr.Zero, false);
                 KillProcessFFMPEG();
             } catch (Exception e) {
                 KillProcessFFMPEG();
@@ -301,6 +302,8 @@ namespace K12SmartLessonForPad.Forms.Utility {
             //注意执行exited事件会有延迟ExitCode
             pro.Exited += MyPro_Exited;
             pro.Start();
+            pro.BeginOutputReadLine();
+            pro.BeginErrorReadLine();
 
             var fullName = Path.GetDirectoryName(cmdExe);
 
@@ -338,6 +341,8 @@ namespace K12SmartLessonForPad.Forms.Utility {
             //注意执行exited事件会有延迟ExitCode
             pro.Exited += MyPro_Exited;
             pro.Start();
+            pro.BeginOutputReadLine();
+            pro.BeginErrorReadLine();
             // The exe path is quoted so a startup folder with spaces still works.
             string cmdRerutn = string.Format("\"{0}\" {1} {2}", cmdExe, cmdStr, "&exit");
 
