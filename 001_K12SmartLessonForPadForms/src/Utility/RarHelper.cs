@@ -53,7 +53,7 @@ namespace K12SmartLessonForPad.Forms.Utility
             {
                 // The entry key is the file's absolute path, not a path relative to the zipped
                 // root.
-                archive.AddEntry(item.FullName, item.OpenRead());
+                archive.AddEntry(item.FullName, item.OpenRead(), true);
             }
         }
 
