@@ -62,10 +62,10 @@ namespace K12SmartLessonForPad.Forms.Utility
             dskPanel.HScrollBar.CanActive = false;
             dskPanel.HScrollBar.BackColor = System.Drawing.Color.Transparent;
             dskPanel.HScrollBar.ScrollBarNormalColor = System.Drawing.Color.Transparent;
-            dskPanel.VScrollBar.ArrowNormalColor = System.Drawing.Color.Transparent;
-            dskPanel.VScrollBar.ArrowNormalColor = System.Drawing.Color.Transparent;
-            dskPanel.VScrollBar.ArrowHoverColor = System.Drawing.Color.Transparent;
-            dskPanel.VScrollBar.ArrowPressColor = System.Drawing.Color.Transparent;
+            dskPanel.HScrollBar.ArrowNormalColor = System.Drawing.Color.Transparent;
+            dskPanel.HScrollBar.ArrowNormalColor = System.Drawing.Color.Transparent;
+            dskPanel.HScrollBar.ArrowHoverColor = System.Drawing.Color.Transparent;
+            dskPanel.HScrollBar.ArrowPressColor = System.Drawing.Color.Transparent;
         }
 
 
