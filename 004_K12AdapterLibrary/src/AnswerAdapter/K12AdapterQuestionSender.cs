@@ -33,8 +33,8 @@ namespace K12AdapterLibrary.AnswerAdapter
         int pCount = 0;
 
         /// <summary>
-        /// Returns an empty string on success or an error text; unknown cmd values and exceptions
-        /// also return an empty string.
+        /// Returns an empty string on success or an error text; unknown cmd values also return an
+        /// empty string.
         /// </summary>
         public string Send(SendQuestion model)
         {
@@ -61,6 +61,7 @@ namespace K12AdapterLibrary.AnswerAdapter
             }
             catch (Exception e)
             {
+                return e.Message;
               
             }
             return string.Empty;
