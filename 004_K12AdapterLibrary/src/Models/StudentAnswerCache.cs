@@ -57,9 +57,13 @@ namespace K12AdapterLibrary.Models
         /// </summary>
         public static string GetAnswer(string kid)
         {
-            if (BackAnswer.ContainsKey(kid))
+            lock (lockFile)
             {
-                return BackAnswer[kid];
+                string value;
+                if (BackAnswer.TryGetValue(kid, out value))
+                {
+                    return value;
+                }
             }
 
             return null;
