@@ -277,7 +277,7 @@ namespace K12AnswerAdapter
             // A data packet also counts as the acknowledgement of the command with the same code.
             ConfirmReceive(macAddress, cmdData[0]);
             //3 DATA
-            short backPackNumber = BitConverter.ToInt16(data.Skip(11 + dataCount + 1).Take(2).ToArray(), 0);
+            short backPackNumber = data.Length >= 11 + dataCount + 3 ? BitConverter.ToInt16(data.Skip(11 + dataCount + 1).Take(2).ToArray(), 0) : (short)0;
             // Packet number 0 skips the duplicate check. Any other number equal to the previous
             // one is dropped as a repeat, and no RES_DATA is sent for it.
             if (backPackNumber != 0)
