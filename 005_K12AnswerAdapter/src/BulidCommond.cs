@@ -764,7 +764,7 @@ namespace K12AnswerAdapter
             {
                 status = BulidCmdStatus.CMD_ERROR_DATA;
             }
-            if (power == null || power.Length < 0 || power.Length > 2)
+            if (power == null || power.Length != 2)
             {
                 status = BulidCmdStatus.CMD_ERROR_DATA;
             }
