@@ -16,19 +16,27 @@ namespace K12AlroTixWritingPad.Interops
 
             try
             {
-                byte[] bValue = new byte[nSize];
+                byte[] bValue = new byte[nSize + 1];
                 for (int j = nPos; j < nPos + nSize; j++)
                 {
                     bValue[j - nPos] = Marshal.ReadByte(structObj, j);
                 }
 
-                IntPtr ptrValue = Marshal.UnsafeAddrOfPinnedArrayElement(bValue, 0);
-                if (ptrValue == IntPtr.Zero)
+                GCHandle hValue = GCHandle.Alloc(bValue, GCHandleType.Pinned);
+                try
                 {
-                    return string.Empty;
-                }
+                    IntPtr ptrValue = hValue.AddrOfPinnedObject();
+                    if (ptrValue == IntPtr.Zero)
+                    {
+                        return string.Empty;
+                    }
 
-                strValue = Marshal.PtrToStringAnsi(ptrValue).ToString();
+                    strValue = Marshal.PtrToStringAnsi(ptrValue).ToString();
+                }
+                finally
+                {
+                    hValue.Free();
+                }
 
             }
             catch (Exception)
