@@ -18,9 +18,9 @@ namespace K12AlroTixWritingPad.Models
             Marshal.Copy(SourcePtr, mac, 0, mac.Length);
             int pkey = (int)Marshal.PtrToStructure(new IntPtr(SourcePtr.ToInt64() + mac.Length), typeof(int));
             length += mac.Length;
-            // Only the low 9 bits are kept, so Confirm (1024) and Clear (2048) can never appear
+            // The full key value is kept, so Confirm (1024) and Clear (2048) appear
             // here; 0x301 gives A plus Up and Down bits.
-            keyType = (KeyConstants)(pkey & 0x1ff);
+            keyType = (KeyConstants)pkey;
             LogHelper.Debug($"handWritingData:DevKeyDataModel  " +
                 $"pkey:{pkey},  keyType:{keyType},  mac:{ BitConverter.ToString(mac)},  length:{length}");
         }
