@@ -60,7 +60,10 @@ namespace K12AlroTixWritingPad
         {
             // The student models are cleared before the empty check, so an empty list drops every
             // student model but keeps the previous questions and distribution model.
-            _studentQuestions.Clear();
+            lock (this)
+            {
+                _studentQuestions.Clear();
+            }
             if (questions.Count <= 0)
             {
                 return;
@@ -95,7 +98,11 @@ namespace K12AlroTixWritingPad
 
         private async void Instance_OnDevDraw(DevDrawDataModel obj)
         {
-            var model = _studentQuestions.FirstOrDefault(p => p.Uid == obj.uid);
+            StudentQuestionModel model;
+            lock (this)
+            {
+                model = _studentQuestions.FirstOrDefault(p => p.Uid == obj.uid);
+            }
             if (model == null)
             {
                 return;
