@@ -82,7 +82,10 @@ namespace K12TelmeNiaWritingPad
         /// <param name="questions"></param>
         public void SetQuestion(DistributeQuestionModel questionModel, List<QuestionModel> questions)
         {
-            _studentQuestions.Clear();
+            lock (this)
+            {
+                _studentQuestions.Clear();
+            }
             // With an empty list, the old sessions are dropped but the previous question set stays
             // in place. Pads that report in later still get a session against that set.
             if (questions.Count <= 0) return;
@@ -124,7 +127,11 @@ namespace K12TelmeNiaWritingPad
         {
             // These are event handlers, so the raiser does not wait for Draw to finish. Input from
             // a pad with no session is dropped.
-            var student = _studentQuestions.FirstOrDefault(p => p.Uid == obj.mac);
+            StudentQuestionModel student;
+            lock (this)
+            {
+                student = _studentQuestions.FirstOrDefault(p => p.Uid == obj.mac);
+            }
             if (student == null) return;
             await student.Draw(obj);
         }
@@ -134,7 +141,11 @@ namespace K12TelmeNiaWritingPad
         /// <param name="obj"></param>
         private async void Instance_OnDevKeyPress(TelmeNiaKeyDataInfo obj)
         {
-            var student = _studentQuestions.FirstOrDefault(p => p.Uid == obj.mac);
+            StudentQuestionModel student;
+            lock (this)
+            {
+                student = _studentQuestions.FirstOrDefault(p => p.Uid == obj.mac);
+            }
             if (student == null) return;
             await student.KeyPress(obj);
         }
