@@ -185,8 +185,8 @@ namespace K12TelmeNiaWritingPad
         public void DeleteWritePadMacAddress(string macAddress)
         {
             // Unlike registration, the string is passed as given with no filtering. An empty
-            // string throws IndexOutOfRangeException at [0].
-            WritePadInterop.deleteAuthorizedMacAddr(ref Encoding.Default.GetBytes(macAddress)[0]);
+            // string passes only the terminating zero.
+            WritePadInterop.deleteAuthorizedMacAddr(ref Encoding.Default.GetBytes(macAddress + "\0")[0]);
         }
         /// <summary>
         /// 搜索在线设备
@@ -200,7 +200,7 @@ namespace K12TelmeNiaWritingPad
         /// </summary>
         public bool GetDeviceInfo(string mac)
         {
-            var result = WritePadInterop.getA4DeviceInfo(ref Encoding.Default.GetBytes(mac)[0]);
+            var result = WritePadInterop.getA4DeviceInfo(ref Encoding.Default.GetBytes(mac + "\0")[0]);
             // Any positive return is treated as success; zero or negative is failure.
             return result > 0;
         }
