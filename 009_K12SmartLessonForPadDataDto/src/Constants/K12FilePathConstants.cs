@@ -19,7 +19,7 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
             {
                 // Depends on TeacherKid; when it is null the folder becomes the bare UploadFiles
                 // folder under the root.
-                string path = Path.Combine(NginxConfig.BasicFileFolder, FileRelativeLocation());
+                string path = Path.Combine(NginxConfig.BasicFileFolder, FileRelativeLocation().TrimStart('/'));
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
@@ -51,7 +51,7 @@ namespace K12SmartLessonForPad.Data.Dto.Constants
             get
             {
                 // Resolves to the same folder as UploadFilePath.
-                string path = Path.Combine(NginxConfig.BasicFileFolder, FileRelativeLocation());
+                string path = Path.Combine(NginxConfig.BasicFileFolder, FileRelativeLocation().TrimStart('/'));
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
