@@ -52,19 +52,18 @@ namespace K12SmartLessonForPad.WPS
         /// </summary>
         public void Error(object message)
         {
-            // Error output is gated on the Info level, so lowering the configured level below Info
-            // silences errors as well.
-            if (_logger != null && _logger.IsInfoEnabled) { _logger.Error(message); }
+            // Error output is gated on the Error level.
+            if (_logger != null && _logger.IsErrorEnabled) { _logger.Error(message); }
         }
         public void Error(object message, Exception exception)
         {
-            // Same Info-level gate as the overload above; the exception is passed through so
+            // Same Error-level gate as the overload above; the exception is passed through so
             // log4net records its stack trace.
-            if (_logger != null && _logger.IsInfoEnabled) { _logger.Error(message, exception); }
+            if (_logger != null && _logger.IsErrorEnabled) { _logger.Error(message, exception); }
         }
         public void ErrorFormat(string format, params object[] args)
         {
-            if (_logger != null && _logger.IsInfoEnabled) { _logger.ErrorFormat(format, args); }
+            if (_logger != null && _logger.IsErrorEnabled) { _logger.ErrorFormat(format, args); }
         }
     }
 }
