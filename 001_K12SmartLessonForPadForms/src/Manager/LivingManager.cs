@@ -320,6 +320,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     myprocess.StartInfo.RedirectStandardError = true;
                     myprocess.StartInfo.CreateNoWindow = true;
                     myprocess.Start();
+                    myprocess.BeginErrorReadLine();
 
 
                     // The drive is switched before "cd" because cmd's plain "cd" does not change
