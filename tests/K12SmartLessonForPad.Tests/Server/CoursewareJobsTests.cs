@@ -409,6 +409,45 @@ namespace K12SmartLessonForPad.Tests.Server
             }
         }
 
+        [Fact]
+        public void AWhiteboardOpenedWhileItsCloseStillWaitsOnTheUiThreadShows()
+        {
+            var path = Picture(Path.Combine(K12FilePathConstants.UploadFilePath, "board30c.jpg"), 400, 300);
+            var boards = Manager(() => new WhiteBoardManager());
+            EventBusManager.Instance.Subscribe((IEventHandler<WhiteBoardOperate>)boards);
+            try
+            {
+                var open = "{\"cmd\":0,\"ImageOpenModel\":{\"cmd\":0,\"types\":0,\"name\":\"board30c.jpg\",\"fileName\":\"board30c.jpg\",\"boardID\":\"b3\"}}";
+                _teacher.Send(open, "30");
+                Assert.NotNull(Shown<FrmImage>(f => f.Fullname == path));
+                // The UI thread is busy while the close and the next open arrive, so both wait in its queue.
+                _main.BeginInvoke(new Action(() => Thread.Sleep(2000)));
+                _teacher.Send("{\"cmd\":0,\"ImageOpenModel\":{\"cmd\":1}}", "30");
+                _teacher.Send(open, "30");
+                _teacher.AssertNothingElseWasSent();
+                Assert.NotNull(Shown<FrmImage>(f => f.Fullname == path));
+            }
+            finally
+            {
+                Leave(boards);
+            }
+        }
+
+        [Fact]
+        public void UndoOnASlidePageTellsTheTeacherTheIdOfTheRemovedStroke()
+        {
+            SlideWithStroke("deck26u.pptx");
+
+            // The toolbar's undo button publishes this on the UI thread.
+            _main.Invoke(new Action(() => EventBusManager.Instance.Publish(new K12SmartLessonForPad.Forms.Models.EventModels.DocumentControlModel.DocumentDrawRedoEventModel(
+                K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel.PageType.IMAGE), null)));
+            var reply = _teacher.ReadReply();
+            Assert.Equal("26", reply.Item1);
+            var erase = JObject.Parse(reply.Item2)["data"]["points"].Single();
+            Assert.Equal(2, (int)erase["cmd"]);
+            Assert.Equal(1, (int)erase["id"]);
+        }
+
         // A deck of the given slide texts, as the viewer reads a .pptx.
         private static void Deck(string path, params string[] texts)
         {
