@@ -271,6 +271,12 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         public StudentListChangedModel EventHandle(StudentListChangedModel evt)
         {
             Console.WriteLine("Answer:学生名单发送变化");
+            try
+            {
+            if (IsDisposed)
+            {
+                return evt;
+            }
             this.Invoke(new Action(() =>
             {
                 try
@@ -300,6 +306,10 @@ namespace K12SmartLessonForPad.Forms.FrmPage
                     LoggerManager.LogInstance.Error(ex);
                 }
             }));
+            }
+            catch (Exception)
+            {
+            }
             return evt;
         }
 
