@@ -78,8 +78,8 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         public FrmRandomAnswer(List<StudentInfo> students, string classKey)
         {
             InitializeComponent();
-            // A non-numeric SNumber sorts as 0 here, but the online-mode sorts in
-            // BuildTableStudent and RefreshTableButtonName use int.Parse and throw on it.
+            // A non-numeric SNumber sorts as 0 here, as in the online-mode sorts in
+            // BuildTableStudent and RefreshTableButtonName.
             mStudentList = students.OrderBy(p =>
             {
                 int i = 0;
@@ -187,7 +187,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             List<StudentInfo> lst = new List<StudentInfo>();
             if (CacheStatus.CurrentNetworkMode.Equals(CacheStatus.NetworkMode.Online))
             {
-                lst = mStudentList.OrderBy(p => int.Parse(p.SNumber)).ToList();
+                lst = mStudentList.OrderBy(p => { int i = 0; int.TryParse(p.SNumber, out i); return i; }).ToList();
             }
             else
             {
@@ -244,7 +244,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             }
             else
             {
-                lst = mStudentList.OrderBy(p => int.Parse(p.SNumber)).ToList();
+                lst = mStudentList.OrderBy(p => { int i = 0; int.TryParse(p.SNumber, out i); return i; }).ToList();
             }
             Int32 dataCounter = 0;
 
