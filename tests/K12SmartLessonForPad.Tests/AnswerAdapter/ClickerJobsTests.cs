@@ -129,6 +129,14 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
             _teacher.AssertNothingElseWasSent();
         }
 
+        [Fact]
+        public void AWork61WhoseItemNumberDoesNotFitAByteIsAnswered99Once()
+        {
+            _teacher.Send("{\"cmd\":0,\"data\":{\"cmd\":2,\"name\":\"W300\",\"course\":1,\"questions\":[{\"type\":0,\"bnum\":1,\"snum\":300,\"uuid\":\"q1\"}]}}", "61");
+            Assert.Equal(99, (int)Reply("61")["cmd"]);
+            _teacher.AssertNothingElseWasSent();
+        }
+
         /// <summary>
         /// A clicker that wakes up has the work it slept through sent again, through the
         /// ToolsPagesManager that MainForm subscribes to the wake-up.

@@ -187,6 +187,35 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal("22", File.ReadAllText(FileOf(link)));
         }
 
+        /// <summary>
+        /// A student pad that reconnects (a smart-lesson PC) while correcting runs, after answering
+        /// ended, is sent its paper to correct again.
+        /// </summary>
+        [Fact]
+        public void ACorrectingPaperIsSentAgainToAStudentWhoReconnects()
+        {
+            var manager = Manager(() => new StudentCorrectingManager());
+            _undo.Add(() => Leave(manager, 0));
+            _undo.Add(() => Directory.Delete(Path.Combine(K12FilePathConstants.UploadStorageFilePath, "q23"), true));
+
+            _pads["t1"].Send("{\"cmd\":0,\"classType\":\"1\"}", "40");
+            Assert.Equal("40", _pads["s1"].ReadReply().Item1);
+            _pads["s1"].Send("{\"kid\":\"s1\",\"version\":\"v1\",\"zipPackageName\":\"a23.png\",\"answer\":[]}", "41");
+            Assert.Equal("05", _pads["s1"].ReadReply().Item1);
+            Assert.Equal("41", _pads["t1"].ReadReply().Item1);
+            _pads["t1"].Send("{\"cmd\":0,\"EndSecond\":0,\"Id\":\"q23\"}", "43");
+            Assert.Equal("43", _pads["s1"].ReadReply().Item1);
+            Assert.Equal("05", _pads["s1"].ReadReply().Item1);
+            _pads["t1"].Send("{\"cmd\":3,\"data\":{\"flag\":1,\"id\":\"q23\"}}", "48");
+            Tuple<string, string> reply;
+            do reply = _pads["s1"].ReadReply(); while (reply.Item1 != "48");
+
+            CacheDataFactory.Type = PCUsageType.SmartLesson;
+            K12SessionFactory.AddNewClient("s1", _pads["s1"].Session);
+            do reply = _pads["s1"].ReadReply(); while (reply.Item1 != "48");
+            Assert.Equal("s1", (string)JObject.Parse(reply.Item2)["data"]["kid"]);
+        }
+
         /// <summary>HistoryPackageManager made and subscribed as MainForm does; its caches and re-send tasks are static, so they are ended after the test.</summary>
         private void SubscribeHistory()
         {
