@@ -319,6 +319,21 @@ namespace K12SmartLessonForPad.Tests.Server
             WaitFor(() => OnUi(() => !board.Visible && !summary.Visible));
         }
 
+        /// <summary>Online, the answer board lists its students though they have no student number.</summary>
+        [Fact]
+        public void TheAnswerBoardOnlineListsStudentsWithoutANumber()
+        {
+            var mode = CacheStatus.CurrentNetworkMode;
+            CacheStatus.CurrentNetworkMode = CacheStatus.NetworkMode.Online;
+            _undo.Add(() => CacheStatus.CurrentNetworkMode = mode);
+            AnswerBoards();
+
+            _pads["t1"].Send("{\"Type\":1,\"FormType\":0}", "42");
+            var board = Shown<FrmStudentListAnswer>();
+            Assert.NotNull(board);
+            WaitFor(() => OnUi(() => ((Control)typeof(FrmStudentListAnswer).GetField("StudentListBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(board)).Controls.OfType<Control>().Select(c => c.Text).Where(t => t == "s1" || t == "s2").Count()) == 2);
+        }
+
         [Fact]
         public void UpTo20AccuraciesOpenTheChartWithAColouredBarEachAndFlag0ClosesIt()
         {
