@@ -167,6 +167,26 @@ namespace K12SmartLessonForPad.Tests.MultiScreen
         }
 
         [Fact]
+        public void ScreenshotsOfTwoGroupPCsInTwoBlocksEachReachTheAidAppWhole()
+        {
+            var pc2 = LoggedIn("P", "pc2", "2");
+            var bodies = new[] { "pc1", "pc2" }.Select(kid => Encoding.UTF8.GetBytes("{\"cmd\":2,\"data\":{\"Kid\":\"" + kid + "\",\"ImageString\":\"" + Convert.ToBase64String(new byte[3000]) + "\"}}")).ToArray();
+
+            // The heartbeat's answer (after the login's messages) shows that the block before it was taken.
+            Action<Pad> taken = pad => { pad.Send("", "02"); while (!pad.ReadReply().Equals(Tuple.Create("02", ""))) { } };
+            Func<string> forwardedKid = () => { JObject m; do m = JObject.Parse(_aid.ReadReply().Item2); while ((int)m["cmd"] != 2); return (string)m["data"]["Kid"]; };
+
+            _pc.Send(Block("ab", bodies[0].Take(2000).ToArray(), 2, 1));
+            taken(_pc);
+            pc2.Send(Block("ab", bodies[1].Take(2000).ToArray(), 2, 1));
+            taken(pc2);
+            _pc.Send(Block("ab", bodies[0].Skip(2000).ToArray(), 2, 2));
+            Assert.Equal("pc1", forwardedKid());
+            pc2.Send(Block("ab", bodies[1].Skip(2000).ToArray(), 2, 2));
+            Assert.Equal("pc2", forwardedKid());
+        }
+
+        [Fact]
         public void AScreenshotFromAPCThatIsNotLoggedInIsForwardedButTheTeacherIsNotToldOfIt()
         {
             var stranger = Connect();
