@@ -851,9 +851,9 @@ namespace K12SmartLessonForPad.Forms
 
                 Task.Run(() =>
                 {
-                    // The same payload goes to both broadcast ports once per second. Any
-                    // exception, such as a failed send or an Invoke on a disposed form, ends the
-                    // loop.
+                    // The same payload goes to both broadcast ports once per second. A failed
+                    // send is retried next second; any other exception, such as an Invoke on a
+                    // disposed form, ends the loop.
                     while (true)
                     {
                         try
@@ -870,6 +870,9 @@ namespace K12SmartLessonForPad.Forms
                                 sender.Send(data, data.Length, endpoint);
                                 multiscreenClient.Send(data, data.Length, multiscreenEndpoint);
                             }
+                        }
+                        catch (SocketException)
+                        {
                         }
                         catch (Exception e)
                         {
