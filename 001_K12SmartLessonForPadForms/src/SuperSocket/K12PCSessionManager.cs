@@ -18,6 +18,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
         /// Middle-screen sessions keyed by GUID; Sessions returns a new list each call.
         /// </summary>
         private static Dictionary<string, K12SocketSession> _sessions = new Dictionary<string, K12SocketSession>();
+        private static readonly object _sessionsLock = new object();
         public static List<K12SocketSession> Sessions { get { return _sessions.Values.ToList(); } }
 
 
@@ -33,18 +34,21 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
                 session.Close();
                 return;
             }
-            if (_sessions.ContainsKey(guid))
+            lock (_sessionsLock)
             {
-                var s = _sessions[guid];
-                if (s == session)
-                    return;
-                LoggerManager.LogInstance.Error("中屏重复登陆:"+ s.Name+" "+session.Name);
-                s.Close();
-                _sessions[guid] = session;
-            }
-            else
-            {
-                _sessions.Add(guid,session);
+                if (_sessions.ContainsKey(guid))
+                {
+                    var s = _sessions[guid];
+                    if (s == session)
+                        return;
+                    LoggerManager.LogInstance.Error("中屏重复登陆:"+ s.Name+" "+session.Name);
+                    s.Close();
+                    _sessions[guid] = session;
+                }
+                else
+                {
+                    _sessions.Add(guid,session);
+                }
             }
         }
 
@@ -52,6 +56,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
         {
             try
             {
+                lock (_sessionsLock)
                 if (_sessions.ContainsKey(session.Kid))
                 {
                     // Removes only when the stored session is this one, so a replaced old
@@ -77,6 +82,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket
         {
             try
             {
+                lock (_sessionsLock)
                 if (_sessions.ContainsKey(kid))
                 {
                     _sessions[kid].Close(global::SuperSocket.SocketBase.CloseReason.TimeOut);
