@@ -864,7 +864,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         {
             // Only flag 1 strokes are drawn, matching what was recorded in the ImageOperate
             // handler.
-            if (model.flag == 1 && frmBoard != null)
+            if (model.flag == 1 && frmBoard != null && !frmBoard.IsDisposed)
             {
                 frmBoard.Execute(model);
             }
