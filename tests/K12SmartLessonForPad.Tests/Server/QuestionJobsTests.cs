@@ -285,6 +285,30 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Empty(HistoryPackageManager.GetUnsentPackage("s2"));
         }
 
+        /// <summary>
+        /// The end of answering ("43") is kept for the students who have not confirmed it: each
+        /// one's login replay holds it with the time left.
+        /// </summary>
+        [Fact]
+        public void AnEndOfAnsweringIsReplayedWithTheTimeLeftToEachStudentWhoHasNotConfirmedIt()
+        {
+            SubscribeHistory();
+            var recorded = Seen<QuestionHistoryDataPackageModel>();
+
+            _pads["t1"].Send("{\"cmd\":0,\"EndSecond\":60,\"Id\":\"q1\"}", "43");
+            foreach (var kid in new[] { "s1", "s2" })
+                Assert.Equal("43", _pads[kid].ReadReply().Item1);
+            WaitFor(() => recorded.Count == 1);
+            Thread.Sleep(600);
+
+            foreach (var kid in new[] { "s1", "s2" })
+            {
+                var replay = Encoding.UTF8.GetString(Assert.Single(HistoryPackageManager.GetUnsentPackage(kid)));
+                var left = double.Parse(System.Text.RegularExpressions.Regex.Match(replay, "\"EndSecond\":([0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+                Assert.InRange(left, 50, 60);
+            }
+        }
+
         /// <summary>AnswerQuestionManager made and subscribed as MainForm does.</summary>
         private AnswerQuestionManager AnswerBoards()
         {
