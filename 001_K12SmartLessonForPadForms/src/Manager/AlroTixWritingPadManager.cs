@@ -305,6 +305,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                         {
                             if (_writePadContainer != null)
                             {
+                                _writePadContainer.Close();
                                 _writePadContainer = null;
                             }
                             _writePadContainer = new FrmWritePadContainer(evt.kids);
