@@ -171,6 +171,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage.WritingPad
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
+            g?.Dispose();
             g = CreateGraphics();
             g.SmoothingMode = SmoothingMode.HighQuality;
 
