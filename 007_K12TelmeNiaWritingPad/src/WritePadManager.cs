@@ -224,7 +224,7 @@ namespace K12TelmeNiaWritingPad
             // inside the discarded task, and sends to several pads may run in any order.
             _ = Task.Run(() =>
               {
-                  var mac = Encoding.Default.GetBytes(macAddress);
+                  var mac = Encoding.Default.GetBytes(macAddress + "\0");
                   int iData = defaultSelect; //默认为0时不选择ABCD，为1时选择A，以此类推
                   int num = quesstionNum;
                   int iType = type;
@@ -239,7 +239,7 @@ namespace K12TelmeNiaWritingPad
         {
             // Runs synchronously, so it can reach the pad before a SendQuestion still queued on
             // the thread pool.
-            WritePadInterop.turnoffMultiChoiceV3(ref Encoding.Default.GetBytes(macAddress)[0]);
+            WritePadInterop.turnoffMultiChoiceV3(ref Encoding.Default.GetBytes(macAddress + "\0")[0]);
         }
     }
 }
