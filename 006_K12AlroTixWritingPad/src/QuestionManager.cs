@@ -112,7 +112,11 @@ namespace K12AlroTixWritingPad
 
         private async void Instance_OnDevKeyPress(DevKeyDataModel obj)
         {
-            var model = _studentQuestions.FirstOrDefault(p => p.Uid == obj.uid);
+            StudentQuestionModel model;
+            lock (this)
+            {
+                model = _studentQuestions.FirstOrDefault(p => p.Uid == obj.uid);
+            }
             if (model == null)
             {
                 return;
@@ -122,7 +126,11 @@ namespace K12AlroTixWritingPad
 
         private async void Instance_OnAnswerKey(DevAnswerKeyDataModel obj)
         {
-            var model = _studentQuestions.FirstOrDefault(p => p.Uid == obj.uid);
+            StudentQuestionModel model;
+            lock (this)
+            {
+                model = _studentQuestions.FirstOrDefault(p => p.Uid == obj.uid);
+            }
             if (model == null)
             {
                 return;
