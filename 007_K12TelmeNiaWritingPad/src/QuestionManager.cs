@@ -155,24 +155,27 @@ namespace K12TelmeNiaWritingPad
         /// <param name="obj"></param>
         private void Instance_OnDeviceInfo(TelmeNiaDeviceInfo obj)
         {
-            // A repeated info report for a listed mac is ignored, so the first reported size and
-            // pressure range are kept.
-            if (_onlineDevice.FirstOrDefault(p => p.mac == obj.mac) == null)
+            lock (this)
             {
-                _onlineDevice.Add(obj);
-                // Sessions are only built while a question set is active. After ClearQuestion,
-                // late pads are listed but get no session.
-                if (_questionModel != null && _questions != null)
+                // A repeated info report for a listed mac is ignored, so the first reported size and
+                // pressure range are kept.
+                if (_onlineDevice.FirstOrDefault(p => p.mac == obj.mac) == null)
                 {
-                    //进入ap连接状态后创建学生类
-                    var student = _students.FirstOrDefault(t => t.Wacom_SN == obj.mac);
-                    // The Kid check stops a reconnecting pad from creating a second session. The
-                    // existing session keeps its original device info.
-                    if (student != null && !_studentQuestions.Exists(p => p.Kid == student.Kid))
+                    _onlineDevice.Add(obj);
+                    // Sessions are only built while a question set is active. After ClearQuestion,
+                    // late pads are listed but get no session.
+                    if (_questionModel != null && _questions != null)
                     {
-                        var m = new StudentQuestionModel(student.Kid, student.Wacom_SN, obj, _questionModel, _questionToWritePad, _questions);
-                        m.OnConfirm += Model_OnConfirm;
-                        _studentQuestions.Add(m);
+                        //进入ap连接状态后创建学生类
+                        var student = _students.FirstOrDefault(t => t.Wacom_SN == obj.mac);
+                        // The Kid check stops a reconnecting pad from creating a second session. The
+                        // existing session keeps its original device info.
+                        if (student != null && !_studentQuestions.Exists(p => p.Kid == student.Kid))
+                        {
+                            var m = new StudentQuestionModel(student.Kid, student.Wacom_SN, obj, _questionModel, _questionToWritePad, _questions);
+                            m.OnConfirm += Model_OnConfirm;
+                            _studentQuestions.Add(m);
+                        }
                     }
                 }
             }
