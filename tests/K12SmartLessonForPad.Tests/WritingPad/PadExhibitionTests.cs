@@ -126,6 +126,55 @@ namespace K12SmartLessonForPad.Tests.WritingPad
             }
         }
 
+        /// <summary>The manager made and pointed at this test's UI thread, as in the test above.</summary>
+        private void PadManager()
+        {
+            var context = typeof(BasePageManager).GetField("_mainContext", BindingFlags.NonPublic | BindingFlags.Instance);
+            var made = (TelmeNiaWritingPadManager)typeof(TelmeNiaWritingPadManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var before = made == null ? null : context.GetValue(made);
+            var manager = Manager(() => TelmeNiaWritingPadManager.Instance);
+            if (before != null)
+                _undo.Add(() => context.SetValue(manager, before));
+            PadPeer.OpenAccessPoint(PadPeer.FreePort());
+        }
+
+        [Fact]
+        public void ASecondShowClosesTheFirstContainerAndTheCloseReachesTheSecond()
+        {
+            PadManager();
+            var teacher = LoggedIn("T", "t65");
+            teacher.Send("{\"cmd\":1,\"data\":{\"flag\":1,\"kids\":[]}}", "65");
+            var first = Shown<FrmWritePadContainer>();
+            Assert.NotNull(first);
+            teacher.Send("{\"cmd\":1,\"data\":{\"flag\":1,\"kids\":[]}}", "65");
+            WaitFor(() => first.IsDisposed);
+            var second = Shown<FrmWritePadContainer>();
+            Assert.NotNull(second);
+            teacher.Send("{\"cmd\":1,\"data\":{\"flag\":0}}", "65");
+            WaitFor(() => second.IsDisposed);
+        }
+
+        [Fact]
+        public void ARestartWhileAReplayRunsPlaysEveryPointFromTheStart()
+        {
+            PadManager();
+            var teacher = LoggedIn("T", "t65");
+            File.WriteAllText(Path.Combine(K12FilePathConstants.UploadFilePath, "track65.json"),
+                "{\"width\":21200,\"height\":29700,\"points\":[{\"color\":\"#ff0000ff\",\"p\":[" +
+                string.Join(",", Enumerable.Range(1, 400).Select(n => "{\"x\":" + n * 50 + ",\"y\":" + n * 70 + "}")) + "]}]}");
+            teacher.Send("{\"cmd\":2,\"data\":{\"isStart\":true,\"fileName\":\"track65.json\"}}", "65");
+            var replay = Shown<FrmWritePadExhibition>();
+            Assert.NotNull(replay);
+            var canvas = OnUi(() => replay.Controls.OfType<WritingPadCanvasControl>().Single());
+            teacher.Send("{\"cmd\":3,\"data\":{\"type\":1}}", "65");
+            WaitFor(() => OnUi(() => Strokes(canvas))[0].Count >= 10);
+            teacher.Send("{\"cmd\":3,\"data\":{\"type\":4}}", "65");
+            Assert.Equal("{\"cmd\":4}", Reply65(teacher));
+            Assert.Equal(new[] { 400, 0 }, OnUi(() => Strokes(canvas)).Select(s => s.Count));
+            teacher.Send("{\"cmd\":2,\"data\":{\"isStart\":false}}", "65");
+            WaitFor(() => replay.IsDisposed);
+        }
+
         // Pad coordinates are scaled in float: a point may land a pixel off the integer scaling.
         private class CloseTo : IEqualityComparer<Point>
         {
