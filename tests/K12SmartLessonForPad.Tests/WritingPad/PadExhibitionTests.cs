@@ -127,7 +127,7 @@ namespace K12SmartLessonForPad.Tests.WritingPad
         }
 
         /// <summary>The manager made and pointed at this test's UI thread, as in the test above.</summary>
-        private void PadManager()
+        private int PadManager()
         {
             var context = typeof(BasePageManager).GetField("_mainContext", BindingFlags.NonPublic | BindingFlags.Instance);
             var made = (TelmeNiaWritingPadManager)typeof(TelmeNiaWritingPadManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -135,7 +135,30 @@ namespace K12SmartLessonForPad.Tests.WritingPad
             var manager = Manager(() => TelmeNiaWritingPadManager.Instance);
             if (before != null)
                 _undo.Add(() => context.SetValue(manager, before));
-            PadPeer.OpenAccessPoint(PadPeer.FreePort());
+            var port = PadPeer.FreePort();
+            PadPeer.OpenAccessPoint(port);
+            return port;
+        }
+
+        [Fact]
+        public void APadThatToldItsRangesIsToldOnlineAgainWhenTheRosterComes()
+        {
+            var port = PadManager();
+            _undo.Add(() => K12TelmeNiaWritingPadSessionFactory.RemoveSession(Mac));
+            CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "k65", Name = "Zhou", Wacom_SN = Mac });
+            K12TelmeNiaWritingPadSessionFactory.AddMacAddressToRoute();
+            var teacher = LoggedIn("T", "t65");
+            using (var pads = new PadPeer(port))
+            {
+                pads.Send($"online {Mac} 14800 21000 512");
+                Assert.Equal("01", teacher.ReadReply().Item1);
+                // What the roster ("03") does after routing the pads: the online ones are told again.
+                K12TelmeNiaWritingPadSessionFactory.NotifyWritePadOnlineStatus();
+                var reply = teacher.ReadReply();
+                Assert.Equal("01", reply.Item1);
+                Assert.Contains("\"kid\":\"k65\"", reply.Item2);
+                Assert.Contains("\"b\":true", reply.Item2);
+            }
         }
 
         [Fact]
