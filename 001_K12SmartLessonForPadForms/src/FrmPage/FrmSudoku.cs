@@ -38,7 +38,18 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             // Images are disposed before Clear because DisposeResource walks the panel's controls,
             // and there are none once they are removed.
             DisposeResource();
+            var oldControls = tableLayoutPanel1.Controls.Cast<Control>().ToArray();
             tableLayoutPanel1.Controls.Clear();
+            foreach (var old in oldControls)
+            {
+                foreach (var label in old.Controls.OfType<Label>().ToArray())
+                {
+                    var font = label.Font;
+                    label.Dispose();
+                    font.Dispose();
+                }
+                old.Dispose();
+            }
             if (count == 1)
             {
                 tableLayoutPanel1.ColumnCount = 1;
