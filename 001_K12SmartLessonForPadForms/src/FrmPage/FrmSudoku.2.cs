@@ -117,6 +117,10 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         private void FillInTableControl(ImageSudoku evt)
         {
             int idx = 0;
+            if (evt.names.Count() == 0)
+            {
+                return;
+            }
             // Images fill the grid row by row, and the name at the same index labels each one.
             for (int rowIndex = 0; rowIndex < tableLayoutPanel1.RowCount; rowIndex++)
             {
