@@ -82,5 +82,44 @@ namespace K12SmartLessonForPad.Tests.Menu
                 if (before == null) File.Delete(file); else File.WriteAllBytes(file, before);
             }
         }
+
+        /// <summary>
+        /// The Office box is editable: text typed into it that names no item leaves its stored type
+        /// as it was, and OK still saves the Word definition and closes the screen.
+        /// </summary>
+        [Fact]
+        public void OkWithTextTypedIntoTheOfficeBoxKeepsItsTypeAndSavesTheWordDefinition()
+        {
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            var before = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            try
+            {
+                CustomerSettingManager.SetOfficeUsageType(1);
+                CustomerSettingManager.SetWordDefinitionType(2);
+                var setting = new FrmSetting();
+                setting.Show();
+                Application.DoEvents();
+                var office = Combo(setting, "2");
+                var word = Combo(setting, "4");
+                // Windows drops the selection when the typed text names no item; Mono keeps it, so
+                // the test drops it as Windows would.
+                office.SelectedIndex = -1;
+                office.Text = "Office 2016";
+                Application.DoEvents();
+                Assert.Null(office.SelectedItem);
+                word.SelectedItem = word.Items.Cast<FrmSetting.ComboxItem>().Single(i => i.Value == "4");
+                Click(All(setting).Single(c => c.Text == "确定"));
+                Assert.True(setting.IsDisposed || !setting.Visible);
+
+                Assert.Equal(1, CustomerSettingManager.GetOfficeUsageType());
+                Assert.Equal(4, CustomerSettingManager.GetWordDefinitionType());
+            }
+            finally
+            {
+                foreach (var f in Application.OpenForms.OfType<FrmSetting>().ToList()) f.Close();
+                if (before == null) File.Delete(file); else File.WriteAllBytes(file, before);
+            }
+        }
     }
 }
