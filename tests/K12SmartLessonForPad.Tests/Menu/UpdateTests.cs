@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using K12SmartLessonForPad.Data.Dto;
 using K12SmartLessonForPad.Data.Dto.Constants;
+using K12SmartLessonForPad.Data.Dto.DataCache;
 using K12SmartLessonForPad.Data.Dto.Models;
 using K12SmartLessonForPad.Forms.Processer;
 using K12SmartLessonForPad.EventBus;
@@ -130,6 +131,76 @@ namespace K12SmartLessonForPad.Tests.Menu
                 listener.Close();
                 host.Dispose();
                 File.Delete(landed);
+            }
+        }
+
+        class Ended : IEventHandler<PCUpdateInfo>
+        {
+            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+            public PCUpdateInfo EventHandle(PCUpdateInfo evt) { Done.Set(); return evt; }
+        }
+
+        /// <summary>
+        /// The connection drops after half of the offered installer: no 智慧课堂.exe lands in the global
+        /// upload folder and the pads are not told of an update (no UpdateAPK).
+        /// </summary>
+        [Fact]
+        public void ABrokenDownloadLandsNoInstaller()
+        {
+            var address = ConfigurationManager.AppSettings["UpdateServiceAddress"].TrimEnd('/');
+            var installer = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
+            var host = new Form();
+            host.Show();
+            var seen = new Seen();
+            var ended = new Ended();
+            EventBusManager.Instance.Subscribe<StudentPadVersionInfo>(seen);
+            EventBusManager.Instance.Subscribe<PCUpdateInfo>(ended);
+            var listener = new HttpListener();
+            var landed = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.exe");
+            try
+            {
+                listener.Prefixes.Add(address + "/");
+                listener.Start();
+                Task.Run(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext ctx;
+                        try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
+                        if (ctx.Request.Url.AbsolutePath == "/setup.exe")
+                        {
+                            ctx.Response.ContentLength64 = installer.Length;
+                            ctx.Response.OutputStream.Write(installer, 0, installer.Length / 2);
+                            ctx.Response.OutputStream.Flush();
+                            Thread.Sleep(200);
+                            ctx.Response.Abort();
+                            continue;
+                        }
+                        var body = Encoding.UTF8.GetBytes("{\"code\":0,\"data\":{\"number\":2,\"mandatory\":0,\"description\":\"new\",\"download\":\"" + address + "/setup.exe\"}}");
+                        ctx.Response.ContentLength64 = body.Length;
+                        ctx.Response.OutputStream.Write(body, 0, body.Length);
+                        ctx.Response.Close();
+                    }
+                });
+                UpdateManager.Instance.CheckUpgrade();
+                for (var i = 0; i < 500 && !ended.Done.IsSet; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                Assert.True(ended.Done.IsSet);
+                Assert.False(File.Exists(landed));
+                Assert.DoesNotContain(ControlTypes.UpdateAPK, seen.Types);
+            }
+            finally
+            {
+                EventBusManager.Instance.Unsubscribe<StudentPadVersionInfo>(seen);
+                EventBusManager.Instance.Unsubscribe<PCUpdateInfo>(ended);
+                listener.Close();
+                foreach (var f in Application.OpenForms.OfType<FrmUpgrading>().ToList()) f.Close();
+                host.Dispose();
+                File.Delete(landed);
+                File.Delete(Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.tmp"));
             }
         }
     }
