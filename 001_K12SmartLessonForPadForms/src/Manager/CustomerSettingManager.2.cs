@@ -207,8 +207,8 @@ namespace K12SmartLessonForPad.Forms.Manager
         #region 基本的节点读写操
         /// <summary>
         /// Creates the file with an empty &lt;config&gt; root if missing, then adds or updates one
-        /// attribute and saves the whole file. Each call is a full load and save, and failures,
-        /// such as a missing Config folder, are only logged.
+        /// attribute and saves the whole file. Each call is a full load and save, and failures are
+        /// only logged; a missing Config folder is made first.
         /// </summary>
         public static void WriteNode(string key, string attribute, string value)
         {
@@ -219,6 +219,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                 xml.XmlResolver = null;
                 if (!File.Exists(CustomerSettingFullname))
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(CustomerSettingFullname));
                     XmlElement element = xml.CreateElement("config");
                     xml.AppendChild(element);
                     xml.Save(CustomerSettingFullname);
