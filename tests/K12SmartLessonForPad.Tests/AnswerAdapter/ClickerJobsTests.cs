@@ -182,7 +182,7 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         }
 
         /// <summary>
-        /// Issue 25: single questions in a row, each answered by eight signed-in clickers at once;
+        /// Single questions in a row, each answered by eight signed-in clickers at once;
         /// every answer reaches the teacher once, through the answer sender's queue.
         /// </summary>
         [Fact]

@@ -20,7 +20,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.Cloud
 {
     /// <summary>
-    /// The cloud classroom ("80", issue 14) through the running command server, with a CloudManager
+    /// The cloud classroom ("80") through the running command server, with a CloudManager
     /// created as MainForm creates it, WebSocketManager pointed at the cloud room stand-in on
     /// loopback, and the object-storage stand-in at the OssEndpoint setting. The other classrooms
     /// of the room are WebSocket clients of the stand-in. The attend records go to the store, which

@@ -23,7 +23,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.Living
 {
     /// <summary>
-    /// The exhibition ("52") and the PC's screen broadcast to the pads ("54", issue 14) through the
+    /// The exhibition ("52") and the PC's screen broadcast to the pads ("54") through the
     /// command server, with ToolsPagesManager and LivingManager subscribed as MainForm subscribes
     /// them and a form on a UI thread as the main context. The pads and the stream stay on
     /// loopback (the tests' UDP-Exhibition-Port and Living-Stream-Address).

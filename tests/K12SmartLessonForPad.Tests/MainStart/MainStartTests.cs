@@ -285,7 +285,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         }
 
         /// <summary>
-        /// Issue 25: the started program opens the base station (its font ships beside it), and
+        /// The started program opens the base station (its font ships beside it), and
         /// "60" cmd 1 tells a teacher so.
         /// </summary>
         [Fact]

@@ -110,7 +110,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         private TcpClient Student(string kid, string group = "0") => LogIn("{\"Type\":\"S\",\"Kid\":\"" + kid + "\",\"Name\":\"" + kid + "\",\"ClassId\":3}", "01 {\"Result\":\"Sucess\",\"GroupNo\":\"" + group + "\"}");
 
         /// <summary>
-        /// Issue 12: "46" opens a batch share, each student's "44" upload reaches the teacher and is
+        /// "46" opens a batch share, each student's "44" upload reaches the teacher and is
         /// stored under the batch; "47" answers the batch with the uploads whose files are in the
         /// teacher's upload folder, and drops one whose file is gone.
         /// </summary>
@@ -149,7 +149,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         }
 
         /// <summary>
-        /// Issue 9: "11" cmd 1 stores a class's grouping (the teacher told once), cmd 2 reads it
+        /// "11" cmd 1 stores a class's grouping (the teacher told once), cmd 2 reads it
         /// back; the teacher's next login asks the store for the grouping of its class, and a
         /// student's login then carries its group.
         /// </summary>
@@ -172,7 +172,7 @@ namespace K12SmartLessonForPad.Tests.MainStart
         }
 
         /// <summary>
-        /// Issue 14: in a sub-room of cloud room 7 ("80" cmd 1) the main room's arrival is stored
+        /// In a sub-room of cloud room 7 ("80" cmd 1) the main room's arrival is stored
         /// as a visit; cmd 5 sends the attend to the main room; cmd 16 answers the visits (this
         /// room's own part stays empty: its cloud activation is refused).
         /// </summary>

@@ -28,7 +28,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.MultiScreen
 {
     /// <summary>
-    /// Multi-screen group teaching (issue 14): the teacher's pad ("83"), the aid application ("aa")
+    /// Multi-screen group teaching: the teacher's pad ("83"), the aid application ("aa")
     /// and the group PCs' screenshots ("ab") through the command server, with MultiScreenManager
     /// and LivingManager as MainForm creates them and the aid application's path read from the
     /// registry as MainForm reads it (its stand-in MultiScreenAid.exe beside the tests). The group

@@ -26,7 +26,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
-    /// The jobs of the class (issue 9) through the command server started as MainForm starts it.
+    /// The jobs of the class through the command server started as MainForm starts it.
     /// </summary>
     public class ClassJobsTests : BoardServer
     {

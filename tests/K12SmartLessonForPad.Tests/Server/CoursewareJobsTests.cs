@@ -22,7 +22,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
-    /// Courseware jobs of issue 11 through the command server started as MainForm starts it, a
+    /// Courseware jobs through the command server started as MainForm starts it, a
     /// teacher pad marked logged in (the tests' domain has no store), and the managers made on
     /// a UI thread and subscribed as MainForm makes and subscribes them.
     /// </summary>
@@ -137,7 +137,7 @@ namespace K12SmartLessonForPad.Tests.Server
             Assert.Equal("23", progress.Item1);
             Assert.Contains("\"TotalCount\":1,", progress.Item2);
             Assert.Contains("\"CurrentCount\":1,", progress.Item2);
-            // Issue 22: the Url is the link of the pages' folder.
+            // The Url is the link of the pages' folder.
             Assert.True(File.Exists(Path.Combine(FileOf((string)JObject.Parse(progress.Item2)["Url"]), "1.jpg")));
             using (var page = Image.FromFile(Path.Combine(pages, "1.jpg")))
                 Assert.Equal(ImageFormat.Jpeg, page.RawFormat);

@@ -31,7 +31,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.Server
 {
     /// <summary>
-    /// Issue 12's question jobs ("40", "41", "43", "48") through the running command server with a
+    /// The question jobs ("40", "41", "43", "48") through the running command server with a
     /// teacher pad and two student pads on loopback. The tests' domain has no store to answer a
     /// login, so each session is given what LoginCommandHandler's success callback sets on it
     /// (IsLoggedIn, Kid, Type, Name, K12SessionFactory.AddNewClient) and the roster the store would
@@ -159,7 +159,7 @@ namespace K12SmartLessonForPad.Tests.Server
         }
 
         /// <summary>
-        /// Issue 22: a paper handed in as one file is kept with its question in StorageFiles when
+        /// A paper handed in as one file is kept with its question in StorageFiles when
         /// answering ends; correcting it ("48" cmd 3 flag 1) sends the student a link to that file.
         /// </summary>
         [Fact]

@@ -181,7 +181,7 @@ namespace K12SmartLessonForPad.Tests.Store
         [Fact]
         public void ACloudRoomVisitIsKeptOncePerRoomAndTheOwnSpaceOnce()
         {
-            // Issue 22: the own space without a room name fails NOT NULL; the visits after it are stored still.
+            // The own space without a room name fails NOT NULL; the visits after it are stored still.
             Publish(new CloudRoomAttendRecord { classRoomID = "Me0", schoolName = "School", isSelf = true });
             Publish(new CloudRoomAttendRecord { classRoomID = "R1", classRoomName = "Room", schoolName = "School" });
             Publish(new CloudRoomAttendRecord { classRoomID = "R1", classRoomName = "Room 1", schoolName = "School" });

@@ -29,7 +29,7 @@ using Xunit;
 namespace K12SmartLessonForPad.Tests.Tools
 {
     /// <summary>
-    /// The classroom tools (issue 10) through the command server started as MainForm starts it and
+    /// The classroom tools through the command server started as MainForm starts it and
     /// a ToolsPagesManager created and subscribed as MainForm does, with a form running on a UI
     /// thread as the main context. A pad is marked logged in the way LoginCommandHandler's callback
     /// marks it (the tests' domain has no store).
