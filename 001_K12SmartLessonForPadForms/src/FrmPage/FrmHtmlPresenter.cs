@@ -23,7 +23,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage {
 		private object obj;
 		private static float scale = 4f;
 		private static object _lock = new object();
-		private object value = (object)100;
+		private object value = 100;
 		public FrmHtmlPresenter() {
 			InitializeComponent();
 			this.webBrowser.ScrollBarsEnabled = false;

@@ -33,7 +33,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         {
             // Image commands use the first open form as their context, not the MainForm lookup
             // done in the base class.
-            this.mContext = Application.OpenForms[0] as Control;
+            this.mContext = Application.OpenForms[0];
         }
 
         /// <summary>

@@ -116,7 +116,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                     if (!string.IsNullOrWhiteSpace(model.fileName) && model.types == 0)
                     {
                         DocumentType documentType = DocumentHelper.DocumentCheck(model.fileName);
-                        model.types = (int)(documentType == DocumentType.PPT || documentType == DocumentType.PPTX ? 1 : 0);
+                        model.types = documentType == DocumentType.PPT || documentType == DocumentType.PPTX ? 1 : 0;
                     }
 
                     if (model.types == 1)

@@ -101,7 +101,7 @@ namespace K12SmartLessonForPad.Forms.Manager
             {
                 if (studentGroupInfo.Cmd == 1 || studentGroupInfo.Cmd == 2)
                 {
-                    if (((BaseInfo)studentGroupInfo).Result == ResultType.Success)
+                    if (studentGroupInfo.Result == ResultType.Success)
                     {
                         StudentGroup studentGroup =
                             JsonConvert.DeserializeObject<StudentGroup>(studentGroupInfo.Information);

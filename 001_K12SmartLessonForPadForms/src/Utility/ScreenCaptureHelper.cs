@@ -45,7 +45,7 @@ namespace K12SmartLessonForPad.Forms.Utility
                 BitBlt(hmemdc, 0, 0, sz.Width, sz.Height, winDC, 0, 0, SourceCopy);
                 // FromHbitmap copies the pixels into a managed Bitmap, so the GDI bitmap can be
                 // deleted below. The caller owns the result and must dispose it.
-                Bitmap tmpBmp = (Bitmap)Bitmap.FromHbitmap(hbitmap);
+                Bitmap tmpBmp = Bitmap.FromHbitmap(hbitmap);
                 // The old bitmap is selected back first because GDI will not delete a bitmap still
                 // selected into a DC.
                 ScreenCaptureHelper.SelectObject(hmemdc, holdbmp);

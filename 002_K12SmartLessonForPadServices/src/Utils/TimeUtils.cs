@@ -19,7 +19,7 @@ namespace K12SmartLessonForPad.Services.Utils
             DateTime start = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
             TimeSpan toNow = dt.Subtract(start);
 
-            long reslut = (long)(toNow.Ticks);
+            long reslut = toNow.Ticks;
             // Dropping the last four digits of the tick count divides by 10,000, giving
             // milliseconds; e.g. 15,000,000 ticks becomes 1500.
             reslut = long.Parse(reslut.ToString().Substring(0, reslut.ToString().Length - 4));
