@@ -345,7 +345,7 @@ namespace K12SmartLessonForPad.Forms.Manager
                         // message. For example, 3 kids give 3 sends.
                         handKidList.ForEach(p =>
                         {
-                            var model = new PadBasicModel<CloudRoomStudentSubmitAnswer>(11, new CloudRoomStudentSubmitAnswer()
+                            var model = new PadBasicModel<CloudRoomStudentSubmitAnswer>(CloudManager.StudentSubmitAnswer, new CloudRoomStudentSubmitAnswer()
                             {
                                 key = evt.key,
                                 kid = p
