@@ -33,6 +33,35 @@ namespace K12SmartLessonForPad.Tests.Menu
             public StudentPadVersionInfo EventHandle(StudentPadVersionInfo evt) { lock (Types) { Count++; Types.Add(evt.ControlType); } return evt; }
         }
 
+        /// <summary>An update service at the address, answering each request with answer on a thread of its own.</summary>
+        static HttpListener Serve(string address, Action<HttpListenerContext> answer)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add(address + "/");
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
+                    answer(ctx);
+                }
+            });
+            return listener;
+        }
+
+        static void Answer(HttpListenerContext ctx, byte[] body)
+        {
+            ctx.Response.ContentLength64 = body.Length;
+            ctx.Response.OutputStream.Write(body, 0, body.Length);
+            ctx.Response.Close();
+        }
+
+        /// <summary>The service's offer of version 2, downloaded from setup.exe.</summary>
+        static byte[] Offer(string address) =>
+            Encoding.UTF8.GetBytes("{\"code\":0,\"data\":{\"number\":2,\"mandatory\":0,\"description\":\"new\",\"download\":\"" + address + "/setup.exe\"}}");
+
         [Fact]
         public void NoServiceOrNoVersionStartsNoUpdate()
         {
@@ -43,26 +72,16 @@ namespace K12SmartLessonForPad.Tests.Menu
             var seen = new Seen();
             EventBusManager.Instance.Subscribe<StudentPadVersionInfo>(seen);
             var requests = new List<string>();
-            var listener = new HttpListener();
+            HttpListener listener = null;
             try
             {
                 UpdateManager.Instance.CheckUpgrade();
                 Assert.Equal(0, seen.Count);
 
-                listener.Prefixes.Add(address.TrimEnd('/') + "/");
-                listener.Start();
-                Task.Run(() =>
+                listener = Serve(address.TrimEnd('/'), ctx =>
                 {
-                    while (listener.IsListening)
-                    {
-                        HttpListenerContext ctx;
-                        try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
-                        lock (requests) requests.Add(ctx.Request.Url.PathAndQuery);
-                        var body = Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"no version\",\"data\":null}");
-                        ctx.Response.ContentLength64 = body.Length;
-                        ctx.Response.OutputStream.Write(body, 0, body.Length);
-                        ctx.Response.Close();
-                    }
+                    lock (requests) requests.Add(ctx.Request.Url.PathAndQuery);
+                    Answer(ctx, Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"no version\",\"data\":null}"));
                 });
                 // The check at start and two from the menu, in a row, to a service that keeps its
                 // connections open (two to a host are allowed): each reaches the service.
@@ -74,7 +93,7 @@ namespace K12SmartLessonForPad.Tests.Menu
             finally
             {
                 EventBusManager.Instance.Unsubscribe<StudentPadVersionInfo>(seen);
-                listener.Close();
+                listener?.Close();
                 host.Dispose();
             }
         }
@@ -93,25 +112,11 @@ namespace K12SmartLessonForPad.Tests.Menu
             host.Show();
             var seen = new Seen();
             EventBusManager.Instance.Subscribe<StudentPadVersionInfo>(seen);
-            var listener = new HttpListener();
+            HttpListener listener = null;
             var landed = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.exe");
             try
             {
-                listener.Prefixes.Add(address + "/");
-                listener.Start();
-                Task.Run(() =>
-                {
-                    while (listener.IsListening)
-                    {
-                        HttpListenerContext ctx;
-                        try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
-                        var body = ctx.Request.Url.AbsolutePath == "/setup.exe" ? installer
-                            : Encoding.UTF8.GetBytes("{\"code\":0,\"data\":{\"number\":2,\"mandatory\":0,\"description\":\"new\",\"download\":\"" + address + "/setup.exe\"}}");
-                        ctx.Response.ContentLength64 = body.Length;
-                        ctx.Response.OutputStream.Write(body, 0, body.Length);
-                        ctx.Response.Close();
-                    }
-                });
+                listener = Serve(address, ctx => Answer(ctx, ctx.Request.Url.AbsolutePath == "/setup.exe" ? installer : Offer(address)));
                 UpdateManager.Instance.CheckUpgrade();
                 var upgrading = Application.OpenForms.OfType<FrmUpgrading>().Single();
                 var tmp = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.tmp");
@@ -128,7 +133,7 @@ namespace K12SmartLessonForPad.Tests.Menu
             finally
             {
                 EventBusManager.Instance.Unsubscribe<StudentPadVersionInfo>(seen);
-                listener.Close();
+                listener?.Close();
                 host.Dispose();
                 File.Delete(landed);
             }
@@ -155,32 +160,22 @@ namespace K12SmartLessonForPad.Tests.Menu
             var ended = new Ended();
             EventBusManager.Instance.Subscribe<StudentPadVersionInfo>(seen);
             EventBusManager.Instance.Subscribe<PCUpdateInfo>(ended);
-            var listener = new HttpListener();
+            HttpListener listener = null;
             var landed = Path.Combine(K12FilePathConstants.UploadGlobalFilePath, "智慧课堂.exe");
             try
             {
-                listener.Prefixes.Add(address + "/");
-                listener.Start();
-                Task.Run(() =>
+                listener = Serve(address, ctx =>
                 {
-                    while (listener.IsListening)
+                    if (ctx.Request.Url.AbsolutePath != "/setup.exe")
                     {
-                        HttpListenerContext ctx;
-                        try { ctx = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
-                        if (ctx.Request.Url.AbsolutePath == "/setup.exe")
-                        {
-                            ctx.Response.ContentLength64 = installer.Length;
-                            ctx.Response.OutputStream.Write(installer, 0, installer.Length / 2);
-                            ctx.Response.OutputStream.Flush();
-                            Thread.Sleep(200);
-                            ctx.Response.Abort();
-                            continue;
-                        }
-                        var body = Encoding.UTF8.GetBytes("{\"code\":0,\"data\":{\"number\":2,\"mandatory\":0,\"description\":\"new\",\"download\":\"" + address + "/setup.exe\"}}");
-                        ctx.Response.ContentLength64 = body.Length;
-                        ctx.Response.OutputStream.Write(body, 0, body.Length);
-                        ctx.Response.Close();
+                        Answer(ctx, Offer(address));
+                        return;
                     }
+                    ctx.Response.ContentLength64 = installer.Length;
+                    ctx.Response.OutputStream.Write(installer, 0, installer.Length / 2);
+                    ctx.Response.OutputStream.Flush();
+                    Thread.Sleep(200);
+                    ctx.Response.Abort();
                 });
                 UpdateManager.Instance.CheckUpgrade();
                 for (var i = 0; i < 500 && !ended.Done.IsSet; i++)
@@ -196,7 +191,7 @@ namespace K12SmartLessonForPad.Tests.Menu
             {
                 EventBusManager.Instance.Unsubscribe<StudentPadVersionInfo>(seen);
                 EventBusManager.Instance.Unsubscribe<PCUpdateInfo>(ended);
-                listener.Close();
+                listener?.Close();
                 foreach (var f in Application.OpenForms.OfType<FrmUpgrading>().ToList()) f.Close();
                 host.Dispose();
                 File.Delete(landed);
