@@ -70,14 +70,7 @@ namespace K12SmartLessonForPad.Tests.WritingPad
         [Fact]
         public void LiveStrokesShowOnTheContainerAndAReplayEndsWith65Cmd4()
         {
-            var context = typeof(BasePageManager).GetField("_mainContext", BindingFlags.NonPublic | BindingFlags.Instance);
-            var made = (TelmeNiaWritingPadManager)typeof(TelmeNiaWritingPadManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var before = made == null ? null : context.GetValue(made);
-            var manager = Manager(() => TelmeNiaWritingPadManager.Instance);
-            if (before != null)
-                _undo.Add(() => context.SetValue(manager, before));
-            var port = PadPeer.FreePort();
-            PadPeer.OpenAccessPoint(port);
+            var port = PadManager();
             CacheDataFactory.StudentList.Add(new StudentInfo { Kid = "k65", Name = "Zhou", Wacom_SN = Mac });
             K12TelmeNiaWritingPadSessionFactory.AddMacAddressToRoute();
             var teacher = LoggedIn("T", "t65");
@@ -126,7 +119,7 @@ namespace K12SmartLessonForPad.Tests.WritingPad
             }
         }
 
-        /// <summary>The manager made and pointed at this test's UI thread, as in the test above.</summary>
+        /// <summary>The manager made and pointed at this test's UI thread, and the pads' access point opened on a free port.</summary>
         private int PadManager()
         {
             var context = typeof(BasePageManager).GetField("_mainContext", BindingFlags.NonPublic | BindingFlags.Instance);
