@@ -46,7 +46,8 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
             if (DataCache.CacheCloudClassroom.IsAttendClass && !DataCache.CacheCloudClassroom.IsMainClassroom)
             {
                 string filePath = Path.Combine(K12FilePathConstants.UploadFilePath, answerInfo.zipPackageName);
-                if (File.Exists(filePath))
+                // Only a file inside the upload folder is uploaded.
+                if (File.Exists(filePath) && Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(K12FilePathConstants.UploadFilePath).TrimEnd('\\', '/') + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                 {
                     //上传答题文件到Server
                     string remoteFilePath = WebSocketManager.Instance.CloudFileUpload(filePath);
