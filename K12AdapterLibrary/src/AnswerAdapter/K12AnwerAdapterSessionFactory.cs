@@ -179,6 +179,9 @@ namespace K12AdapterLibrary.AnswerAdapter
             // PreSessions into sessions.
             lock (_loginLock) //避免乱序
             {
+                // Checked again here: another heartbeat of the same handset may have added it.
+                if (Sessions.Exists(p => p.Match(macAddress)))
+                    return;
                 if (CacheDataFactory.CurrentUsageMode == CacheDataFactory.UsageMode.Network)
                 {
                     // Once a student list exists, only handsets that match an enrolled student get
@@ -358,6 +361,7 @@ namespace K12AdapterLibrary.AnswerAdapter
                 PreSessions.Clear();
             }
             //自动还原链接
+            lock (_loginLock)
             foreach (var item in Sessions)
             {
                 // Away sessions are left out, so the teacher's list shows only handsets heard from
