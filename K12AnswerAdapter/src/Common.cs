@@ -199,7 +199,7 @@ namespace K12AnswerAdapter
             // FontLib is replaced by the text GBK decodes from byte 0x16 when flag is true, and
             // removed otherwise. Other characters are removed when flag is false; with flag true,
             // single-byte ones stay.
-            string resultName = name.Clone() as string;
+            string resultName = name?.Clone() as string;
             if (string.IsNullOrEmpty(name))
             {
                 return string.Empty;

@@ -103,7 +103,7 @@ namespace K12AdapterLibrary.Handlers
                         sess.IsBind = false;
                         // Only the last four characters of the name are kept; for example a
                         // six-character name keeps characters 3 to 6.
-                        if (sess.name.Length > 4)
+                        if (sess.name?.Length > 4)
                         {
                             sess.name = sess.name.Substring(sess.name.Length - 4, 4);
                         }
