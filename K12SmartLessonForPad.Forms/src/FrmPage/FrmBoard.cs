@@ -122,7 +122,7 @@ namespace K12SmartLessonForPad.Forms.FrmPage
             {
                 OnDrawEnd();
             }
-            var newId = chart1.Series.Count;
+            var newId = this.currentPenId;
             ImageDraw imageDraw = new ImageDraw();
             imageDraw.cmd = 0;
             imageDraw.Color = ColorHelper.GetColorHex(this.mLastPaintPen.Color);
@@ -176,8 +176,10 @@ namespace K12SmartLessonForPad.Forms.FrmPage
         private void Chart1_MouseDown(object sender, MouseEventArgs e)
         {
             // Each press starts a new series named "Ch{id}". The id is the current series count
-            // plus one, and every point of this stroke is appended to that one series.
+            // plus one, or the next id no series holds, and every point of this stroke is appended
+            // to that one series.
             this.currentPenId = this.chart1.Series.Count + 1;
+            while (this.chart1.Series.FindByName("Ch" + this.currentPenId) != null) this.currentPenId++;
             tempTrailList.Clear();
             var mp = ToChartPoint(e.Location);
             var currentP = ChartPointToImagePoint(mp.X, mp.Y);
