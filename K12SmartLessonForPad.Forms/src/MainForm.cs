@@ -320,8 +320,8 @@ namespace K12SmartLessonForPad.Forms
                 // Broadcasting begins only once the socket server is running or starting. Each
                 // selection starts another UDP broadcast loop, while the writing-pad sender is
                 // replaced.
-                if (_socketServer.State == ServerState.Running ||
-                _socketServer.State == ServerState.Starting)
+                if (_socketServer?.State == ServerState.Running ||
+                _socketServer?.State == ServerState.Starting)
                 {
                     BroadCastToClients();
                     WritePadBoardcast(networkInterfaceInfo.InterNetwork);
@@ -999,8 +999,10 @@ namespace K12SmartLessonForPad.Forms
             {
                 StartSocketServer();
                 // This false is overwritten below whenever the retried server exists and is no
-                // longer NotStarted.
+                // longer NotStarted. A retry that fails returns it as it is.
                 networkInterfaceInfo.IsSuccess = false;
+                if (_socketServer == null)
+                    return networkInterfaceInfo;
             }
             var connectionInfo = _connectSettingControl.SelectedItem;
             if (connectionInfo == null)
