@@ -492,18 +492,21 @@ namespace K12SmartLessonForPad.Forms.Manager
         /// </summary>
         private void RaiseSentData()
         {
-            if (_sentDataQueue.Count <= 0)
+            lock (_sentDataQueue)
             {
-                //不需要推送数据
-                isSending = false;
-                return;
-            }
-            if (!isSending)
-            {
-                isSending = true;
-                // Peek, not Dequeue. The head stays queued until SentDataCompletedEventHandler
-                // sees it completed.
-                _sentDataQueue.Peek().RaiseDataHandlingEvent();
+                if (_sentDataQueue.Count <= 0)
+                {
+                    //不需要推送数据
+                    isSending = false;
+                    return;
+                }
+                if (!isSending)
+                {
+                    isSending = true;
+                    // Peek, not Dequeue. The head stays queued until SentDataCompletedEventHandler
+                    // sees it completed.
+                    _sentDataQueue.Peek().RaiseDataHandlingEvent();
+                }
             }
         }
 
@@ -517,13 +520,18 @@ namespace K12SmartLessonForPad.Forms.Manager
             // when the message is done.
             model.DataHandling += this.SentDataEventHandler;
             model.DataHandled += this.SentDataCompletedEventHandler;
-            _sentDataQueue.Enqueue(model);
-            // Sending starts here only when nothing is in flight. Otherwise the message is picked
-            // up by the completion chain.
-            if (!isSending)
+            // The queue and isSending are shared with the socket's threads; the whole send chain
+            // runs under this lock.
+            lock (_sentDataQueue)
             {
-                isSending = true;
-                model.RaiseDataHandlingEvent();
+                _sentDataQueue.Enqueue(model);
+                // Sending starts here only when nothing is in flight. Otherwise the message is picked
+                // up by the completion chain.
+                if (!isSending)
+                {
+                    isSending = true;
+                    model.RaiseDataHandlingEvent();
+                }
             }
         }
 
