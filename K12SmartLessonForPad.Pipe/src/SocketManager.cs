@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 
@@ -20,6 +21,12 @@ namespace K12SmartLessonForPad.Pipe
 
         public event Action<string> OnReceiveMessageEvent;
         byte[] MsgBuffer = new byte[1024 * 4];
+        /// <summary>
+        /// Keeps a character cut at the end of a read, and the text after the last SpliteChar,
+        /// for the next read.
+        /// </summary>
+        readonly Decoder decoder = Encoding.UTF8.GetDecoder();
+        string pending = string.Empty;
         protected Socket clientSocket;
 
         protected int TimeoutCount = 0;
@@ -66,12 +73,15 @@ namespace K12SmartLessonForPad.Pipe
                     Array.Copy(MsgBuffer, 0, data, 0, received);
                     TimeoutCount = 0;
 
-                    // A 4096-byte read can end mid-message or mid-character; partial pieces are
-                    // decoded and split as they are.
-                    var str = Encoding.UTF8.GetString(data);
+                    // A 4096-byte read can end mid-message or mid-character; only whole messages are
+                    // delivered, and the rest waits for the next read.
+                    var chars = new char[decoder.GetCharCount(data, 0, received)];
+                    decoder.GetChars(data, 0, received, chars, 0);
+                    var str = pending + new string(chars);
                     var reqDatas = str.Split(SpliteChar);
+                    pending = reqDatas[reqDatas.Length - 1];
                     Console.WriteLine(str);
-                    foreach (var reqData in reqDatas)
+                    foreach (var reqData in reqDatas.Take(reqDatas.Length - 1))
                     {
                         if (!string.IsNullOrWhiteSpace(reqData) && !reqData.Contains(HeartBeat) &&
                             OnReceiveMessageEvent != null)

@@ -70,6 +70,15 @@ namespace K12SmartLessonForPad.Tests.Pipe
                 Assert.True(received.TryTake(out var second, 5000));
                 Assert.Equal(new[] { "{\"cmd\":1}", "{\"cmd\":2}" }, new[] { first, second });
                 Assert.False(received.TryTake(out _, 500));
+
+                // A message cut in two reads, inside a character, comes out whole once.
+                var bytes = Encoding.UTF8.GetBytes("{\"name\":\"王\"}☉");
+                peer.Send(bytes, 0, 10, SocketFlags.None);
+                Thread.Sleep(300);
+                peer.Send(bytes, 10, bytes.Length - 10, SocketFlags.None);
+                Assert.True(received.TryTake(out var whole, 5000));
+                Assert.Equal("{\"name\":\"王\"}", whole);
+                Assert.False(received.TryTake(out _, 500));
             }
             listener.Stop();
         }
