@@ -43,7 +43,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
             {
                 // classType 5 with cmd 0 copies the uploaded courseware to the desktop. This runs
                 // on every PC type, before the teacher-only check.
-                if (((Object)model["classType"]).ToString() == "5")
+                if (((Object)model["classType"])?.ToString() == "5")
                 {
                     var fullName = Path.Combine(K12FilePathConstants.UploadFilePath, fileName);
                     if (IsInUploadFolder(fullName))
