@@ -221,8 +221,8 @@ namespace K12SmartLessonForPad.Services.Immp
         }
 
         /// <summary>
-        /// Creating the writer truncates the file before the new content is built. If the write
-        /// then fails, the file is left empty or partial.
+        /// The content is written to a temporary file first and copied over the file only when
+        /// it is whole, so a failed write leaves the old file as it was.
         /// </summary>
         public bool WriteUpdateXml(List<TbStudentPadVersion> list)
         {
@@ -230,12 +230,15 @@ namespace K12SmartLessonForPad.Services.Immp
             // UTF-8 without a byte order mark.
             xws.Encoding = new System.Text.UTF8Encoding(false);
             xws.Indent = true;
-            var writer = XmlWriter.Create(UpdateXmlFullname, xws);
+            var tempFullname = UpdateXmlFullname + ".tmp";
+            var writer = XmlWriter.Create(tempFullname, xws);
             try
             {
                 var element = CreateUpdateXml(list);
                 writer.Flush();
                 element.Save(writer);
+                writer.Close();
+                File.Copy(tempFullname, UpdateXmlFullname, true);
                 return true;
             }
             catch (Exception ex)
