@@ -130,10 +130,11 @@ namespace K12SmartLessonForPad.Forms.Models
                     // If EndSecond does not parse as an integer, n stays 0 and the packet carries
                     // 0. If the key is missing, ToString throws and the catch applies.
                     int.TryParse(Model["EndSecond"].ToString(), out n);
-                    // The result is written back into Model, so the next read starts from this
-                    // value, not the original one.
-                    Model["EndSecond"] = System.Math.Max(n - seconds, 0);
-                    return K12SmartLesson.Common.Helpers.PackageHelper.MessageToBytes(Newtonsoft.Json.JsonConvert.SerializeObject(Model), "43");
+                    // The result goes into a copy, so Model keeps the value first received for the
+                    // next read.
+                    var sendModel = (Newtonsoft.Json.Linq.JObject)Model.DeepClone();
+                    sendModel["EndSecond"] = System.Math.Max(n - seconds, 0);
+                    return K12SmartLesson.Common.Helpers.PackageHelper.MessageToBytes(Newtonsoft.Json.JsonConvert.SerializeObject(sendModel), "43");
                 }
                 catch (System.Exception)
                 {
