@@ -520,6 +520,57 @@ namespace K12SmartLessonForPad.Tests.Server
         }
     
         [Fact]
+        public void APenStrokeOnTheSlideBoardAfterTheTeacherErasedAMiddleStrokeTakesAnIdOfItsOwn()
+        {
+            var setting = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(setting));
+            var before = File.Exists(setting) ? File.ReadAllBytes(setting) : null;
+            Deck(Path.Combine(K12FilePathConstants.UploadFilePath, "deck24d.pptx"), "one");
+            SlidePage("deck24d.pptx");
+            PowerPointManager slides = null;
+            try
+            {
+                CustomerSettingManager.SetOfficeUsageType(3);
+                slides = Manager(() => new PowerPointManager());
+                _teacher.Send("{\"Flag\":1,\"FileName\":\"deck24d.pptx\"}", "24");
+                Assert.Equal("24", _teacher.ReadReply().Item1);
+                var board = Shown<FrmBoard>();
+                Assert.NotNull(board);
+
+                // The teacher draws strokes 1 to 3 on the slide ("17" flag 1) and erases stroke 2 (cmd 2).
+                for (int id = 1; id <= 3; id++)
+                    _teacher.Send("{\"cmd\":0,\"flag\":1,\"id\":" + id + ",\"width\":4,\"Color\":\"#ff0000\",\"points\":[{\"x\":10,\"y\":" + 10 * id + "},{\"x\":90,\"y\":" + 10 * id + "}]}", "17");
+                _teacher.Send("{\"cmd\":2,\"flag\":1,\"id\":2}", "17");
+                var chart = ChartOf(board);
+                Func<string> names = () => OnForm(board, () => string.Join(",", chart.Series.Select(s => s.Name)));
+                for (int i = 0; i < 50 && names() != "Ch1,Ch3"; i++)
+                    Thread.Sleep(100);
+                Assert.Equal("Ch1,Ch3", names());
+
+                // The toolbar's pen button publishes this on the UI thread; then the user presses, moves and releases.
+                _main.Invoke(new Action(() => EventBusManager.Instance.Publish(new K12SmartLessonForPad.Forms.Models.EventModels.DocumentControlModel.DrawPenStatusChangedEventModel(
+                    true, K12SmartLessonForPad.Forms.Models.EventModels.SlideControlModel.PageType.PPT), null)));
+                Action<string, int> mouse = (handler, y) => typeof(FrmBoard).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(board, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 300, y, 0) });
+                board.Invoke(new Action(() => { mouse("Chart1_MouseDown", 200); mouse("Chart1_MouseMove", 300); mouse("Chart1_MouseUp", 300); }));
+
+                var reply = _teacher.ReadReply();
+                Assert.Equal("26", reply.Item1);
+                Assert.Equal(4, (int)JObject.Parse(reply.Item2)["data"]["points"].Single()["id"]);
+                Assert.Equal(2, OnForm(board, () => chart.Series["Ch3"].Points.Count));
+            }
+            finally
+            {
+                if (slides != null)
+                    Leave(slides);
+                if (before != null)
+                    File.WriteAllBytes(setting, before);
+                else
+                    File.Delete(setting);
+            }
+        }
+
+        [Fact]
         public void FlashOpensAnUploadedMovieAndClosesItAndRefusesANameOutsideTheUploadFolder()
         {
             File.WriteAllBytes(Path.Combine(K12FilePathConstants.UploadFilePath, "movie20.swf"), new byte[] { 0x46, 0x57, 0x53 });
