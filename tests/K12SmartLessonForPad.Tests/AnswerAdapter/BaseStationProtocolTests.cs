@@ -208,6 +208,33 @@ namespace K12SmartLessonForPad.Tests.AnswerAdapter
         }
 
         [Fact]
+        public void AClickerOfARosterStudentWithNoNameSignsInAndIsBound()
+        {
+            OpenDevice();
+            AskBaseInfo();
+            var deadline = DateTime.Now.AddSeconds(5);
+            while (!DeviceInfo.IsConnect && DateTime.Now < deadline)
+                Thread.Sleep(50);
+            Student(null, "kid-304", "000304", "CK0304");
+            var clicker = Ascii("CK0304");
+
+            // The handshake runs as for a named student, with a blank name for the display.
+            Assert.Equal("ok", Hand("signin CK0304"));
+            Func<byte[], bool> toClicker = f => f.Skip(2).Take(6).SequenceEqual(clicker);
+            Assert.NotNull(Next(Written, f => toClicker(f) && f[9] == ConstantManager.CMD_ID_CSRS));
+            var stno = Next(Written, f => toClicker(f) && f[9] == ConstantManager.CMD_ID_STNO);
+            Assert.NotNull(stno);
+            Assert.Equal(Ascii("000304"), stno.Skip(10).Take(6));
+            Assert.Equal(new byte[8], stno.Skip(34).Take(8));
+            Assert.NotNull(Next(Written, f => toClicker(f) && f[9] == ConstantManager.CMD_ID_BDOK));
+            deadline = DateTime.Now.AddSeconds(5);
+            Func<bool> bound = () => K12AnwerAdapterSessionFactory.GetSessions().ToArray().Any(s => s.Match(clicker) && s.IsBind);
+            while (!bound() && DateTime.Now < deadline)
+                Thread.Sleep(50);
+            Assert.True(bound());
+        }
+
+        [Fact]
         public void AFrameDamagedOnTheWayFromTheBaseStationIsRejected()
         {
             OpenDevice();
