@@ -36,8 +36,8 @@ namespace K12SmartLessonForPad.Tests.MainStart
     {
         private const string ClassName = "Class 8";
         private readonly string _app;
-        private readonly AppDomain _domain;
-        private readonly Program _program;
+        private AppDomain _domain;
+        private Program _program;
         private readonly int _commandPort, _httpPort, _udpPort, _mailPort;
         private readonly UdpClient _discovery;
 
@@ -115,6 +115,14 @@ namespace K12SmartLessonForPad.Tests.MainStart
 
             public string StartupPath => Application.StartupPath;
 
+            /// <summary>
+            /// The modal dialogs closed since the start or the last Menu.
+            /// </summary>
+            public string[] Dialogs()
+            {
+                lock (_seen) return _seen.ToArray();
+            }
+
             public bool Closed => _form.IsDisposed;
 
             /// <summary>
@@ -187,6 +195,14 @@ namespace K12SmartLessonForPad.Tests.MainStart
                 new XElement("Boradcast", new XAttribute("Ignore", "True")),
                 new XElement("Activate", new XAttribute("NeedNofity", "False"))).Save(Path.Combine(_app, "Config", "CustomerSetting.xml"));
 
+            Launch();
+        }
+
+        /// <summary>
+        /// Starts the program in a new domain on the temp folder.
+        /// </summary>
+        private void Launch()
+        {
             var setup = new AppDomainSetup { ApplicationBase = _app, ConfigurationFile = Path.Combine(_app, "K12SmartLessonForPad.Forms.exe.config") };
             _domain = AppDomain.CreateDomain("main-start", null, setup);
             _program = (Program)_domain.CreateInstanceAndUnwrap(typeof(Program).Assembly.FullName, typeof(Program).FullName);
@@ -282,6 +298,41 @@ namespace K12SmartLessonForPad.Tests.MainStart
             Assert.Equal(IPAddress.Loopback, from.Address);
             Assert.Equal(_commandPort, (int)datagram["Port"]);
             Assert.Equal(ClassName, (string)datagram["Name"]);
+        }
+
+        /// <summary>
+        /// Another program holds the command port when the program starts again: it runs without
+        /// its command server. The saved card is selected as at every start, the start goes on to
+        /// its notices, no QR code is made of the missing server and none fails, and the window
+        /// and the web server stay up.
+        /// </summary>
+        [Fact]
+        public void WithTheCommandPortTakenTheProgramStartsWithoutItsCommandServer()
+        {
+            _program.Stop();
+            AppDomain.Unload(_domain);
+            var other = new TcpListener(IPAddress.Any, _commandPort);
+            other.Start();
+            try
+            {
+                Launch();
+                // The start goes on past the selection to its notices.
+                Assert.Contains("FrmMessageBox 配置防火墙策略失败", _program.Dialogs());
+                Assert.False(_program.Closed);
+                Assert.Contains("MainForm", _program.Windows());
+                var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _httpPort + "/");
+                request.Proxy = null;
+                request.Timeout = 5000;
+                var e = Assert.Throws<WebException>(() => request.GetResponse().Close());
+                Assert.Equal(HttpStatusCode.MethodNotAllowed, ((HttpWebResponse)e.Response).StatusCode);
+                foreach (var log in Directory.GetFiles(Path.Combine(_app, "Logs")))
+                    using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        Assert.DoesNotContain("生成二维码失败", reader.ReadToEnd());
+            }
+            finally
+            {
+                other.Stop();
+            }
         }
 
         /// <summary>
