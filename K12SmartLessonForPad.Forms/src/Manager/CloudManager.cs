@@ -462,7 +462,7 @@ namespace K12SmartLessonForPad.Forms.Manager
         /// 判断文件路径是否位于上传目录内
         /// </summary>
         /// <param name="fullName">文件完整路径</param>
-        private static bool IsInUploadFolder(string fullName)
+        internal static bool IsInUploadFolder(string fullName)
         {
             string uploadPath = K12FilePathConstants.UploadFilePath;
             // A null or empty upload path falls back to the current working directory as the base.

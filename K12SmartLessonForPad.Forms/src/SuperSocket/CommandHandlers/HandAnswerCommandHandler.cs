@@ -47,7 +47,7 @@ namespace K12SmartLessonForPad.Forms.SuperSocket.CommandHandlers
             {
                 string filePath = Path.Combine(K12FilePathConstants.UploadFilePath, answerInfo.zipPackageName);
                 // Only a file inside the upload folder is uploaded.
-                if (File.Exists(filePath) && Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(K12FilePathConstants.UploadFilePath).TrimEnd('\\', '/') + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                if (File.Exists(filePath) && CloudManager.IsInUploadFolder(filePath))
                 {
                     //上传答题文件到Server
                     string remoteFilePath = WebSocketManager.Instance.CloudFileUpload(filePath);
