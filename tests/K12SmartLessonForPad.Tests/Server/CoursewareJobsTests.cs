@@ -462,16 +462,9 @@ namespace K12SmartLessonForPad.Tests.Server
         [Fact]
         public void ASlideShowInTheViewerOpensPagesAndReportsThePageAndIgnoresAPagePastTheLast()
         {
-            var setting = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(setting));
-            var before = File.Exists(setting) ? File.ReadAllBytes(setting) : null;
             Deck(Path.Combine(K12FilePathConstants.UploadFilePath, "deck24.pptx"), "one", "two", "three");
-            PowerPointManager slides = null;
-            try
+            InTheViewer(() =>
             {
-                // Office type 3: the viewer control in FrmPowerPoint.
-                CustomerSettingManager.SetOfficeUsageType(3);
-                slides = Manager(() => new PowerPointManager());
                 // The page the show is on, sent back on "24": after a page change twice, once from the
                 // show's slide event and once from the page command.
                 Action<int, int> AssertPage = (page, times) =>
@@ -505,33 +498,16 @@ namespace K12SmartLessonForPad.Tests.Server
                 for (int i = 0; i < 50 && open(); i++)
                     Thread.Sleep(100);
                 Assert.False(open());
-            }
-            finally
-            {
-                if (slides != null)
-                {
-                    Leave(slides);
-                }
-                if (before != null)
-                    File.WriteAllBytes(setting, before);
-                else
-                    File.Delete(setting);
-            }
+            });
         }
     
         [Fact]
         public void APenStrokeOnTheSlideBoardAfterTheTeacherErasedAMiddleStrokeTakesAnIdOfItsOwn()
         {
-            var setting = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(setting));
-            var before = File.Exists(setting) ? File.ReadAllBytes(setting) : null;
             Deck(Path.Combine(K12FilePathConstants.UploadFilePath, "deck24d.pptx"), "one");
             SlidePage("deck24d.pptx");
-            PowerPointManager slides = null;
-            try
+            InTheViewer(() =>
             {
-                CustomerSettingManager.SetOfficeUsageType(3);
-                slides = Manager(() => new PowerPointManager());
                 _teacher.Send("{\"Flag\":1,\"FileName\":\"deck24d.pptx\"}", "24");
                 Assert.Equal("24", _teacher.ReadReply().Item1);
                 var board = Shown<FrmBoard>();
@@ -558,6 +534,24 @@ namespace K12SmartLessonForPad.Tests.Server
                 Assert.Equal("26", reply.Item1);
                 Assert.Equal(4, (int)JObject.Parse(reply.Item2)["data"]["points"].Single()["id"]);
                 Assert.Equal(2, OnForm(board, () => chart.Series["Ch3"].Points.Count));
+            });
+        }
+
+        /// <summary>
+        /// Runs a slide show in the viewer (Office type 3, the viewer control in FrmPowerPoint)
+        /// through a PowerPointManager, then leaves the manager and puts the settings file back.
+        /// </summary>
+        private void InTheViewer(Action show)
+        {
+            var setting = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "CustomerSetting.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(setting));
+            var before = File.Exists(setting) ? File.ReadAllBytes(setting) : null;
+            PowerPointManager slides = null;
+            try
+            {
+                CustomerSettingManager.SetOfficeUsageType(3);
+                slides = Manager(() => new PowerPointManager());
+                show();
             }
             finally
             {
